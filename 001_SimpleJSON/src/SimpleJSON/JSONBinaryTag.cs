@@ -1,0 +1,19 @@
+using System;
+
+namespace SimpleJSON
+{
+	/// <summary>
+	/// Type markers used to tag values in the binary JSON form.
+	/// </summary>
+	public enum JSONBinaryTag
+	{
+		Array = 1,
+		Class = 2,
+		Value = 3,
+		IntValue = 4,
+		DoubleValue = 5,
+		BoolValue = 6,
+		FloatValue = 7,
+		LongValue = 8,
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class RateStarsDialog : AbstractDialog
+{
+
+    /// <summary>
+    /// Declining leads to the feedback dialog; accepting goes to the store rating and suppresses
+    /// further prompts.
+    /// </summary>
+    public override void OnClick(GameObject go)
+    {
+        switch (go.name)
+        {
+            case "NegativeButton":
+                Dismiss();
+                ChickenRun chickenRun = GameObject.Find("/Main").GetComponent<ChickenRun>();
+                FeedbackDialog[] feedbackDialogs = chickenRun.ShowDialog(7).GetComponents<FeedbackDialog>();
+                AppUtils.Upload101WithTab("chicken2_feedback_show");
+                break;
+            case "PositiveButton":
+                AppUtils.PostHostMessage(4108, 0, 0, null, 550L);
+                GameLogic gameLogic = GameObject.Find("/Game Logic").GetComponent<GameLogic>();
+                gameLogic.OnMenuCommand(GameConstants.KMenuLevelMenu, false);
+                AppUtils.Upload101WithTab("chicken2_star_gp");
+                // Setting the count to 999 is meant to stop the rating tip from appearing again.
+                GameData.GetInstance().SetInt("rate_tip_show_count", 999);
+                break;
+        }
+    }
+}

@@ -1,0 +1,138 @@
+using System;
+using UnityEngine;
+using SimpleJSON;
+using System.Collections.Generic;
+using System.IO;
+
+public class ResourceManager {
+    public const string RES_DIR = "Assets/Resources/";
+
+    public const int TYPE_SPRITE = 1;
+    const int TYPE_GAMEOBJECT = 2;
+    const int TYPE_TEXT = 3;
+
+    private static Dictionary<string, UnityEngine.Object> sLoadedResources = new Dictionary<string, UnityEngine.Object>();
+
+    /// <summary>
+    /// Uses the cache first and loads only on a miss; a resource that cannot be found throws
+    /// FileNotFoundException and never returns null.
+    /// </summary>
+    public static UnityEngine.Object LoadResource(string path, bool caching, int? resType = 0)
+    {
+        int type = resType ?? 0;
+        UnityEngine.Object ret = null;
+        sLoadedResources.TryGetValue(path, out ret);
+        if (ret == null)
+        {
+            if (type == TYPE_SPRITE)
+                ret = Resources.Load<Sprite>(path);
+            else
+                ret = Resources.Load(path);
+            if (ret == null)
+                throw new FileNotFoundException(path);
+
+            // Only cached paths are added, so a path loaded without caching is loaded again each
+            // time.
+            if (caching)
+                sLoadedResources.Add(path, ret);
+        }
+        return ret;
+    }
+
+    public static GameObject LoadPrefab(string path, bool caching)
+    {
+        return LoadResource(path, caching, 0) as GameObject;
+    }
+
+    public static Sprite LoadSprite(string path, bool caching)
+    {
+        return LoadResource(path, caching, TYPE_SPRITE) as Sprite;
+    }
+
+    /// <summary>
+    /// Sheets are read from Excel2Json text assets, and the rows are taken from the "excel" array;
+    /// sheets are not cached.
+    /// </summary>
+    public static JSONArray LoadSheet(string name)
+    {
+        name = "Excel2Json/" + name;
+        TextAsset json = LoadResource(name, false, 0) as TextAsset;
+        return JSON.Parse(json.text)["excel"].AsArray;
+    }
+
+    public static JSONNode LoadAnim(string name)
+    {
+        name = "Animation/" + name;
+        TextAsset json = LoadResource(name, true, 0) as TextAsset;
+        return JSON.Parse(json.text);
+    }
+
+    private static string[] FILE_EXT = { ".png", ".jpg" };
+    /// <summary>
+    /// Only .png and .jpg are removed, in any case, for example "Hat.PNG" becomes "Hat"; other
+    /// names come back unchanged.
+    /// </summary>
+    public static String RemoveFileExtension(string name)
+    {
+        if (name.IndexOf('.') >= 0)
+        {
+            foreach (var ext in FILE_EXT)
+            {
+                if (name.ToLower().EndsWith(ext))
+                {
+                    return name.Substring(0, name.Length - ext.Length);
+                }
+            }
+        }
+        return name;
+    }
+
+    /// <summary>
+    /// A null name falls back to the saved chicken, or "normal" if none is saved. "normal" chickens
+    /// get separate hat, glasses and t-shirt pieces, and any other chicken gets a suit.
+    /// </summary>
+    public static GameObject LoadChicken(string name, Transform parent, GameData gameData)
+    {
+        if (name == null)
+            name = gameData.GetString("chicken", "normal");
+
+        name = "Chickens/" + name;
+        UnityEngine.Object obj = LoadResource(name, true);
+        GameObject go = UnityEngine.Object.Instantiate(obj, parent) as GameObject;
+        if (name.Contains("normal"))
+        {
+            string hatName = gameData.GetString("hat", string.Empty);
+            string glassesName = gameData.GetString("glasses", string.Empty);
+            string tShirtName = gameData.GetString("tshirt", string.Empty);
+            if(hatName != string.Empty)
+            {
+                ChickenClothesManager.InstantiateHat(hatName, parent);
+            }
+            if(glassesName != string.Empty)
+            {
+                ChickenClothesManager.InstantiateGlasses(glassesName, parent);
+            }
+            if(tShirtName != string.Empty)
+            {
+                ChickenClothesManager.InstantiateTshirt(tShirtName, parent);
+            }
+        }
+        else
+        {
+            string suitName = gameData.GetString("suit", string.Empty);
+            if(suitName != string.Empty)
+                ChickenClothesManager.SetSuit(suitName, parent, name.Remove(0, name.LastIndexOf("/") + 1));
+        }
+        return go;
+    }
+
+    public static String[] GetFiles(string path) {
+        // The file list is read from a sheet whose name is the path with '/' changed to '_'.
+        string key = path.Replace('/', '_');
+        JSONArray arr = LoadSheet(key);
+        string[] files = new String[arr.Count];
+        for (int i = 0; i < files.Length; i++)
+            files[i] = arr[i];
+        return files;
+    }
+}

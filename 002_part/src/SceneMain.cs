@@ -1,0 +1,87 @@
+using UnityEngine;
+
+/// <summary>
+/// Base scene: music settings, the back key and messages sent by the native host.
+/// </summary>
+public class SceneMain: MonoBehaviour
+{
+	public DialogManagerNew mDialogManager;
+
+	public virtual void Awake()
+	{
+		if (GameObject.FindGameObjectWithTag ("BGM") == null) {
+			GameObject go = Object.Instantiate(ResourceManager.LoadPrefab("Music Sfx/BGM", true));
+		}
+	}
+
+	public virtual void Start()
+	{
+		mDialogManager = GetComponent<DialogManagerNew>();
+		
+		SceneUtil.HandleSceneEntered();
+		SceneUtil.RemoveEditorOnlyObjects();
+
+		SceneUtil.AttachNguiButtonsByTag(OnClick);
+
+		GameData gameData = GameData.GetInstance();
+		// A missing setting means on; only a stored 0 turns music or sound off.
+		Utils.isBgMusicEnabled = (!gameData.HasKey("setting_music_switch") || (gameData.GetInt("setting_music_switch") != 0));
+		Utils.isSfxEnabled = (!gameData.HasKey("setting_sound_switch") || (gameData.GetInt("setting_sound_switch") != 0));
+		BackgroundMusic.sInstance.ApplyMusicSetting();
+
+		BackgroundMusic.sInstance.PlayMusic("Music Sfx/menu bg");
+	}
+
+	public virtual void Update ()
+	{
+		CheckBackKeyEvent();
+	}
+
+	public virtual void HandleMessage(string msgStr)
+	{
+		Message msg = Message.Obtain(msgStr);
+		if (msg.what == 4497)
+		{
+			// long.Parse throws if extra is not a number.
+			long serviceTimestamp = long.Parse(msg.extra);
+			TimeUtil.serviceTimestamp = serviceTimestamp;
+
+			LifeCountDownTask.TryUpdateTime();
+		} else if (msg.what == 4398)
+		{
+			RewardVideo.GetInstance().isAndroidVideoReady = msg.arg1 == 1;
+		}
+		else if (msg.what == 4399)
+		{
+			RewardVideo.GetInstance().OnAndroidVideoResult(msg.arg1);
+		}
+		else if (msg.what == 12) {
+			ChestManager.UpdateRewardStateToHost ();
+		}
+	}
+	
+	void CheckBackKeyEvent ()
+	{
+		if (Input.GetKeyUp (KeyCode.Escape)) {
+			// Back closes an open dialog only when it allows escape; otherwise the scene handles
+			// it.
+			if (mDialogManager == null || !mDialogManager.isShowing) {
+				OnBackKeyPressed ();
+			} else {
+				if (mDialogManager.canEscape) {
+					mDialogManager.Dismiss();
+				}
+			}
+            return;
+		}
+	}
+
+	protected virtual void OnBackKeyPressed()
+	{
+		
+	}
+
+	public virtual void OnClick (GameObject go)
+	{
+	}
+}

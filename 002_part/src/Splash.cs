@@ -1,0 +1,111 @@
+using UnityEngine;
+using System;
+using System.Collections;
+
+public class Splash : MonoBehaviour {
+    public Transform m_ProgressBar;
+
+    float mProgress;
+    bool mResourceLoaded;
+    bool mLoadDone;
+    const float LOAD_TIME = 3;
+    // Use this for initialization
+
+    public void Awake() {
+
+    }
+
+    public void Start() {
+        // Runs before any loading, and the messages are sent in this order.
+        AppUtils.VerifyHostSignature();
+        AppUtils.SendHostMessage(4300, 3562, 0);
+        AppUtils.SendHostMessage(4300, 4540, 0);
+        AppUtils.SendHostMessage(4300, 4726, 0);
+        AppUtils.SendHostMessage(4300, 4724, 0);
+        GameData instance = GameData.GetInstance();
+        // Stored only on the very first launch and never overwritten afterwards.
+        if (!instance.HasKey("first_run_time")) {
+            DateTime now = System.DateTime.Now;
+            instance.SetLong("first_run_time", now.ToBinary());
+        }
+        // Loading runs synchronously inside Start, so the scene change happens in the same frame.
+        PreloadResources();
+    }
+
+    IEnumerator WaitForUnityAdsIsInitialized() {
+        float initStartTime = Time.time;
+        do {
+            yield return new WaitForSeconds(0.1f);
+        } while (!UnityEngine.Advertisements.Advertisement.isInitialized || !UnityEngine.Advertisements.Advertisement.IsReady());
+    }
+
+    void PreloadResources() {
+        // platform & level config.
+        LevelConfigManager.Load();
+        GameLevelManagerNew.Load();
+        ChickenClothesConfigManager.Load();
+        ChickenConfigManager.Load();
+        PlatformPatternManager.Load();
+
+        // preload common.
+        string[] files = ResourceManager.GetFiles("UIRes/Common/");
+        foreach (string file in files)
+            ResourceManager.LoadResource(file, true);
+
+        Home.PreloadResources();
+        LevelMap.PreloadResources();
+
+        // preload equipped chickens
+        string[] chickenNames = ChickenConfigManager.chickenNames;
+        foreach (string chickenName in chickenNames) {
+            ResourceManager.LoadPrefab("Chickens/" + chickenName, true);
+        }
+
+
+        ResolveDuplicateSuits();
+
+        mResourceLoaded = true;
+        SceneUtil.sceneMaskColor = new Color(0, 0, 0, 0);
+        // check enter scene.
+        string enterSceneName = AppUtils.GetIntentEnterSceneName();
+        // An empty or missing intent scene falls back to Home.
+        if (enterSceneName == null || enterSceneName.Length <= 0)
+            enterSceneName = "Home";
+
+        // go~~
+        SceneUtil.GotoScene(enterSceneName);
+    }
+
+    /// <summary>
+    /// Removes repeated entries from "suit_unlock", keeping the first occurrence of each in order.
+    /// For example [a, b, a, c] becomes [a, b, c].
+    /// </summary>
+    void ResolveDuplicateSuits() {
+        // verify equipped suits.
+        GameData instance = GameData.GetInstance();
+        SimpleJSON.JSONArray suitArray = instance.GetArray("suit_unlock").AsArray;
+        System.Collections.Generic.List<string> suitList =
+            new System.Collections.Generic.List<string>();
+        for (int i = 0; i < suitArray.Count; i++) {
+            string suit = suitArray[i];
+            if (suitList.Contains(suit))
+                continue;
+
+            suitList.Add(suit);
+        }
+
+        int removals = suitArray.Count - suitList.Count;
+        if (removals > 0) {
+            // The array is trimmed from the end and then the unique list is written back in place,
+            // so no new array is created.
+            for (int i = 0; i < removals; i++)
+                suitArray.Remove(suitArray.Count - 1);
+
+            for (int i = 0; i < suitList.Count; i++)
+                suitArray[i] = suitList[i];
+
+            // Saved only when duplicates were actually found.
+            instance.SaveJson("suit_unlock");
+        }
+    }
+}
