@@ -167,7 +167,7 @@ public class AppUtils
 		Upload101(operationCode, statisticsObject, entrance, 0, true);
 	}
 	
-	public static void Upload101WithTab(string operationCode, string statisticsObject, int tabId)
+	public static void Upload101WithTab(string operationCode, string statisticsObject = "", int tabId = 0)
 	{
 		// This always reports an empty entrance and success true.
 		Upload101(operationCode, statisticsObject, string.Empty, tabId, true);

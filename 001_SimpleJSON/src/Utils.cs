@@ -99,7 +99,7 @@ public class Utils
 		sAudioSource = audioSource;
 	}
 
-	public static void PlaySfx(string name, float volume)
+	public static void PlaySfx(string name, float volume = 1f)
 	{
 		PlaySfx(name, volume, sAudioSource);
 	}

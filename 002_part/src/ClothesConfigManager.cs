@@ -16,6 +16,7 @@ public class ClothesConfigManager
     private const string KEY_NAME = "name";
     private const string KEY_PIC_NAME = "pic_name";
     private const string KEY_NORMAL_CLOTHES_NAME = "normal_clothes";
+    public const string PREFIX_SUIT = "suit_";
 
     static GameData sGameData;
     /// <summary>

@@ -79,7 +79,7 @@ public class ClothesGridManager : MonoBehaviour {
 		
 	// Use this for initialization
 	void Start () {
-        List<string> uselessNames = ClothesConfigManager.GetNotUnlockClothesNames();
+        string[] uselessNames = ClothesConfigManager.GetNotUnlockClothesNames();
 	}
 
     // Update is called once per frame

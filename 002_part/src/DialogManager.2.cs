@@ -29,7 +29,7 @@ public class DialogManagerNew : MonoBehaviour
 
     public GameObject Show(string title, string content,
         string negative, string positive,
-        OnClickDelegate OnNegative, OnClickDelegate OnPositive)
+        OnClickDelegate OnNegative = null, OnClickDelegate OnPositive = null)
     {
         // A pending dismissal is finished first; if a dialog is still showing after that, the call
         // returns null and nothing is shown.

@@ -239,7 +239,7 @@ public class GameLogic : MonoBehaviour {
         }
     }
 
-    public bool OnMenuCommand(int id, bool showAd) {
+    public bool OnMenuCommand(int id, bool showAd = false) {
         bool ret = false;
         if (id == GameConstants.KMenuRun) {
             StartMatch();

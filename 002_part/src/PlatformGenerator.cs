@@ -77,7 +77,7 @@ public class PlatformGenerator : MonoBehaviour {
     }
 
 	public void Update () {
-		if (gameLogic.status == GameLogic.Status.Idle || characterPosition == null) {
+		if (gameLogic.status == Status.Idle || characterPosition == null) {
 			return;
 		}
 

@@ -10,6 +10,7 @@ public class ResourceDef {
     public const string SHEET_DIR = "Excel2Json/";
     public const string ANIM_DIR = "Animation/";
 	public const string EXCEL_KEY = "excel";
+	public const string KEY_LIFE = GameDataDef.KEY_LIFE;
 
 	public const string ISLAND_SHEET = "level_config_Islands";
 	public const string LEVELS_SHEET = "level_config_Levels";

@@ -17,7 +17,7 @@ public class ResourceManager {
     /// Uses the cache first and loads only on a miss; a resource that cannot be found throws
     /// FileNotFoundException and never returns null.
     /// </summary>
-    public static UnityEngine.Object LoadResource(string path, bool caching, int? resType = 0)
+    public static UnityEngine.Object LoadResource(string path, bool caching = true, int? resType = 0)
     {
         int type = resType ?? 0;
         UnityEngine.Object ret = null;
@@ -39,12 +39,12 @@ public class ResourceManager {
         return ret;
     }
 
-    public static GameObject LoadPrefab(string path, bool caching)
+    public static GameObject LoadPrefab(string path, bool caching = true)
     {
         return LoadResource(path, caching, 0) as GameObject;
     }
 
-    public static Sprite LoadSprite(string path, bool caching)
+    public static Sprite LoadSprite(string path, bool caching = true)
     {
         return LoadResource(path, caching, TYPE_SPRITE) as Sprite;
     }

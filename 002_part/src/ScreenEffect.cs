@@ -15,7 +15,7 @@ public class ScreenEffect : MonoBehaviour {
 	/// <summary>
 	/// triple is {duration, a, b}. When a &lt; b the fade starts at alpha 0, otherwise at 1.
 	/// </summary>
-	public void Flash(string color, float[] triple) {
+	public void Flash(string color, params float[] triple) {
 		if (flash == null)
 			flash = new TextureLayer(-1, new Rect(0, 0, Screen.width, Screen.height), texFlashBlack);
 		SetFlashColor(color);

@@ -1,3 +1,4 @@
+using SimpleJSON;
 using UnityEngine;
 
 // Controller
@@ -238,4 +239,268 @@ public class UIAnimationFrame
         Debug.Log(s);
     }
 
+}
+
+/// <summary>
+/// One run of a UI animation on this object, started by UIAnimationManager. The file is JSON:
+/// {"fps":30,"targets":[{"path":"","rotate_px":0.5,"rotate_py":0.5,"scale_px":0.5,"scale_py":0.5,
+/// "tracks":[{"type":"move","component":3,"frames":[0,0,-40, 10,0,0]}, ...]}]}.
+/// path is a child path ("" for this object) and the pivots are optional. Each track's frames are
+/// flat UIAnimationFrame keys, time in frames: "move" adds x,y to the position, "scale" multiplies
+/// the scale, "rotate" adds degrees about z and "alpha" multiplies the alpha of the CanvasGroup, or
+/// else of the Image. The run ends once it passes the last key of every track, unless a track
+/// loops.
+/// </summary>
+public class UIAnimation : MonoBehaviour
+{
+    private const float DEFAULT_FPS = 30;
+
+    /// <summary>
+    /// The time of the run, in frames.
+    /// </summary>
+    [System.NonSerialized]
+    public float frameTime;
+
+    [System.NonSerialized]
+    public string animationName;
+
+    /// <summary>
+    /// Started on this object when the run ends.
+    /// </summary>
+    [System.NonSerialized]
+    public TextAsset nextAnimation;
+
+    [System.NonSerialized]
+    public System.Action<UIAnimation> endListener;
+
+    /// <summary>
+    /// Called on every frame of the run.
+    /// </summary>
+    [System.NonSerialized]
+    public System.Action<UIAnimation> animationListenr;
+
+    private float mFps;
+    private float mEndTime;
+    private JSONArray mTargets;
+    private Transform[] mTransforms;
+    private UIAnimationInitState[] mStates;
+    private UIAnimationFrame[][] mFrames;
+
+    public bool isRunning { get; private set; }
+
+    public void Play(JSONNode json, string name)
+    {
+        bool replacing = isRunning;
+        animationName = name;
+        frameTime = 0;
+        nextAnimation = null;
+        endListener = null;
+        animationListenr = null;
+        mFps = json["fps"] == null ? DEFAULT_FPS : json["fps"].AsFloat;
+        mEndTime = 0;
+        mTargets = json["targets"].AsArray;
+        mTransforms = new Transform[mTargets.Count];
+        mStates = new UIAnimationInitState[mTargets.Count];
+        mFrames = new UIAnimationFrame[mTargets.Count][];
+        for (int i = 0; i < mTargets.Count; i++)
+        {
+            string path = mTargets[i]["path"];
+            mTransforms[i] = string.IsNullOrEmpty(path) ? transform : transform.Find(path);
+            mStates[i] = mTransforms[i].GetComponent<UIAnimationInitState>();
+            // The scale, rotation and alpha first recorded stay the base of later runs; a run that
+            // replaces another one midway keeps the position too.
+            if (mStates[i] == null)
+            {
+                mStates[i] = mTransforms[i].gameObject.AddComponent<UIAnimationInitState>();
+                InitState(i, false);
+            }
+            else if (!replacing)
+            {
+                InitState(i, true);
+            }
+
+            JSONArray tracks = mTargets[i]["tracks"].AsArray;
+            mFrames[i] = new UIAnimationFrame[tracks.Count];
+            for (int k = 0; k < tracks.Count; k++)
+            {
+                JSONArray keys = tracks[k]["frames"].AsArray;
+                int component = tracks[k]["component"].AsInt;
+                float[] frames = new float[keys.Count];
+                float wrapTime = 0;
+                float lastTime = 0;
+                for (int j = 0; j < frames.Length; j++)
+                {
+                    frames[j] = keys[j].AsFloat;
+                    if (j % component == 0)
+                    {
+                        wrapTime = frames[j];
+                        lastTime = Mathf.Max(lastTime, frames[j]);
+                    }
+                }
+                mFrames[i][k] = new UIAnimationFrame();
+                mFrames[i][k].Init(tracks[k]["type"], component, frames, 0);
+                // A track whose last key is earlier than its greatest time loops, so the run never
+                // ends.
+                mEndTime = wrapTime < lastTime ? float.PositiveInfinity : Mathf.Max(mEndTime, lastTime);
+            }
+        }
+        isRunning = true;
+        foreach (UIAnimationListener listener in GetComponents<UIAnimationListener>())
+        {
+            listener.OnAnimationStart(this);
+        }
+        Apply();
+    }
+
+    /// <summary>
+    /// Destroys the animated object, e.g. at the end of a dialog's exit animation.
+    /// </summary>
+    public void DestroyGameObject()
+    {
+        Destroy(gameObject);
+    }
+
+    private void Update()
+    {
+        if (!isRunning)
+        {
+            return;
+        }
+        frameTime += Time.deltaTime * mFps;
+        Apply();
+        foreach (UIAnimationListener listener in GetComponents<UIAnimationListener>())
+        {
+            listener.OnAnimation(this);
+        }
+        if (animationListenr != null)
+        {
+            animationListenr(this);
+        }
+        if (frameTime > mEndTime)
+        {
+            isRunning = false;
+            foreach (UIAnimationListener listener in GetComponents<UIAnimationListener>())
+            {
+                listener.OnAnimationEnd(this);
+            }
+            if (endListener != null)
+            {
+                endListener(this);
+            }
+            if (nextAnimation != null)
+            {
+                UIAnimationManager.StartAnimation(nextAnimation, transform);
+            }
+        }
+    }
+
+    private void InitState(int i, bool layoutDirty)
+    {
+        JSONNode target = mTargets[i];
+        mStates[i].Init(Pivot(target, "rotate_px"), Pivot(target, "rotate_py"), Pivot(target, "scale_px"), Pivot(target, "scale_py"), layoutDirty);
+    }
+
+    private static float Pivot(JSONNode target, string key)
+    {
+        return target[key] == null ? float.NaN : target[key].AsFloat;
+    }
+
+    private void Apply()
+    {
+        for (int i = 0; i < mTransforms.Length; i++)
+        {
+            UIAnimationInitState state = mStates[i];
+            if (state.dirty)
+            {
+                state.dirty = false;
+                InitState(i, true);
+            }
+            JSONArray tracks = mTargets[i]["tracks"].AsArray;
+            Vector2 move = Vector2.zero;
+            Vector2 scale = Vector2.one;
+            float rotate = 0;
+            float alpha = 1;
+            bool moved = false, scaled = false, rotated = false, faded = false;
+            for (int k = 0; k < tracks.Count; k++)
+            {
+                float[] v = mFrames[i][k].Interpolate(frameTime);
+                switch ((string)tracks[k]["type"])
+                {
+                    case "move":
+                        move = new Vector2(v[0], v[1]);
+                        moved = true;
+                        break;
+                    case "scale":
+                        scale = new Vector2(v[0], v[1]);
+                        scaled = true;
+                        break;
+                    case "rotate":
+                        rotate = v[0];
+                        rotated = true;
+                        break;
+                    case "alpha":
+                        alpha = v[0];
+                        faded = true;
+                        break;
+                }
+            }
+
+            Transform t = mTransforms[i];
+            Vector2 scale0 = new Vector2(state.sx0, state.sy0);
+            Vector2 newScale = Vector2.Scale(scale0, scale);
+            float r = state.r0 + rotate;
+            if (scaled)
+            {
+                t.localScale = new Vector3(newScale.x, newScale.y, t.localScale.z);
+            }
+            if (rotated)
+            {
+                Vector3 angles = t.localEulerAngles;
+                t.localEulerAngles = new Vector3(angles.x, angles.y, r);
+            }
+            if (moved || (scaled && state.offsetScale) || (rotated && state.offsetRotate))
+            {
+                // Scaling and rotating about a centre other than the pivot keep that centre in place.
+                Vector2 p = new Vector2(state.x0, state.y0) + move;
+                if (state.offsetScale)
+                {
+                    p += RotateZ(Vector2.Scale(scale0 - newScale, state.scaleCenter), state.r0);
+                }
+                if (state.offsetRotate)
+                {
+                    Vector2 c = Vector2.Scale(newScale, state.rotateCenter);
+                    p += RotateZ(c, state.r0) - RotateZ(c, r);
+                }
+                t.localPosition = new Vector3(p.x, p.y, t.localPosition.z);
+            }
+            if (faded)
+            {
+                SetAlpha(t, state.a0 * alpha);
+            }
+        }
+    }
+
+    private static Vector2 RotateZ(Vector2 v, float degrees)
+    {
+        float cos = Mathf.Cos(degrees * Mathf.Deg2Rad);
+        float sin = Mathf.Sin(degrees * Mathf.Deg2Rad);
+        return new Vector2(v.x * cos - v.y * sin, v.x * sin + v.y * cos);
+    }
+
+    private static void SetAlpha(Transform t, float alpha)
+    {
+        CanvasGroup group = t.GetComponent<CanvasGroup>();
+        if (group != null)
+        {
+            group.alpha = alpha;
+            return;
+        }
+        UnityEngine.UI.Image image = t.GetComponent<UnityEngine.UI.Image>();
+        if (image != null)
+        {
+            Color color = image.color;
+            color.a = alpha;
+            image.color = color;
+        }
+    }
 }

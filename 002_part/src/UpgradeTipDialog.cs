@@ -15,7 +15,7 @@ public class UpgradeTipDialog : AbstractDialog
         PlatformPatternManager.Load();
 
         int lastLevelIndex = LevelConfigManager.sPlayingLevelIndex;
-        PlatformPatternManager.LevelDifficulty bean = PlatformPatternManager.GetLevelDifficulty(lastLevelIndex);
+        LevelDifficulty bean = PlatformPatternManager.GetLevelDifficulty(lastLevelIndex);
 
         mChicken = bean.upgradeTipChicken;
         Sprite spChick = ResourceManager.LoadSprite("UIRes/Shop/Package/" + mChicken, false);

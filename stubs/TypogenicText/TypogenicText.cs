@@ -31,4 +31,6 @@ public class TypogenicTextHolder2D : MonoBehaviour
 
 namespace TypogenicText.Effects
 {
+    // The game imports this namespace but uses none of its effects; a namespace needs a type to reach the game's assembly.
+    internal static class Namespace { }
 }

@@ -168,6 +168,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> sRegistered = new Dictionary<string, Object>();
         static readonly Dictionary<string, List<Object>> sLoaded = new Dictionary<string, List<Object>>();
         static readonly string[] TEXT_EXT = { ".json", ".txt", ".bytes" };
+        static readonly string[] AUDIO_EXT = { ".wav", ".ogg", ".mp3" };
 
         internal static void Clear()
         {
@@ -190,6 +191,9 @@ namespace UnityEngine
                 : Array.Find(TEXT_EXT, e => File.Exists(Path.Combine(EngineHost.ResourcesFolder, path + e)));
             if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
                 obj = new TextAsset(File.ReadAllBytes(Path.Combine(EngineHost.ResourcesFolder, path + file)));
+            else if (type.IsAssignableFrom(typeof(AudioClip)) && EngineHost.ResourcesFolder != null
+                && Array.Exists(AUDIO_EXT, e => File.Exists(Path.Combine(EngineHost.ResourcesFolder, path + e))))
+                obj = new AudioClip();
             else if (type == typeof(Object) || type == typeof(GameObject))
             {
                 GameObject go = new GameObject(name);

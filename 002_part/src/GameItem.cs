@@ -1,0 +1,8 @@
+/// <summary>
+/// Indexes GameLogic.gameItemPrefabs.
+/// </summary>
+public enum GameItem
+{
+    MatchEnd = 0,
+    k_gift = 1
+}

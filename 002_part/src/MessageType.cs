@@ -1,0 +1,12 @@
+/// <summary>
+/// Rankings messages between the game and the host.
+/// </summary>
+public enum MessageType
+{
+    HOST_RANKINGS_UPDATE_DATA = GameConstants.MSG_RANKINGS_DATA_UPDATE,
+    HOST_RANKINGS_UPLOAD_DATA = GameConstants.MSG_RANKINGS_UPLOAD,
+    HOST_RANKINGS_UPDATE_USER_INFO = GameConstants.MSG_RANKINGS_UPDATE_INFO,
+    HOST_RANKINGS_EDIT_NICK_NAME = GameConstants.MSG_EDIT_NICKNAME,
+    HOST_RANKINGS_UPDATE_NICK_NAME_RESULT = GameConstants.MSG_RESULT_EDIT_NICKNAME,
+    HOST_RANKINGS_UPDATE_DATA_RESULT = GameConstants.MSG_RESULT_RANKINGS_DATA_UPDATE
+}

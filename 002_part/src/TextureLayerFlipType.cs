@@ -1,0 +1,6 @@
+public enum TextureLayerFlipType
+{
+    None,
+    Horizontal,
+    Vertical
+}

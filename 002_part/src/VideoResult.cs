@@ -1,0 +1,5 @@
+public enum VideoResult
+{
+    Success,
+    Failed
+}
