@@ -62,6 +62,9 @@ public abstract class GameTest : IDisposable
         Set(typeof(Role), "sStartDisplayingChicken", null);
         Set(typeof(GameLevelManagerNew), "sLoad", false);
         Set(typeof(ClothesConfigManager), "sLoad", false);
+        ClothesConfigManager.suitBeans.Clear();
+        ClothesConfigManager.suitNames.Clear();
+        ClothesConfigManager.normalClothesNames.Clear();
         LevelConfigManager.sPlayingLevelIndex = 0;
         ((Dictionary<string, UnityEngine.Object>)Get(typeof(ResourceManager), "sLoadedResources")).Clear();
     }
