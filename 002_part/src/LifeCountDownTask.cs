@@ -78,6 +78,8 @@ public class LifeCountDownTask : CountDownTimer
         }
 
 
+        if (mInstance != null)
+            mInstance.Cancel();
         mInstance = new LifeCountDownTask(restTime, statusBarController);
         mInstance.Start();
     }
@@ -116,6 +118,7 @@ public class LifeCountDownTask : CountDownTimer
         if (mInstance != null)
         {
             // Restarts a full interval but does not change the saved start time.
+            mInstance.Cancel();
             mInstance = new LifeCountDownTask(TASK_INTERVAL_TIME, mInstance.mStatusBarController);
             mInstance.Start();
         }
