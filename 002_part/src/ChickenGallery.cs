@@ -102,8 +102,7 @@ public class ChickenGallery : MonoBehaviour
                     chickenTitles.Add(mChickenTitles[i]);
                 }
             }
-            // From here on mChickenNames may be shorter than the config arrays, so an index into
-            // mChickenNames and an index into the config arrays can point at different characters.
+            // From here on mChickenNames may be shorter than the config arrays.
             mChickenNames = chickenNames.ToArray();
             mChickenTitles = chickenTitles.ToArray();
         }
@@ -210,7 +209,7 @@ public class ChickenGallery : MonoBehaviour
 
     private void UpdateSelectButton()
     {
-        int index = mScroller.GetIndex();
+        int index = Array.IndexOf(ChickenConfigManager.chickenNames, mChickenName);
         JSONClass json = mGameData.GetJson("chickens_purchased");
         bool purchased = json[mChickenName].AsBool;
         string unlockType = ChickenConfigManager.chickenUnlockType[index];

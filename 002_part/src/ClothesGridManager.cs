@@ -448,11 +448,9 @@ public class ClothesGridManager : MonoBehaviour {
             Destroy(redPointTransform.gameObject);
 
             JSONArray redDotArr = gameData.GetArray(Constant.SUIT_SET_RED_DOT_KEY);
-            for (int i = 0; i < redDotArr.Count; i++) {
+            for (int i = redDotArr.Count - 1; i >= 0; i--) {
                 string name = redDotArr[i];
                 if (name.Contains(parentTransform.name)) {
-                    // Removing while moving forward skips the entry that shifts into slot i; the
-                    // list is saved after each removal.
                     redDotArr.Remove(i);
                     gameData.SaveJson(Constant.SUIT_SET_RED_DOT_KEY);
                 }

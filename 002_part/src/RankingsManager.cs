@@ -102,8 +102,7 @@ public class RankingsManager : MonoBehaviour {
         // not already contain them.
         result.AddRange(response.ranks);
         foreach (var item in response.curRanks) {
-            // Contains uses RankItemBean equality; unless that type defines it, this compares
-            // references, and freshly parsed items are never the same reference.
+            // Contains uses RankItemBean equality, by id, so the player's row is listed once.
             if (!result.Contains(item)) {
                 result.Add(item);
             }

@@ -48,9 +48,14 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        Material mMaterial;
-        /// <summary>This renderer's own material (a blank one until set).</summary>
-        public Material material { get => mMaterial ??= new Material(); set => mMaterial = value; }
+        [SerializeField] Material mMaterial;
+        bool mOwnMaterial;
+        /// <summary>This renderer's own material: a blank one until set, a copy of the original's on an instantiated copy.</summary>
+        public Material material
+        {
+            get { if (!mOwnMaterial) { mMaterial = mMaterial != null ? new Material(mMaterial) : new Material(); mOwnMaterial = true; } return mMaterial; }
+            set { mMaterial = value; mOwnMaterial = true; }
+        }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
