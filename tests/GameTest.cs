@@ -66,6 +66,8 @@ public abstract class GameTest : IDisposable
         ClothesConfigManager.suitNames.Clear();
         ClothesConfigManager.normalClothesNames.Clear();
         LevelConfigManager.sPlayingLevelIndex = 0;
+        Utils.isSfxEnabled = false;
+        Utils.isBgMusicEnabled = false;
         ((Dictionary<string, UnityEngine.Object>)Get(typeof(ResourceManager), "sLoadedResources")).Clear();
     }
 
