@@ -111,11 +111,10 @@ public class GameLevelManagerNew {
 
             // Load game level states
             levelInfo.bestScore = gd.GetIntInArray("level_best_scores", i);
-            // The value is saved with SetFloatInArray but read back as an int here, so any
-            // fractional part is lost.
-            levelInfo.levelBestTime = gd.GetIntInArray("level_best_time", i);
+            levelInfo.levelBestTime = gd.GetFloatInArray("level_best_time", i);
             levelInfo.achieveStar = gd.GetIntInArray("level_achieve_stars", i);
             levelInfo.status = (GameLevelStatus)gd.GetIntInArray("level_status", i);
+            levelInfo.completeAtServerTime = gd.GetLongInArray("level_complete_at_server_time", i);
 
             totalStars += levelInfo.achieveStar;
 

@@ -189,9 +189,6 @@ public class QuestDialogs : AbstractDialog {
         state = QUEST;
         for (int i = 0; i < proPurchaseSate.Length; i++)
         {
-            // Tests slot 0 rather than slot i, so while double jump is in state 1 no slot is
-            // cleared.
-            if (proPurchaseSate[0] == 1) continue;
             proPurchaseSate[i] = 0;
             SetFree(i, false);
         }

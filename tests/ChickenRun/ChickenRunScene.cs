@@ -1,0 +1,212 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The play scene "Chicken Run" as its scripts find it (by name, path and inspector field), entered at a level with
+/// 1000 coins; Build steps until the quest dialog is up and ready.
+/// </summary>
+public abstract class ChickenRunScene : GameTest
+{
+    protected ChickenRun Main;
+    protected GameLogic Logic;
+    protected QuestDialogs Quest;
+    protected PlatformerController Chicken;
+    protected PlatformGenerator Course;
+    protected TypogenicText2D Lives;
+    protected GameObject PauseDialog;
+
+    protected void Build(int level)
+    {
+        LevelConfigManager.sPlayingLevelIndex = level;
+        GameData.GetInstance().SetInt("coin", 1000);
+        SceneManager.LoadScene("Chicken Run");
+        Texture2D tex = Resources.Load<Texture2D>("Chicken Run/blank");
+        Material surface = Resources.Load<Material>("Chicken Run/surface"), ground = Resources.Load<Material>("Chicken Run/base");
+
+        GameObject levels = Inactive("Game Level Manager"), coins = Inactive("Coins"), container = Inactive("Game Item Container");
+        GameObject screen = Inactive("Screen Item"), canvas = Inactive("Screen Item Canvas"), camera = Inactive("Main Camera");
+        GameObject course = Inactive("Platforms"), character = Inactive("Character"), main = Inactive("Main");
+        GameObject bar = Inactive("Coin Bar"), logic = Inactive("Game Logic"), quest = Inactive("Quest Dialog");
+        GameLevelManager levelManager = levels.AddComponent<GameLevelManager>();
+        GameSettingManager settings = levels.AddComponent<GameSettingManager>();
+        settings.gameLevelManager = levelManager;
+        logic.AddComponent<Timer>();
+        logic.AddComponent<AudioSource>();
+        logic.AddComponent<AudioController>();
+        Logic = logic.AddComponent<GameLogic>();
+        Course = course.AddComponent<PlatformGenerator>();
+        LevelAttributes attributes = course.AddComponent<LevelAttributes>();
+        PlatformItemGenerator items = course.AddComponent<PlatformItemGenerator>();
+
+        GameObject info = Child(screen, "Match Info");
+        info.AddComponent<Timer>();
+        MatchInfo matchInfo = info.AddComponent<MatchInfo>();
+        matchInfo.gameLogic = Logic;
+        matchInfo.lifeIcon = new[] { tex };
+        matchInfo.digit = Array.ConvertAll(new int[10], i => tex);
+        matchInfo.warning = tex;
+        matchInfo.texItem = new[] { tex, tex };
+        Child(screen, "Screen Effect").AddComponent<ScreenEffect>();
+
+        GameObject hud = Ui(canvas, "Match Info New");
+        MatchInfoNew matchInfoNew = hud.AddComponent<MatchInfoNew>();
+        matchInfoNew.gameLogic = Logic;
+        Lives = Text(Ui(Ui(Ui(hud, "Info"), "Tips"), "LifeTips"), "Count");
+        foreach (string name in new[] { "DeathPosition", "CurrentProgress", "Warning", "ChickenIcon", "MatchProgress" })
+            Ui(hud, name);
+        Ui(Ui(hud, "RocketProgress"), "energy");
+        Text(Ui(hud, "CoinTips"), "Count");
+        Text(Ui(hud, "TimeTips"), "Count");
+
+        GameObject background = Child(camera, "Background Manager");
+        foreach (string name in new[] { "Sky", "Sun" })
+            Child(background, name).AddComponent<MeshRenderer>();
+        for (int m = 1; m <= 2; m++)
+        {
+            GameObject mountain = Child(background, "Mountain " + m);
+            for (int p = 1; p <= 3; p++)
+                Child(mountain, "Part " + p).AddComponent<MeshRenderer>();
+        }
+        BackgroundManager backgroundManager = background.AddComponent<BackgroundManager>();
+        backgroundManager.themes = new[] { new BackgroundTheme { floatingIdx = -1 } };
+        backgroundManager.texSun = backgroundManager.texCloud = new[] { tex };
+        backgroundManager.cloudPrefab = Prefab("Cloud");
+        backgroundManager.cloudPrefab.AddComponent<MeshRenderer>();
+        backgroundManager.mtlPlatformSurface = surface;
+        backgroundManager.mtlPlatformBase = ground;
+
+        character.tag = "Player";
+        character.AddComponent<CharacterController>();
+        character.AddComponent<Timer>();
+        character.AddComponent<CameraTargetAttributes>();
+        character.AddComponent<PlatformerPlayerAnimation>();
+        Child(character, "Models");
+        GameObject effect = Child(character, "Effect");
+        foreach (string name in new[] { "Trail", "In Air", "Platform Dust", "Speed Line", "Power Up", "Power Up Start", "Booster" })
+            Child(effect, name).AddComponent<ParticleEmitter>();
+        foreach (string name in new[] { "Sub 1", "Sub 2" })
+            Child(effect.transform.Find("Power Up Start").gameObject, name).AddComponent<ParticleEmitter>();
+        Chicken = character.AddComponent<PlatformerController>();
+        Chicken.movement = new PlatformerControllerMovement();
+        Chicken.gameLogic = Logic;
+        Chicken.platformGenerator = Course;
+        Chicken.matchInfo = matchInfo;
+        Chicken.matchInfoNew = matchInfoNew;
+
+        Course.gameLogic = items.gameLogic = Logic;
+        Course.gameLevelManager = levelManager;
+        Course.levelAttributes = attributes;
+        Course.platformItemGenerator = items;
+        Course.characterPosition = character.transform;
+        Course.platformTypePrefabs = new[] { null, Prefab("Flat"), Prefab("Slope Down"), Prefab("Slope Up") };
+        Course.platformContainerPrefabs = Prefab("Platform");
+        Course.coinPrefabs = Prefab("Coin");
+        Child(Course.coinPrefabs, "Body").AddComponent<Coin>();
+        attributes.platformGenerator = Course;
+        items.boosterPrefab = Prefab("Booster");
+        items.boosterPrefab.AddComponent<PlatformItemInfo>();
+        items.boosterPrefab.AddComponent<BoxCollider>().isTrigger = true;
+
+        GameObject prop = Prefab("UIRes/ChickenRun/Dialog/QuestDialog/prop");
+        prop.AddComponent<Image>();
+        Text(prop, "title");
+        Child(Child(prop, "CheckBox"), "Check");
+        GameObject tips = Child(prop, "Tips");
+        Child(tips, "Coin");
+        Text(tips, "Price");
+        Quest = quest.AddComponent<QuestDialogs>();
+        GameObject body = Child(quest, "body");
+        Child(body, "GameProps");
+        Text(Child(Child(body, "StarsCondition"), "ThreeStars"), "condition_text");
+
+        PauseDialog = Inactive("Game Pause Dialog");
+        PauseDialog.AddComponent<GamePauseDialog>().gameLogic = Logic;
+        GameObject complete = Inactive("Complete Dialog");
+        complete.AddComponent<CompleteDialog>();
+        GameObject fail = Prefab("Fail Dialog");
+        fail.AddComponent<FailDialog>();
+        Child(Child(Child(fail, "body"), "content"), "icon").AddComponent<Image>();
+        GameObject saveMe = Prefab("Game Over Dialog");
+        saveMe.AddComponent<GameOverDialog>().timeText = Text(saveMe, "Time").gameObject;
+        Child(Child(Child(saveMe, "body"), "TopProgress"), "Progress").AddComponent<Image>();
+
+        main.AddComponent<DialogManager>().m_dialogs = new[] { quest, PauseDialog, complete };
+        DialogManagerNew dialogs = main.AddComponent<DialogManagerNew>();
+        dialogs.m_DialogCanvas = Child(main, "Dialog Canvas");
+        Main = main.AddComponent<ChickenRun>();
+        Main.mDialogManager = dialogs;
+        Main.mtlPlatformSurface = surface;
+        Main.mtlPlatformBase = ground;
+        Main.dialogs = new GameObject[8];
+        Main.dialogs[0] = quest;
+        Main.dialogs[ChickenRun.GAME_OVER_DIALOG_INDEX] = saveMe;
+        Main.dialogs[ChickenRun.FAIL_DIALOG_INDEX] = fail;
+        bar.AddComponent<StatusBar>();
+
+        GameObject homeEnd = Prefab("Home End");
+        homeEnd.AddComponent<HomeEnd>();
+        Logic.gameItemPrefabs = new[] { homeEnd };
+        Logic.gameLevelManager = levelManager;
+        Logic.gameSettingManager = settings;
+        Logic.levelAttributes = attributes;
+        Logic.character = character;
+        Logic.platformGenerator = Course;
+        Logic.platformItemGenerator = items;
+        // The code's home point (3,1) lies below the course, where the code counts a fall at once: the scene's lies on the start.
+        Logic.characterHomePoint = Logic.characterRenewPoint;
+
+        foreach (GameObject root in new[] { levels, coins, container, screen, canvas, camera, course, character, main, bar, logic })
+            root.SetActive(true);
+        Frames(2);
+    }
+
+    static GameObject Prefab(string path)
+    {
+        GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+        EngineHost.PutResource(path.Contains("/") ? path : "Chicken Run/" + path, go);
+        return go;
+    }
+
+    static GameObject Ui(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    static TypogenicText2D Text(GameObject parent, string name)
+    {
+        return Ui(parent, name).AddComponent<TypogenicText2D>();
+    }
+
+    protected void Tap(string button)
+    {
+        Quest.OnClick(new GameObject(button));
+    }
+
+    protected static GameObject Shown(string dialog)
+    {
+        return GameObject.Find(dialog + "(Clone)");
+    }
+
+    /// <summary>Steps frames (at most 30 s) until done, running each before every frame.</summary>
+    protected static void Until(Func<bool> done, Action each = null)
+    {
+        for (int i = 0; i < 900 && !done(); i++)
+        {
+            each?.Invoke();
+            EngineHost.Step();
+        }
+        Assert.True(done());
+    }
+
+    /// <summary>Physics is not simulated: puts the chicken dx further, at the height of the lowest platform around,
+    /// where the ground would hold it.</summary>
+    protected void OnGround(float dx)
+    {
+        Chicken.transform.position = new Vector3(Chicken.transform.position.x + dx, Course.GetLowestPosY() + 5, 0);
+    }
+}
