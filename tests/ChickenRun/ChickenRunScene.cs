@@ -163,21 +163,21 @@ public abstract class ChickenRunScene : GameTest
         Frames(2);
     }
 
-    static GameObject Prefab(string path)
+    protected static GameObject Prefab(string path)
     {
         GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
         EngineHost.PutResource(path.Contains("/") ? path : "Chicken Run/" + path, go);
         return go;
     }
 
-    static GameObject Ui(GameObject parent, string name)
+    protected static GameObject Ui(GameObject parent, string name)
     {
         GameObject go = new GameObject(name, typeof(RectTransform));
         go.transform.SetParent(parent.transform, false);
         return go;
     }
 
-    static TypogenicText2D Text(GameObject parent, string name)
+    protected static TypogenicText2D Text(GameObject parent, string name)
     {
         return Ui(parent, name).AddComponent<TypogenicText2D>();
     }
