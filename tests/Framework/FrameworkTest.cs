@@ -4,7 +4,7 @@ using UnityEngine;
 public abstract class FrameworkTest : GameTest
 {
     /// <summary>An inactive "Main" with a DialogManagerNew: add the scene's scripts, then SetActive(true).</summary>
-    protected static GameObject Main()
+    protected static GameObject NewMain()
     {
         GameObject main = Inactive("Main");
         main.AddComponent<DialogManagerNew>().m_DialogCanvas = Child(main, "Canvas");

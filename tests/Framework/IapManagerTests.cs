@@ -5,7 +5,7 @@ public class IapManagerTests : FrameworkTest
     [Fact]
     public void GemsAreGrantedOnlyWhenTheStoreAnswersPaid()
     {
-        Main().SetActive(true);
+        NewMain().SetActive(true);
         StatusBar bar = StatusBar();
         Frames(1);
 

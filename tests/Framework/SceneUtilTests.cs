@@ -9,14 +9,14 @@ public class SceneUtilTests : FrameworkTest
     public void ShopGetsTheTabAndGoesBackToTheSceneLeft()
     {
         SceneManager.LoadScene("LevelMap");
-        Main().SetActive(true);
+        NewMain().SetActive(true);
         StatusBar bar = StatusBar();
         // Attached again, as ShopPanel re-attaches on every tab: a doubled handler would leave from "Shop" too.
         SceneUtil.AttachNguiButtonsInViewTree(bar.transform, bar.OnClick, true);
         bar.m_AddGem.GetComponent<Button>().onClick.Invoke();
         Assert.Equal("Shop", ActiveScene);
 
-        GameObject main = Main();
+        GameObject main = NewMain();
         Shop shop = main.AddComponent<Shop>();
         GameObject tabs = Child(main, "Tabs");
         foreach (string name in new[] { "TabCoin", "TabGem" })

@@ -6,7 +6,7 @@ public class UIAnimationTests : FrameworkTest
     [Fact]
     public void DialogEntersThenLoopsItsNormalAnimationAndExitEndsInDestroy()
     {
-        GameObject main = Main();
+        GameObject main = NewMain();
         main.SetActive(true);
         GameObject prefab = new GameObject("RateStarsDialog");
         EngineHost.PutResource("Dialog/RateStarsDialog", prefab);

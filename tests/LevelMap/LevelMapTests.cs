@@ -79,6 +79,6 @@ public class LevelMapTests : LevelMapTest
 
         TimerManager timers = Map.GetComponent<TimerManager>();
         IList list = (IList)typeof(TimerManager).GetField("mTimers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(timers);
-        Assert.Equal(1, list.Count);
+        Assert.Single(list);
     }
 }
