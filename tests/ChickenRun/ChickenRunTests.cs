@@ -34,6 +34,26 @@ public class ChickenRunTests : ChickenRunScene
     }
 
     [Fact]
+    public void PickedRocketBoostsTheChickenAndCoinsAreCounted()
+    {
+        Build(4);
+        Tap("Rocket");
+        Tap("tap_to_continue");
+        Frames(1);
+        // No physics: the contacts are delivered as the engine would deliver them.
+        Collider body = Chicken.GetComponent<CharacterController>();
+        GameObject.Find("Booster(Clone)").SendMessage("OnTriggerEnter", body);
+        Frames(1);
+        Assert.Equal(CharacterStatus.AutoRunNoFallBoost, Chicken.GetStatus());
+        Assert.Null(GameObject.Find("Booster(Clone)"));
+
+        Until(() => GameObject.Find("Coins").GetComponentInChildren<Coin>(true) != null, () => OnGround(10));
+        GameObject.Find("Coins").GetComponentInChildren<Coin>(true).SendMessage("OnTriggerEnter", body);
+        Frames(1);
+        Assert.Equal("1", GameObject.Find("CoinTips").transform.GetChild(0).GetComponent<TypogenicText2D>().Text);
+    }
+
+    [Fact]
     public void ReachingTheTargetCompletesAndSavesTheLevel()
     {
         Build(4);
