@@ -45,15 +45,7 @@ namespace SimpleJSON
 
         public int AsInt
         {
-            get
-            {
-                string v = Value;
-                int i;
-                if (int.TryParse(v, NumberStyles.Integer, Inv, out i))
-                    return i;
-                double d;
-                return double.TryParse(v, NumberStyles.Float, Inv, out d) ? (int)d : 0;
-            }
+            get { return (int)AsLong; }
             set { SetValue(JSONValue.Number(value.ToString(Inv))); }
         }
 
