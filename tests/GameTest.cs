@@ -48,6 +48,8 @@ public abstract class GameTest : IDisposable
 
     static void ResetStatics()
     {
+        // One seed, so that a generated course is the same on every run.
+        Set(typeof(UnityEngine.Random), "sRandom", new System.Random(1));
         Set(typeof(GameData), "sInstance", null);
         Set(typeof(BackgroundMusic), "sInstance", null);
         Set(typeof(RewardVideo), "sInstance", null);
@@ -68,6 +70,8 @@ public abstract class GameTest : IDisposable
         LevelConfigManager.sPlayingLevelIndex = 0;
         Utils.isSfxEnabled = false;
         Utils.isBgMusicEnabled = false;
+        Set(typeof(Utils), "sAudioSource", null);
+        ((Dictionary<string, AudioClip>)Get(typeof(Utils), "sAudioClips")).Clear();
         ((Dictionary<string, UnityEngine.Object>)Get(typeof(ResourceManager), "sLoadedResources")).Clear();
     }
 

@@ -125,7 +125,33 @@ public abstract class ChickenRunScene : GameTest
         PauseDialog = Inactive("Game Pause Dialog");
         PauseDialog.AddComponent<GamePauseDialog>().gameLogic = Logic;
         GameObject complete = Inactive("Complete Dialog");
-        complete.AddComponent<CompleteDialog>();
+        CompleteDialog completeDialog = complete.AddComponent<CompleteDialog>();
+        completeDialog.gameLogic = Logic;
+        completeDialog.gameLevelManager = levelManager;
+        foreach (string name in new[] { "CompleteScoreData", "CompleteTimeData", "CompleteDialogTitle" })
+        {
+            GameObject data = Child(complete, name);
+            Text(data, "Best");
+            Text(data, "This");
+        }
+        GameObject stars = Child(complete, "CompleteStars");
+        GameObject particles = Child(Child(Child(Child(Child(complete, "body"), "ParticleCamera"), "Canvas"), "GameCompleteParticles"), "particle_star");
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject star = Child(stars, "Star");
+            Child(star, "Off");
+            Child(star, "On");
+            Child(particles, "Particle");
+        }
+        GameObject rewards = Child(Child(complete, "CompleteReward"), "Content");
+        foreach (string name in new[] { "RewardCoins", "RewardGems", "RewardDiamon" })
+        {
+            GameObject reward = Child(rewards, name);
+            Ui(reward, "Icon").AddComponent<Image>();
+            Text(reward, "Count");
+        }
+        Child(complete, "NewBest");
+        Child(complete, "tv_icon");
         GameObject fail = Prefab("Fail Dialog");
         fail.AddComponent<FailDialog>();
         Child(Child(Child(fail, "body"), "content"), "icon").AddComponent<Image>();

@@ -58,7 +58,18 @@ public class ChickenRunTests : ChickenRunScene
     {
         Build(4);
         Tap("tap_to_continue");
-        Until(() => Logic.status == Status.Complete, () => OnGround(10));
+        Collider body = Chicken.GetComponent<CharacterController>();
+        bool picked = false;
+        Until(() => Logic.status == Status.Complete, () =>
+        {
+            OnGround(10);
+            Coin coin = GameObject.Find("Coins").GetComponentInChildren<Coin>();
+            if (!picked && coin != null)
+            {
+                coin.SendMessage("OnTriggerEnter", body);
+                picked = true;
+            }
+        });
 
         Assert.Equal(CharacterStatus.Win, Chicken.GetStatus());
         GameData data = GameData.GetInstance();
@@ -70,6 +81,12 @@ public class ChickenRunTests : ChickenRunScene
         Assert.Equal((int)GameLevelStatus.NotComplete, data.GetIntInArray("level_status", 5));
         Assert.Equal(5, data.GetInt("level_current"));
         Assert.Equal(3, data.GetInt("level_total_stars"));
+
+        // The complete dialog credits the picked coin, the first 3-star gems and a chest rolled from the level's bonus.
+        Until(() => GameObject.Find("Complete Dialog") != null);
+        Assert.Equal(800 + 1, data.GetInt("coin"));
+        Assert.Equal(10, data.GetInt("gem"));
+        Assert.Contains(data.GetString("complete_and_get_chest"), new[] { "Silver", "Gold" });
     }
 
     [Fact]

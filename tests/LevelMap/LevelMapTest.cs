@@ -78,7 +78,7 @@ public abstract class LevelMapTest : GameTest
     }
 
     /// <summary>A prefab tagged with its path, its script's GameObject fields filled with parts, and its buttons.</summary>
-    static GameObject Prefab(string path, Type script, params string[] buttons)
+    protected static GameObject Prefab(string path, Type script, params string[] buttons)
     {
         GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1), typeof(RectTransform));
         EngineHost.PutResource(path, go);
@@ -95,7 +95,7 @@ public abstract class LevelMapTest : GameTest
         return go;
     }
 
-    static GameObject Part(GameObject parent, string name)
+    protected static GameObject Part(GameObject parent, string name)
     {
         GameObject go = Child(parent, name);
         go.AddComponent<Image>();

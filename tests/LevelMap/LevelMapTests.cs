@@ -41,6 +41,22 @@ public class LevelMapTests : LevelMapTest
     }
 
     [Fact]
+    public void UpgradeTipAfterALevelLeadsToItsCharacter()
+    {
+        LevelConfigManager.sPlayingLevelIndex = 9;
+        LevelMap.PrepareToShowUpgradeTip(9);
+        Build();
+        GameObject tip = Prefab("Dialog/UpgradeTipDialog", typeof(UpgradeTipDialog), "button1");
+        Part(Part(Part(Part(tip, "body"), "content"), "item1"), "icon");
+        Map.m_Dialogs = new[] { tip };
+        Enter();
+
+        Click("button1");
+        Assert.Equal("Role", ActiveScene);
+        Assert.Equal("swordsman", typeof(Role).GetField("sStartDisplayingChicken", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
+    }
+
+    [Fact]
     public void NoLivesOpenNotEnoughDialog()
     {
         Build();
