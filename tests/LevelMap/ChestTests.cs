@@ -30,6 +30,29 @@ public class ChestTests : LevelMapTest
     }
 
     [Fact]
+    public void TutorialChestGuidesFromTapToRewardAndBackHome()
+    {
+        Data.SetString("complete_and_get_chest", "Fix_Level_1");
+        Build();
+        Enter();
+        Click("getReward");
+        Frames(1);
+        foreach (string step in new[] { "chestGuide", "chestGuide" })
+        {
+            Assert.True(GameObject.Find(step) != null, step);
+            Tap(GameObject.Find(step));
+            Frames(1);
+        }
+        Click("done");
+        Frames(1);
+        Assert.Contains("hat_cowboy", Data.GetString("suit_unlock"));
+        Assert.Equal(0, Data.GetInt("have_guided_clothes", 1));
+        Tap(GameObject.Find("backGuide"));
+        Assert.Equal(1, Data.GetInt("have_guide_chest_open_now"));
+        Assert.Equal("Home", ActiveScene);
+    }
+
+    [Fact]
     public void CountdownEndOpensChestForRewards()
     {
         SaveChests(FreeChest, ChestJson(ChestType.Bronze, Now - 3 * Hour + 2000), EmptySlot, EmptySlot);

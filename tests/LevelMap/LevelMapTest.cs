@@ -42,7 +42,10 @@ public abstract class LevelMapTest : GameTest
         chests.m_ChestLayout = (ChestLayout = new GameObject("Chests")).transform;
         chests.m_FreeChestLayout = (FreeChestLayout = new GameObject("FreeChest")).transform;
         chests.m_StatusBar = bar;
-        main.AddComponent<GuideController>().m_GuideCanvas = new GameObject("GuideCanvas").transform;
+        GameObject guides = new GameObject("GuideCanvas");
+        foreach (string guide in new[] { "mask", "chestGuide", "openNowGuide", "afterGetReward", "backGuide" })
+            Child(guides, guide);
+        main.AddComponent<GuideController>().m_GuideCanvas = guides.transform;
         slider.m_Listener = main.AddComponent<LevelMapPageSliderListener>();
         main.SetActive(true);
         bar.SetActive(true);
