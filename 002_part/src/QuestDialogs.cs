@@ -180,7 +180,8 @@ public class QuestDialogs : AbstractDialog {
     }
 
     /// <summary>
-    /// Clears the choices after a run starts so the dialog opens fresh next time.
+    /// Clears the choices after a run starts, and as the items are set up again, so the dialog
+    /// opens fresh.
     /// </summary>
     private void ResetData() {
         costCoins = 0;
@@ -364,6 +365,8 @@ public class QuestDialogs : AbstractDialog {
                 SetProItem(obj, lockPros, i);
             }
         }
+        // The checks were just cleared, so the choices and their cost start over with them.
+        ResetData();
 
         // When the level config grants double jump, it is marked free as if a video had unlocked
         // it.

@@ -229,11 +229,12 @@ public class StatusBar : MonoBehaviour
 		switch(type)
 		{
 		case "coin":
-			typeValue = coin;
+			// The complete dialog credits coins and gems to GameData directly, so they are read afresh.
+			typeValue = coin = mGameData.GetInt("coin");
 			action = StartCoinAnimation;
 			break;
 		case "gem":
-			typeValue = gem;
+			typeValue = gem = mGameData.GetInt("gem");
 			action = StartGemAnimation;
 			break;
 		case "life":

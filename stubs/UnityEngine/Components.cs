@@ -1,4 +1,6 @@
-// Stand-in for Unity's rendering, audio, animation, physics and immediate-mode GUI: plain state only, nothing is drawn, played or simulated.
+// Stand-in for Unity's rendering, audio, animation, physics and immediate-mode GUI: plain state only, nothing is drawn or played.
+// Physics is plain collision with BoxColliders and no rigidbodies or forces: CharacterController.Move stands on a box's top face
+// or stops under its bottom face, and sends OnTriggerEnter to the trigger boxes it enters; Physics.Raycast hits the nearest box.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -124,7 +126,7 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Collider collider => null;
+        public Collider collider { get; internal set; }
     }
 
     public class Camera : Behaviour
@@ -134,10 +136,17 @@ namespace UnityEngine
 
     public static class Physics
     {
+        /// <summary>The nearest active BoxCollider that the ray passes through.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
             hitInfo = default;
-            return false;
+            float nearest = float.PositiveInfinity;
+            foreach (BoxCollider box in BoxCollider.Active())
+            {
+                float t = box.Enter(ray);
+                if (t < nearest) { nearest = t; hitInfo.collider = box; }
+            }
+            return hitInfo.collider != null;
         }
     }
 
@@ -149,18 +158,110 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 center, size = Vector3.one;
+
+        internal static List<BoxCollider> Active()
+        {
+            List<BoxCollider> boxes = new List<BoxCollider>();
+            foreach (GameObject go in Player.sObjects)
+                if (go.activeInHierarchy)
+                    boxes.AddRange(go.GetComponents<BoxCollider>());
+            return boxes;
+        }
+
+        Vector3 Corner(float x, float y) => transform.TransformPoint(new Vector3(center.x + x * size.x / 2, center.y + y * size.y / 2, center.z));
+
+        /// <summary>Whether the box's upper (top) or lower face spans some of world x ± reach, and its height there
+        /// (nearest x).</summary>
+        internal bool Face(float x, float reach, bool top, out float y)
+        {
+            Vector3 a = Corner(-1, 1), b = Corner(1, 1), c = Corner(-1, -1), d = Corner(1, -1);
+            if ((a.y + b.y > c.y + d.y) != top) { a = c; b = d; }
+            float low = Mathf.Min(a.x, b.x), high = Mathf.Max(a.x, b.x), at = Mathf.Clamp(x, low, high);
+            y = a.x == b.x ? Mathf.Max(a.y, b.y) : a.y + (b.y - a.y) * (at - a.x) / (b.x - a.x);
+            return x + reach >= low && x - reach <= high;
+        }
+
+        /// <summary>Whether a box of these world half extents about p overlaps this box (taken in its own axes).</summary>
+        internal bool Overlaps(Vector3 p, Vector3 extents)
+        {
+            Vector3 local = transform.InverseTransformPoint(p) - center, scale = transform.lossyScale;
+            return Mathf.Abs(local.x) <= size.x / 2 + extents.x / Mathf.Abs(scale.x)
+                && Mathf.Abs(local.y) <= size.y / 2 + extents.y / Mathf.Abs(scale.y)
+                && Mathf.Abs(local.z) <= size.z / 2 + extents.z / Mathf.Abs(scale.z);
+        }
+
+        /// <summary>How far along the ray (in lengths of its direction) it enters the box; infinity if it misses.</summary>
+        internal float Enter(Ray ray)
+        {
+            Vector3 o = transform.InverseTransformPoint(ray.origin) - center, d = transform.InverseTransformPoint(ray.origin + ray.direction) - center - o;
+            float[] origin = { o.x, o.y, o.z }, direction = { d.x, d.y, d.z }, half = { size.x / 2, size.y / 2, size.z / 2 };
+            float near = 0, far = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                if (direction[i] == 0)
+                {
+                    if (Mathf.Abs(origin[i]) > half[i]) return float.PositiveInfinity;
+                    continue;
+                }
+                float t1 = (-half[i] - origin[i]) / direction[i], t2 = (half[i] - origin[i]) / direction[i];
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+            }
+            return near <= far ? near : float.PositiveInfinity;
+        }
     }
 
     public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
+    /// <summary>Unity's default controller: height 2 about its position, radius 0.5, step 0.3.</summary>
     public class CharacterController : Collider
     {
-        /// <summary>Nothing collides here, so the controller is never grounded.</summary>
-        public bool isGrounded => false;
+        const float HalfHeight = 1f, Radius = 0.5f, StepOffset = 0.3f;
+        readonly HashSet<BoxCollider> mInside = new HashSet<BoxCollider>();
+
+        /// <summary>Whether the last Move ended standing on a box.</summary>
+        public bool isGrounded { get; private set; }
+
+        /// <summary>Moves, then (in the x-y plane, the bottom as wide as the radius) stands on the highest top face that the bottom
+        /// came onto from above (or within a step),
+        /// else stops under a bottom face that the top came up to; then sends OnTriggerEnter to each trigger box entered.</summary>
         public CollisionFlags Move(Vector3 motion)
         {
-            transform.position += motion;
-            return CollisionFlags.None;
+            Vector3 from = transform.position, to = from + motion;
+            float ground = float.NegativeInfinity, ceiling = float.PositiveInfinity;
+            List<BoxCollider> boxes = BoxCollider.Active();
+            foreach (BoxCollider box in boxes)
+            {
+                if (box.isTrigger) continue;
+                if (box.Face(to.x, Radius, true, out float top) && from.y - HalfHeight >= top - StepOffset && to.y - HalfHeight <= top)
+                    ground = Mathf.Max(ground, top);
+                else if (box.Face(to.x, Radius, false, out float bottom) && from.y + HalfHeight <= bottom && to.y + HalfHeight > bottom)
+                    ceiling = Mathf.Min(ceiling, bottom);
+            }
+            CollisionFlags flags = CollisionFlags.None;
+            if (ground > float.NegativeInfinity)
+            {
+                to.y = ground + HalfHeight;
+                flags = CollisionFlags.Below;
+            }
+            else if (ceiling < float.PositiveInfinity)
+            {
+                to.y = ceiling - HalfHeight;
+                flags = CollisionFlags.Above;
+            }
+            transform.position = to;
+            isGrounded = flags == CollisionFlags.Below;
+
+            List<BoxCollider> entered = new List<BoxCollider>();
+            foreach (BoxCollider box in boxes)
+            {
+                bool inside = box.isTrigger && box.Overlaps(to, new Vector3(Radius, HalfHeight, Radius));
+                if (inside && mInside.Add(box)) entered.Add(box);
+                else if (!inside) mInside.Remove(box);
+            }
+            foreach (BoxCollider box in entered)
+                box.gameObject.SendMessage("OnTriggerEnter", this, SendMessageOptions.DontRequireReceiver);
+            return flags;
         }
     }
 

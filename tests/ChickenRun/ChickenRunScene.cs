@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// The play scene "Chicken Run" as its scripts find it (by name, path and inspector field), entered at a level with
-/// 1000 coins; Build steps until the quest dialog is up and ready.
+/// 1000 coins after the level before; Build steps until the quest dialog is up and ready.
 /// </summary>
 public abstract class ChickenRunScene : GameTest
 {
@@ -22,6 +22,8 @@ public abstract class ChickenRunScene : GameTest
     {
         LevelConfigManager.sPlayingLevelIndex = level;
         GameData.GetInstance().SetInt("coin", 1000);
+        // Reached from the map, so the level before is complete, and with it the abilities it unlocks.
+        GameData.GetInstance().SetInt("level_complete", level - 1);
         SceneManager.LoadScene("Chicken Run");
         Texture2D tex = Resources.Load<Texture2D>("Chicken Run/blank");
         Material surface = Resources.Load<Material>("Chicken Run/surface"), ground = Resources.Load<Material>("Chicken Run/base");
@@ -83,6 +85,7 @@ public abstract class ChickenRunScene : GameTest
         character.AddComponent<Timer>();
         character.AddComponent<CameraTargetAttributes>();
         character.AddComponent<PlatformerPlayerAnimation>();
+        character.AddComponent<Steps>();
         Child(character, "Models");
         GameObject effect = Child(character, "Effect");
         foreach (string name in new[] { "Trail", "In Air", "Platform Dust", "Speed Line", "Power Up", "Power Up Start", "Booster" })
@@ -101,14 +104,19 @@ public abstract class ChickenRunScene : GameTest
         Course.levelAttributes = attributes;
         Course.platformItemGenerator = items;
         Course.characterPosition = character.transform;
-        Course.platformTypePrefabs = new[] { null, Prefab("Flat"), Prefab("Slope Down"), Prefab("Slope Up") };
+        Course.platformTypePrefabs = new[] { null, Tile("Flat", 0), Tile("Slope Down", -2), Tile("Slope Up", 2) };
         Course.platformContainerPrefabs = Prefab("Platform");
         Course.coinPrefabs = Prefab("Coin");
-        Child(Course.coinPrefabs, "Body").AddComponent<Coin>();
+        GameObject coinBody = Child(Course.coinPrefabs, "Body");
+        coinBody.AddComponent<Coin>();
+        coinBody.AddComponent<BoxCollider>().isTrigger = true;
         attributes.platformGenerator = Course;
         items.boosterPrefab = Prefab("Booster");
         items.boosterPrefab.AddComponent<PlatformItemInfo>();
-        items.boosterPrefab.AddComponent<BoxCollider>().isTrigger = true;
+        BoxCollider booster = items.boosterPrefab.AddComponent<BoxCollider>();
+        booster.isTrigger = true;
+        booster.center = new Vector3(0, 1, 0);
+        booster.size = new Vector3(1, 2, 1);
 
         GameObject prop = Prefab("UIRes/ChickenRun/Dialog/QuestDialog/prop");
         prop.AddComponent<Image>();
@@ -183,6 +191,10 @@ public abstract class ChickenRunScene : GameTest
         Logic.platformItemGenerator = items;
         // The code's home point (3,1) lies below the course, where the code counts a fall at once: the scene's lies on the start.
         Logic.characterHomePoint = Logic.characterRenewPoint;
+        // The start ground, from behind the renew point to the course's start, where the generated platforms begin.
+        BoxCollider start = new GameObject("Start").AddComponent<BoxCollider>();
+        start.center = new Vector3(Logic.platformStartPoint.x - 20, Logic.platformStartPoint.y - 1, 0);
+        start.size = new Vector3(40, 2, 6);
 
         foreach (GameObject root in new[] { levels, coins, container, screen, canvas, camera, course, character, main, bar, logic })
             root.SetActive(true);
@@ -194,6 +206,19 @@ public abstract class ChickenRunScene : GameTest
         GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
         EngineHost.PutResource(path.Contains("/") ? path : "Chicken Run/" + path, go);
         return go;
+    }
+
+    /// <summary>A platform tile ends at its position, one advance (6 across, rise up or down) after where it begins;
+    /// its box is 2 deep under the surface between the two.</summary>
+    static GameObject Tile(string name, float rise)
+    {
+        GameObject tile = Prefab(name);
+        float length = (float)Math.Sqrt(36 + rise * rise);
+        tile.transform.localEulerAngles = new Vector3(0, 0, (float)Math.Atan2(rise, 6) * Mathf.Rad2Deg);
+        BoxCollider box = tile.AddComponent<BoxCollider>();
+        box.center = new Vector3(-length / 2, -1, 0);
+        box.size = new Vector3(length, 2, 6);
+        return tile;
     }
 
     protected static GameObject Ui(GameObject parent, string name)
@@ -218,10 +243,10 @@ public abstract class ChickenRunScene : GameTest
         return GameObject.Find(dialog + "(Clone)");
     }
 
-    /// <summary>Steps frames (at most 30 s) until done, running each before every frame.</summary>
+    /// <summary>Steps frames (at most 40 s) until done, running each before every frame.</summary>
     protected static void Until(Func<bool> done, Action each = null)
     {
-        for (int i = 0; i < 900 && !done(); i++)
+        for (int i = 0; i < 1200 && !done(); i++)
         {
             each?.Invoke();
             EngineHost.Step();
@@ -229,10 +254,29 @@ public abstract class ChickenRunScene : GameTest
         Assert.True(done());
     }
 
-    /// <summary>Physics is not simulated: puts the chicken dx further, at the height of the lowest platform around,
-    /// where the ground would hold it.</summary>
-    protected void OnGround(float dx)
+    bool mRepress;
+
+    /// <summary>The jump key as a player works it: held from before a gap until there is ground ahead again, and
+    /// pressed anew while falling where no ground lies ahead below.</summary>
+    protected void Drive()
     {
-        Chicken.transform.position = new Vector3(Chicken.transform.position.x + dx, Course.GetLowestPosY() + 5, 0);
+        Vector3 p = Chicken.transform.position;
+        bool jump = !Ground(p.x + 2, p.y + 3);
+        if (!Chicken.IsGrounded() && Chicken.GetVelocity().y < 0 && !Ground(p.x + 2, p.y - 1))
+            jump = mRepress = !mRepress;
+        EngineHost.SetKey(KeyCode.Space, jump);
+    }
+
+    static bool Ground(float x, float y)
+    {
+        return Physics.Raycast(new Ray { origin = new Vector3(x, y, 0), direction = new Vector3(0, -1, 0) }, out RaycastHit hit);
+    }
+
+    /// <summary>The jumps (J) and landings (L) that the character's messages tell, in order.</summary>
+    protected class Steps : MonoBehaviour
+    {
+        public string told = "";
+        public void DidJump() { told += "J"; }
+        public void DidLand() { told += "L"; }
     }
 }

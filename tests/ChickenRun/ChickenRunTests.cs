@@ -14,17 +14,20 @@ public class ChickenRunTests : ChickenRunScene
         Assert.Equal(800, GameData.GetInstance().GetInt("coin"));
         Assert.Equal(Status.Start, Logic.status);
         Assert.False(Quest.gameObject.activeSelf);
-        float x = Chicken.transform.position.x;
-        Frames(3);
+
+        Until(() => Chicken.GetSpeed() > ChickenMovementConfig.sRunSpeed - 0.01f, Drive);
         Assert.Equal(CharacterStatus.AutoRun, Chicken.GetStatus());
-        Assert.True(Chicken.transform.position.x > x);
-        Transform last = Course.transform.GetChild(Course.transform.childCount - 1);
-        Assert.True(last.position.x > Chicken.transform.position.x + 20);
+        EngineHost.SetKey(KeyCode.LeftShift, true);
+        Until(() => Chicken.GetSpeed() > ChickenMovementConfig.sRunSpeed * ChickenMovementConfig.sSpeedModifierMax - 0.1f, Drive);
+        EngineHost.SetKey(KeyCode.LeftShift, false);
+        Steps steps = Chicken.GetComponent<Steps>();
+        Until(() => steps.told.Contains("LJ"), Drive);
+        Assert.StartsWith("J", steps.told);
 
         PressEscape();
         Assert.Equal(Status.Pause, Logic.status);
         Assert.True(PauseDialog.activeSelf);
-        x = Chicken.transform.position.x;
+        float x = Chicken.transform.position.x;
         Frames(5);
         Assert.Equal(x, Chicken.transform.position.x);
         PressEscape();
@@ -39,18 +42,10 @@ public class ChickenRunTests : ChickenRunScene
         Build(4);
         Tap("Rocket");
         Tap("tap_to_continue");
-        Frames(1);
-        // No physics: the contacts are delivered as the engine would deliver them.
-        Collider body = Chicken.GetComponent<CharacterController>();
-        GameObject.Find("Booster(Clone)").SendMessage("OnTriggerEnter", body);
-        Frames(1);
-        Assert.Equal(CharacterStatus.AutoRunNoFallBoost, Chicken.GetStatus());
+        Until(() => Chicken.GetStatus() == CharacterStatus.AutoRunNoFallBoost, Drive);
         Assert.Null(GameObject.Find("Booster(Clone)"));
 
-        Until(() => GameObject.Find("Coins").GetComponentInChildren<Coin>(true) != null, () => OnGround(10));
-        GameObject.Find("Coins").GetComponentInChildren<Coin>(true).SendMessage("OnTriggerEnter", body);
-        Frames(1);
-        Assert.Equal("1", GameObject.Find("CoinTips").transform.GetChild(0).GetComponent<TypogenicText2D>().Text);
+        Until(() => CoinsShown() == "1", Drive);
     }
 
     [Fact]
@@ -58,35 +53,37 @@ public class ChickenRunTests : ChickenRunScene
     {
         Build(4);
         Tap("tap_to_continue");
-        Collider body = Chicken.GetComponent<CharacterController>();
-        bool picked = false;
-        Until(() => Logic.status == Status.Complete, () =>
-        {
-            OnGround(10);
-            Coin coin = GameObject.Find("Coins").GetComponentInChildren<Coin>();
-            if (!picked && coin != null)
-            {
-                coin.SendMessage("OnTriggerEnter", body);
-                picked = true;
-            }
-        });
+        Until(() => Logic.status == Status.Complete, Drive);
 
         Assert.Equal(CharacterStatus.Win, Chicken.GetStatus());
         GameData data = GameData.GetInstance();
-        // 1.7 s run, no death: 3 stars; target 500, 40 s: 500 * 5 + 3 * 5000 + 5 * (40 - 1)^2.
-        Assert.Equal(1f, data.GetFloatInArray("level_best_time", 4));
+        // No death and within the target time of 40 s: 3 stars; the score is 500 * 5 + 3 * 5000 + 5 * (40 - time)^2.
+        float time = data.GetFloatInArray("level_best_time", 4);
+        Assert.InRange(time, 30, 40);
         Assert.Equal(3, data.GetIntInArray("level_achieve_stars", 4));
-        Assert.Equal(2500 + 15000 + 5 * 39 * 39, data.GetIntInArray("level_best_scores", 4));
+        Assert.Equal(2500 + 15000 + (int)(5 * (40 - time) * (40 - time)), data.GetIntInArray("level_best_scores", 4));
         Assert.Equal((int)GameLevelStatus.Complete, data.GetIntInArray("level_status", 4));
         Assert.Equal((int)GameLevelStatus.NotComplete, data.GetIntInArray("level_status", 5));
         Assert.Equal(5, data.GetInt("level_current"));
         Assert.Equal(3, data.GetInt("level_total_stars"));
 
-        // The complete dialog credits the picked coin, the first 3-star gems and a chest rolled from the level's bonus.
+        // The complete dialog credits the coins picked on the way, the first 3-star gems and a chest rolled from the
+        // level's bonus.
+        int picked = int.Parse(CoinsShown());
+        Assert.True(picked > 0);
         Until(() => GameObject.Find("Complete Dialog") != null);
-        Assert.Equal(800 + 1, data.GetInt("coin"));
+        Assert.Equal(800 + picked, data.GetInt("coin"));
         Assert.Equal(10, data.GetInt("gem"));
         Assert.Contains(data.GetString("complete_and_get_chest"), new[] { "Silver", "Gold" });
+
+        // Restarted, the quest dialog shows double jump ticked at 200 coins, and that is what continuing charges.
+        GameObject.Find("Complete Dialog").GetComponent<CompleteDialog>().OnClick(new GameObject("RestartButton"));
+        Assert.True(Quest.gameObject.activeSelf);
+        Transform doubleJump = GameObject.Find("GameProps").transform.GetChild(0);
+        Assert.True(doubleJump.Find("CheckBox").GetChild(0).gameObject.activeSelf);
+        Assert.Equal("200", doubleJump.Find("Tips").GetChild(1).GetComponent<TypogenicText2D>().Text);
+        Tap("tap_to_continue");
+        Assert.Equal(600 + picked, data.GetInt("coin"));
     }
 
     [Fact]
@@ -97,10 +94,11 @@ public class ChickenRunTests : ChickenRunScene
         Tap("tap_to_continue");
         Frames(1);
         Assert.Equal("2", Lives.Text);
+        // Never jumping, the chicken runs into the first gap.
         Until(() => Chicken.GetStatus() == CharacterStatus.SaveLife);
         Frames(1);
         Assert.Equal("1", Lives.Text);
-        Until(() => Chicken.GetStatus() != CharacterStatus.SaveLife, () => OnGround(0));
+        Until(() => Chicken.GetStatus() != CharacterStatus.SaveLife);
         Assert.Equal(CharacterStatus.AutoRun, Chicken.GetStatus());
 
         Until(() => Shown("Fail Dialog") != null);
@@ -159,6 +157,11 @@ public class ChickenRunTests : ChickenRunScene
         GameLevelManagerNew.SaveGameLevel(level);
         Assert.Equal(45.7f, level.levelBestTime);
         Assert.Equal(1765432100000, GameData.GetInstance().GetLongInArray("level_complete_at_server_time", 0));
+    }
+
+    static string CoinsShown()
+    {
+        return GameObject.Find("CoinTips").transform.GetChild(0).GetComponent<TypogenicText2D>().Text;
     }
 
     static void PressEscape()

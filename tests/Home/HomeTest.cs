@@ -4,7 +4,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The Home scene as Home finds it: "Main" (DialogManagerNew, GuideController, Home and its inspector fields),
-/// "/Camera3D", "/ChickenRoot" (Animator, exit animation event relay) and the StatusBar; the dialog prefabs it shows.
+/// "/Camera3D", "/ChickenRoot" (Animator, exit animation event relay, the character's box) and the StatusBar; the dialog
+/// prefabs it shows.
 /// </summary>
 public abstract class HomeTest : GameTest
 {
@@ -31,6 +32,10 @@ public abstract class HomeTest : GameTest
         ChickenRoot = new GameObject("ChickenRoot");
         ChickenRoot.AddComponent<Animator>();
         ChickenRoot.AddComponent<OnHomeChickenExitAnimationEndListener>();
+        // The character's box stands before the camera, under the middle of the screen.
+        GameObject chicken = Child(ChickenRoot, "ChickenCollider");
+        chicken.transform.position = new Vector3(480, 320, 10);
+        chicken.AddComponent<BoxCollider>().size = new Vector3(200, 200, 1);
         DialogCanvas = new GameObject("DialogCanvas");
 
         GameObject main = Inactive("Main");
@@ -147,6 +152,16 @@ public abstract class HomeTest : GameTest
     protected T Shown<T>() where T : Component
     {
         return DialogCanvas.GetComponentInChildren<T>();
+    }
+
+    /// <summary>A mouse press and release on the character, in the middle of the screen.</summary>
+    protected static void TapCharacter()
+    {
+        foreach (bool down in new[] { true, false })
+        {
+            EngineHost.SetMouseButton(0, down, new Vector3(480, 320, 0));
+            Frames(1);
+        }
     }
 
     protected static GameObject Named(string name)

@@ -10,7 +10,7 @@ public class HomeTests : HomeTest
     {
         BuildHome(firstRun: true);
         Frames(1);
-        Home.OnClick(Named("ChickenCollider"));
+        TapCharacter();
         Home.OnClick(Named("Start"));
 
         Assert.Equal("video_start", Assert.Single(Sent(4101)).extra);
@@ -33,14 +33,17 @@ public class HomeTests : HomeTest
         Assert.Equal("LevelMap", ActiveScene);
         Assert.Empty(Sent(4101));
 
-        foreach (string[] tap in new[] { new[] { "Shop", "Shop" }, new[] { "Clothes", "Clothes" },
-            new[] { "Ranking", "Ranking" }, new[] { "ChickenCollider", "Role" } })
+        foreach (string button in new[] { "Shop", "Clothes", "Ranking" })
         {
             BuildHome();
             Frames(1);
-            Home.OnClick(Named(tap[0]));
-            Assert.Equal(tap[1], ActiveScene);
+            Home.OnClick(Named(button));
+            Assert.Equal(button, ActiveScene);
         }
+        BuildHome();
+        Frames(1);
+        TapCharacter();
+        Assert.Equal("Role", ActiveScene);
     }
 
     [Fact]
