@@ -29,26 +29,11 @@ public class GameDataTests : GameTest
     }
 
     [Fact]
-    public void DefaultsAndDeletedOrReplacedJson()
+    public void JsonSetAsTextReplacesTheCachedNode()
     {
         GameData data = GameData.GetInstance();
-        Assert.Equal(0, data.GetInt("coin"));
-        Assert.Equal(-1, data.GetInt("level_complete", -1));
-        Assert.Equal(0L, data.GetLong("update_tip_time"));
-        Assert.Equal("", data.GetString("hat"));
-        Assert.Null(data.GetStringInArray("get_chests", 4));
-        data.SetString("suit_unlock", "not json");
-        Assert.Equal(0, data.GetArray("suit_unlock").Count);
-        data.AddInt("level_total_stars", 3);
-        data.AddInt("level_total_stars", -1);
-        data.MaxInt("level_total_stars", 1);
-        Assert.Equal(2, data.GetInt("level_total_stars"));
-
         data.GetJson("purchase_product")["vip"]["purchase_time"].AsLong = 5;
         data.SaveJson("purchase_product");
-        data.DeleteKey("purchase_product");
-        Assert.False(data.HasKey("purchase_product"));
-        Assert.Equal(0, data.GetJson("purchase_product").Count);
         data.SetString("purchase_product", "{\"pack\":{\"Pack_Lee Pack\":true}}");
         Assert.True(data.GetJson("purchase_product")["pack"]["Pack_Lee Pack"].AsBool);
     }

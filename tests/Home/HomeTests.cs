@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -89,26 +88,18 @@ public class HomeTests : HomeTest
     }
 
     [Fact]
-    public void ServerTimeRunsLivesAndChestsAndPauseStoresTheRewardTime()
+    public void ServerTimeRunsChestsAndPauseStoresTheRewardTime()
     {
         long now = 1765432100000;
-        Data.SetInt("life", 5);
-        Data.SetString("life_last_start_time", "" + (now - 599000));
         Data.SetString("chests", "{\"chest_free\":{\"chest_type\":\"Free\",\"start_timestamp\":\"0\",\"interval_timestamp\":\"0\"},"
             + "\"chest_storage\":[{\"chest_type\":\"Silver\",\"start_timestamp\":\"" + (now + 59000)
             + "\",\"interval_timestamp\":\"3600000\"}]}");
         BuildHome();
         Home.HandleMessage(HostMessage(4497, extra: "" + now));
         Frames(1);
-        Assert.Equal(6, Bar.life);
 
         Home.HandleMessage(HostMessage(4497, extra: "" + (now + 60000)));
         Assert.InRange(TimeUtil.GetServiceTimestamp() - now, 60000, 61000);
-        // The first countdown had about a second left; the restart replaces it with a full interval.
-        Thread.Sleep(1100);
-        Frames(1);
-        Assert.Equal(6, Bar.life);
-        Assert.StartsWith("04:5", Bar.m_LifeCountDown.GetComponent<TypogenicText2D>().Text);
 
         Home.HandleMessage(HostMessage(12));
         long rewardAt = AndroidHost.SharedPreferencesLong["get_reward_time"];

@@ -157,7 +157,8 @@ public class ChestTests : LevelMapTest
         Assert.Equal("ChestAdd(Clone)", Chest(3).name);
         Assert.Equal("Locked", (string)Slot(3)["chest_type"]);
 
-        PurchaseManager.GetInstance().OnPurchaseUpdate(11, true, Now);
+        Billing.Store.SetPaid(11);
+        PurchaseManager.GetInstance().PurchaseByGp("Vip_Subscription", "1");
         Map.HandleMessage(HostMessage(4497, extra: "" + Now));
         Frames(1);
 

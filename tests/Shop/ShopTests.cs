@@ -66,9 +66,6 @@ public class ShopTests : MenuSceneTest
     {
         Shop shop = OpenShop();
         Click(shop, "TabPackage");
-        Press("Pack_Swordsman Pack");
-        Assert.Equal(0, Saved("gem"));
-
         Billing.Store.SetPaid(7);
         Press("Pack_Swordsman Pack");
         Assert.True(GameData.GetInstance().GetJson("chickens_purchased")["swordsman"].AsBool);

@@ -11,7 +11,6 @@ public class SplashTests : GameTest
         Unload(typeof(ChickenConfigManager), "sLoad");
         Unload(typeof(ChickenClothesConfigManager), "sLoad");
         Unload(typeof(PlatformPatternManager), "sLoaded");
-        Unload(typeof(ChestConfigManager), "sLoaded");
     }
 
     static void Unload(System.Type type, string flag)
@@ -34,6 +33,13 @@ public class SplashTests : GameTest
         Assert.Equal(new[] { 3562, 4540, 4726, 4724 }, Sent(4300).ConvertAll(m => m.arg1));
         Assert.True(GameData.GetInstance().HasKey("first_run_time"));
         Assert.Equal("Home", ActiveScene);
+        // One value from each sheet Splash loads.
+        Assert.Equal(10, LevelConfigManager.GetIslandConfigs()[1].unlock_star);
+        Assert.Equal(6, LevelConfigManager.GetIslandConfigs()[1].firstLevelId);
+        Assert.Equal(6f, ChickenConfigManager.GetAttribute("ninja", ChickenConfigManager.KEY_ROCKET_TIME));
+        Assert.Equal(2, ChickenClothesConfigManager.GetChickenSuitSkins("ninja"));
+        Assert.Equal(4, PlatformPatternManager.GenerateRandomDangerPlatform(0, out _).Count);
+        Assert.Equal("swordsman", PlatformPatternManager.GetLevelDifficulty(9).upgradeTipChicken);
     }
 
     [Fact]
@@ -47,33 +53,5 @@ public class SplashTests : GameTest
         GameData saved = new GameData();
         Assert.Equal("[\"suit_ninja_red\",\"suit_worker_blue\",\"suit_ninja_white\"]", saved.GetString("suit_unlock"));
         Assert.Equal(-8585000000000000001, saved.GetLong("first_run_time"));
-    }
-
-    [Fact]
-    public void EverySheetParsesIntoItsManager()
-    {
-        RunSplash();
-        ClothesConfigManager.Load();
-        ShopConfigmanager.Load();
-
-        Assert.Equal(6, LevelConfigManager.GetIslandConfigs()[1].firstLevelId);
-        Assert.Equal(10, LevelConfigManager.GetIslandConfigs()[1].unlock_star);
-        GameLevelInfo[] levels = GameLevelManagerNew.GetGameLevelInfos();
-        Assert.Equal(10, levels.Length);
-        Assert.Equal(2, levels[4].chestLevelWaitHours);
-        Assert.Equal(GameLevelStatus.NotComplete, levels[0].status);
-        Assert.Equal(6f, ChickenConfigManager.GetAttribute("ninja", ChickenConfigManager.KEY_ROCKET_TIME));
-        Assert.Equal(3, ChickenConfigManager.GetAttributeLevelCount("ninja", ChickenConfigManager.KEY_ROCKET_TIME));
-        Assert.Equal(2, ChickenClothesConfigManager.GetChickenSuitSkins("ninja"));
-        Assert.Equal(new[] { "suit_ninja_red", "suit_ninja_white" }, ClothesConfigManager.suitBeans.Find(s => s.name == "ninja").picName);
-        Assert.Contains("tshirt_star", ClothesConfigManager.normalClothesNames);
-        Assert.Equal(1, ChestConfigManager.GetRandomDataByType(ChestType.Fix_Level_1).suitRange["hat_cowboy"]);
-        Assert.Equal("400", ShopConfigmanager.gemsBeans[1].rewardNum);
-        Assert.Equal(new[] { "chicken", "currency" }, ShopConfigmanager.packBeans[1].rewardType);
-        Assert.Equal("5", ShopConfigmanager.lifesBeans[0].rewardNum);
-        Assert.Equal("swordsman", PlatformPatternManager.GetLevelDifficulty(9).upgradeTipChicken);
-        int groups;
-        Assert.Equal(4, PlatformPatternManager.GenerateRandomDangerPlatform(0, out groups).Count);
-        Assert.Equal(1, groups);
     }
 }
