@@ -83,20 +83,18 @@ namespace UnityEngine
         public WrapMode wrapMode;
     }
 
-    /// <summary>Remembers the clip last played (a state exists for any clip name asked for).</summary>
+    /// <summary>Plays nothing (a state exists for any clip name asked for).</summary>
     public class Animation : Behaviour
     {
         public WrapMode wrapMode;
         readonly Dictionary<string, AnimationState> mStates = new Dictionary<string, AnimationState>();
-        public string playing { get; private set; }
-        public bool isPlaying => playing != null;
         public AnimationState this[string name] => mStates.TryGetValue(name, out AnimationState s) ? s : mStates[name] = new AnimationState();
-        public bool Play(string animation) { playing = animation; return true; }
-        public void CrossFade(string animation, float fadeLength = 0.3f) => playing = animation;
-        public void Blend(string animation, float targetWeight = 1f) => playing = animation;
-        public void PlayQueued(string animation) => playing ??= animation;
-        public void Stop() => playing = null;
-        public void Stop(string name) { if (playing == name) playing = null; }
+        public bool Play(string animation) => true;
+        public void CrossFade(string animation, float fadeLength = 0.3f) { }
+        public void Blend(string animation, float targetWeight = 1f) { }
+        public void PlayQueued(string animation) { }
+        public void Stop() { }
+        public void Stop(string name) { }
     }
 
     public class Animator : Behaviour

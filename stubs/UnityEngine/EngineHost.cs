@@ -14,9 +14,8 @@ namespace UnityEngine
         /// <summary>Where PlayerPrefs keeps its file; also the host's getInternalStorage answer.</summary>
         public static string SaveFolder;
         /// <summary>Time.deltaTime of every frame.</summary>
-        public static float FrameStep = 1f / 30f;
+        public static float FrameStep { get; } = 1f / 30f;
         public static bool QuitRequested { get; internal set; }
-        public static int FrameCount => Player.sFrame;
 
         /// <summary>One frame: pending Start calls, FixedUpdate, Update, coroutines and invokes due, LateUpdate, then the
         /// deferred Destroy calls and a pending scene load; Time then advances by FrameStep.</summary>
@@ -74,7 +73,6 @@ namespace UnityEngine
             Input.Set(KeyCode.Mouse0 + button, down);
             Input.sMousePosition = position;
         }
-        public static void SetTouches(params Touch[] touches) => Input.sTouches = touches;
 
         /// <summary>Back to a fresh player. No callbacks run; PlayerPrefs' file stays.</summary>
         public static void Reset()

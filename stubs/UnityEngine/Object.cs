@@ -26,7 +26,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Player.Clone(original, null, true, null);
         public static Object Instantiate(Object original, Transform parent) => Player.Clone(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Player.Clone(original, parent, instantiateInWorldSpace, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Player.Clone(original, null, true, (position, rotation));
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
@@ -45,7 +44,7 @@ namespace UnityEngine
     }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+    public enum PrimitiveType { Cube = 3 }
 
     public sealed class GameObject : Object
     {
@@ -163,18 +162,14 @@ namespace UnityEngine
         public GameObject gameObject => mGameObject;
         public Transform transform => mGameObject?.mTransform;
         public override string name { get => mGameObject.name; set => mGameObject.name = value; }
-        public string tag { get => mGameObject.tag; set => mGameObject.tag = value; }
 
         public T GetComponent<T>() => mGameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => mGameObject.GetComponent(type);
         public T[] GetComponents<T>() => mGameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => mGameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => mGameObject.GetComponentsInChildren<T>(includeInactive);
 
-        public void SendMessage(string methodName) => mGameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => mGameObject.SendMessage(methodName, value);
         public void SendMessage(string methodName, SendMessageOptions options) => mGameObject.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => mGameObject.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -206,9 +201,6 @@ namespace UnityEngine
             Player.Advance(co);
             return co;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) Player.StopCoroutine(routine); }
-        public void StopCoroutine(IEnumerator routine) => Player.sCoroutines.FindAll(c => c.mRoutine == routine).ForEach(Player.StopCoroutine);
-        public void StopAllCoroutines() => Player.sCoroutines.FindAll(c => c.mOwner == (object)this).ForEach(Player.StopCoroutine);
     }
 
     public class YieldInstruction { }

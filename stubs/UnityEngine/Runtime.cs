@@ -47,15 +47,14 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Escape = 27, Space = 32, A = 97, D = 100, RightArrow = 275, LeftArrow = 276, LeftShift = 304,
-        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+        Escape = 27, Space = 32, A = 97, D = 100, RightArrow = 275, LeftArrow = 276, LeftShift = 304,
+        Mouse0 = 323
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Ended = 3, Canceled = 4 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -129,14 +128,11 @@ namespace UnityEngine
         internal static void Clear() => sValues = null;
 
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static void SetFloat(string key, float value) => Values[key] = value;
         public static void SetString(string key, string value) => Values[key] = value;
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save()
         {
@@ -152,11 +148,9 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] mBytes;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { mBytes = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { mBytes = bytes; }
         public string text => Encoding.UTF8.GetString(mBytes).TrimStart('\uFEFF');
-        public byte[] bytes => mBytes;
     }
 
     /// <summary>A file &lt;folder&gt;/&lt;path&gt;.json|.txt|.bytes is a TextAsset; an object put with EngineHost.PutResource is

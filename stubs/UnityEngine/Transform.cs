@@ -15,7 +15,6 @@ namespace UnityEngine
         internal Transform() { }
 
         public Transform parent { get => mParent; set => SetParent(value, true); }
-        public void SetParent(Transform parent) => SetParent(parent, true);
         public void SetParent(Transform parent, bool worldPositionStays)
         {
             if (parent == mParent) return;
@@ -102,9 +101,6 @@ namespace UnityEngine
             set => mLocalRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value;
         }
         public Vector3 lossyScale => mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale);
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
         public Vector3 TransformPoint(Vector3 p)

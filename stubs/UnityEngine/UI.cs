@@ -11,7 +11,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> mCalls = new List<UnityAction>();
         public void AddListener(UnityAction call) => mCalls.Add(call);
-        public void RemoveListener(UnityAction call) => mCalls.Remove(call);
         public void Invoke() { foreach (UnityAction call in mCalls.ToArray()) call(); }
     }
 }
