@@ -17,7 +17,9 @@ public enum ChestType
     Fix_Level_4,
     Fix_Level_5,
     Fix_Level_6,
-    AD_FIXED, Empty, Locked
+    AD_FIXED,
+    Empty,
+    Locked
 }
 
 public enum ActiveChestType

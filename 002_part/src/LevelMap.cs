@@ -274,7 +274,7 @@ public class LevelMap : SceneMain
         // the handler goes on its cloud, renamed to the level name so OnClick can parse it.
         if (!isChestLevel)
         {
-            if (status == GameLevelStatus.Complete)
+            if (levelInfo.status == GameLevelStatus.Complete)
             {
                 SetLevelStars(obj.transform, levelInfo.achieveStar);
                 UIAnimationManager.StartAnimation("Level/level_entrance", obj.transform);

@@ -79,7 +79,9 @@ public class LifeCountDownTask : CountDownTimer
 
 
         if (mInstance != null)
+        {
             mInstance.Cancel();
+        }
         mInstance = new LifeCountDownTask(restTime, statusBarController);
         mInstance.Start();
     }

@@ -11,7 +11,7 @@ public class LevelMapTests : LevelMapTest
     public void MapShowsProgressAndCurrentLevelSpendsLifeToRun()
     {
         Data.SetString("level_achieve_stars", "[3,2]");
-        Data.SetString("level_status", "[2,2,1,0,0,2]");
+        Data.SetString("level_status", "[2,2,1,0,0,0]");
         Data.SetInt("level_current", 2);
         Data.SetInt("life", 5);
         Build();
