@@ -169,13 +169,9 @@ public class GameData
         JSONNode json;
         if (!mJsonCache.TryGetValue(key, out json))
         {
-            try
+            if (HasKey(key))
             {
                 json = JSON.Parse(GetString(key));
-            }
-            catch (System.Exception)
-            {
-                json = null;
             }
             mJsonCache[key] = json;
         }

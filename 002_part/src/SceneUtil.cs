@@ -13,9 +13,9 @@ public class SceneUtil
     /// <summary>
     /// The tag of the buttons that each scene's OnClick handles.
     /// </summary>
-    public const string BUTTON_TAG = "Button";
+    private const string BUTTON_TAG = "Button";
 
-    public const string EDITOR_ONLY_TAG = "EditorOnly";
+    private const string EDITOR_ONLY_TAG = "EditorOnly";
 
     public static object sceneData;
 

@@ -122,7 +122,7 @@ public abstract class MenuSceneTest : GameTest
         Make(hat, "hat/bone");
         Make(hat, "hat/mesh/hat").AddComponent<SkinnedMeshRenderer>();
         GameObject item = Prefab(ClothesGridManager.GRID_ITEM_PATH);
-        item.tag = SceneUtil.BUTTON_TAG;
+        item.tag = "Button";
         item.AddComponent<Image>();
         Make(item, "icon").AddComponent<Image>();
         item.AddComponent<ClothesGridItem>();
