@@ -99,7 +99,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Ints, floats and strings in memory; Save() writes them to PlayerPrefs.json in EngineHost.SaveFolder, from
+    /// <summary>Ints and strings in memory; Save() writes them to PlayerPrefs.json in EngineHost.SaveFolder, from
     /// which they are read back at first use.</summary>
     public static class PlayerPrefs
     {
@@ -115,12 +115,8 @@ namespace UnityEngine
                 sValues = new Dictionary<string, object>();
                 if (FilePath != null && File.Exists(FilePath))
                     foreach (JsonProperty p in JsonDocument.Parse(File.ReadAllText(FilePath)).RootElement.EnumerateObject())
-                        sValues[p.Name] = p.Value.GetProperty("t").GetString() switch
-                        {
-                            "int" => p.Value.GetProperty("v").GetInt32(),
-                            "float" => p.Value.GetProperty("v").GetSingle(),
-                            _ => (object)p.Value.GetProperty("v").GetString()
-                        };
+                        sValues[p.Name] = p.Value.GetProperty("t").GetString() == "int"
+                            ? p.Value.GetProperty("v").GetInt32() : (object)p.Value.GetProperty("v").GetString();
                 return sValues;
             }
         }
@@ -139,7 +135,7 @@ namespace UnityEngine
             if (FilePath == null) return;
             Dictionary<string, object> file = new Dictionary<string, object>();
             foreach (KeyValuePair<string, object> e in Values)
-                file[e.Key] = new { t = e.Value is int ? "int" : e.Value is float ? "float" : "string", v = e.Value };
+                file[e.Key] = new { t = e.Value is int ? "int" : "string", v = e.Value };
             Directory.CreateDirectory(EngineHost.SaveFolder);
             File.WriteAllText(FilePath, JsonSerializer.Serialize(file));
         }
