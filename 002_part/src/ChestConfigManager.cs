@@ -164,7 +164,7 @@ public class ChestConfigManager
 
     public static string GetChestImageResDir(ChestType type) {
         // All fixed-level and AD types use the Bronze image folder.
-        bool isAdFixedChest = (int)type > 6;
+        bool isAdFixedChest = (int)type >= 6;
         String imageDir = type.ToString();
         return isAdFixedChest ? mFixSuitRewardChest.ToString() : imageDir;
     }
