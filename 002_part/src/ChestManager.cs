@@ -705,7 +705,13 @@ public class ChestManager : MonoBehaviour
             JSONClass firstChest = GetChestJson(ChestType.Empty);
             chestStorage[3] = firstChest;
             mGameData.SaveJson(KEY_JSON);
-            UpdateChestStatus(3, firstChest, CHEST_STATE_EMPTY);
+            // The fourth slot's object may not exist yet, because UpdateAllChests skips a locked
+            // fourth slot and a new save has only three slots.
+            if (m_ChestLayout.transform.childCount > 3)
+            {
+                Destroy(m_ChestLayout.transform.GetChild(3).gameObject);
+            }
+            InsertChestByIndex(3, firstChest, CHEST_STATE_EMPTY);
         }
     }
 

@@ -37,6 +37,8 @@ public class ChestTests : LevelMapTest
         Enter();
         Click("getReward");
         Frames(1);
+        // The tutorial chest shows the fixed-level chests' shared Bronze image.
+        Assert.Equal("Bronze", Chest(0).transform.Find("chest").GetComponent<UnityEngine.UI.Image>().sprite.name);
         foreach (string step in new[] { "chestGuide", "chestGuide" })
         {
             Assert.True(GameObject.Find(step) != null, step);
@@ -161,6 +163,19 @@ public class ChestTests : LevelMapTest
         PurchaseManager.GetInstance().PurchaseByGp("Vip_Subscription", "1");
         Map.HandleMessage(HostMessage(4497, extra: "" + Now));
         Frames(1);
+
+        Assert.Equal("ChestEmpty_3", Chest(3).name);
+        Assert.Equal("Empty", (string)Slot(3)["chest_type"]);
+    }
+
+    [Fact]
+    public void SubscriberEntersWithFourthSlotOpen()
+    {
+        SaveChests(FreeChest, EmptySlot, EmptySlot, EmptySlot, ChestJson(ChestType.Locked, 0));
+        Build();
+        Billing.Store.SetPaid(11);
+        PurchaseManager.GetInstance().PurchaseByGp("Vip_Subscription", "1");
+        Enter();
 
         Assert.Equal("ChestEmpty_3", Chest(3).name);
         Assert.Equal("Empty", (string)Slot(3)["chest_type"]);
