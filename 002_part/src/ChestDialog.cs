@@ -173,9 +173,12 @@ public class GetNewChestDialog : ChestDialog
         {
             case NAME_BTN_REWARD_DIALOG_GET:
                 Dismiss();
-                // The pending chest is cleared before InsertNewChest. If there is no empty slot,
-                // InsertNewChest returns without storing the chest.
-                GameData.GetInstance().SetString("complete_and_get_chest", String.Empty);
+                // The pending chest is cleared only when InsertNewChest has a slot to store it in;
+                // otherwise it stays pending and is offered again on the next Start.
+                if (mChestManager.GetFirstEmptyPosition() >= 0)
+                {
+                    GameData.GetInstance().SetString("complete_and_get_chest", String.Empty);
+                }
                 mChestManager.InsertNewChest(mType);
                 break;
         }
