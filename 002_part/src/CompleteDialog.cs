@@ -213,6 +213,7 @@ public class CompleteDialog : AbstractDialog
     /// </summary>
     private void SetTime(float time, TypogenicText2D tt)
     {
+        time = Mathf.Round(time);
         float minutes = Mathf.Floor(time / 60);
         float seconds = Mathf.Round(time % 60);
         string minuteStr = minutes < 10 ? "0" + minutes.ToString() : minutes.ToString();
@@ -366,6 +367,7 @@ public class CompleteDialog : AbstractDialog
             string chest = SampleSelector.GetRandomSampleByWeight(probElems);
             gameData.SetString("complete_and_get_chest", chest);
             gameData.SetStringInArray("get_chests", cur.level, chest);
+            rewardDiamon.SetActive(true);
             SetRewardText(rewardDiamon, "1");
             SetRewardIcon(rewardDiamon, chest);
         }
