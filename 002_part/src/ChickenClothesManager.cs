@@ -175,6 +175,12 @@ public class ChickenClothesManager : MonoBehaviour
             //加载眼镜预设，里面已经包括动画了
             glasses = Instantiate(Resources.Load("NormalClothes/" + glassResName), parent) as GameObject;
         }
+        // A name other than sunglass, goggles or joker loads no prefab, so with no glasses worn
+        // there is nothing to dress.
+        if (glasses == null)
+        {
+            return;
+        }
 
         //获取眼镜Mesh
         SkinnedMeshRenderer sunglassMesh = glasses.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();

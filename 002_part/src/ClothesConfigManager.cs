@@ -81,7 +81,6 @@ public class ClothesConfigManager
 
     public static void SendMessage(string method, string param)
     {
-        SendMessage(method, param);
     }
 
     /// <summary>

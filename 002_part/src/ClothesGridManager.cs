@@ -388,7 +388,7 @@ public class ClothesGridManager : MonoBehaviour {
 			strArr[m]=jsonArr[m];
 		}
         // Entry 0 of chickenNames is left out, so suitsName has one fewer slot; names containing
-        // the normal key leave a null slot at i-1.
+        // the normal key leave a null slot at i-1, which suitNames leaves out.
         string[] suitsName = new string[names.Length-1];
         for (int i = 1; i < names.Length; i++) {
             if (names[i].Contains(Constant.NORMAL_KEY)) {
@@ -400,7 +400,7 @@ public class ClothesGridManager : MonoBehaviour {
         hatNames = new List<string>();
         glassesNames = new List<string>();
 		tshirtNames = new List<string> ();
-        suitNames = new List<string>(suitsName);
+        suitNames = new List<string>(suitsName.Where(n => n != null));
 
         hatNames.Add(Constant.HAT_NORMAL);
         glassesNames.Add(Constant.GLASSES_NORMAL);

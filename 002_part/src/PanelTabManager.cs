@@ -39,8 +39,7 @@ public class PanelTabManager : MonoBehaviour {
         ClothesConfigManager.Load();
         Transform tran = decoratePanel.transform;
         int childs = tran.childCount;
-        // Indexed by sibling position at start-up, so redDots only lines up with the tab layout
-        // seen here.
+        // Indexed by tab id, as HideTabRedDot reads them.
         redDots = new GameObject[childs];
         for (int i = 0; i < childs; i++) {
             GameObject child = tran.GetChild(i).gameObject;
@@ -48,9 +47,7 @@ public class PanelTabManager : MonoBehaviour {
                 SceneUtil.AttachNguiButton (child, Onclick, true);
                 Tabs.Add(child);
 
-                // Red dots are indexed by sibling index here but by GetTabId in HideTabRedDot, so
-                // the two only agree when tab order and ids line up.
-                SetTabRedDot(child.name, child.transform.GetChild(0), i);
+                SetTabRedDot(child.name, child.transform.GetChild(0), GetTabId(child.name));
 			}
 			else if(child.tag == Constant.TABSEPERATOR_NAME)
             {

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +32,48 @@ public class ClothesTests : MenuSceneTest
         Click(clothes, "SelectButton");
         Assert.Equal(new[] { "normal", "hat_cowboy", "", "", "" },
             new[] { "chicken", "hat", "glasses", "tshirt", "suit" }.Select(k => data.GetString(k)));
+    }
+
+    [Fact]
+    public void TriedOnGlassesClearTheirTabDot()
+    {
+        GameData data = GameData.GetInstance();
+        // Glasses with no model of their own, and a background before the tabs.
+        data.SetString("suit_unlock", "[\"glasses_monocle\"]");
+        data.SetString("suit_set_red_dot", "[\"glasses_monocle\"]");
+        ClothesScene();
+        Child(GameObject.Find("DecoratePanel"), "Background").transform.SetSiblingIndex(0);
+        Open();
+        GameObject dot = GameObject.Find("DecoratePanel/TabGlasses/Normal").transform.GetChild(1).gameObject;
+
+        Press("TabGlasses");
+        Press("GlassesGrid/glasses_monocle");
+        Assert.Null(GameObject.Find("ChickenRoot(Clone)_normal/glasses_monocle"));
+        Assert.Equal(0, data.GetArray("suit_set_red_dot").Count);
+        Press("TabHat");
+        Assert.False(dot.activeSelf);
+    }
+
+    [Fact]
+    public void SuitTabLeavesOutAPlainChickenRow()
+    {
+        string sheet = File.ReadAllText(Path.Combine(EngineHost.ResourcesFolder, "Excel2Json", "chicken_Sheet1.json"));
+        EngineHost.PutResource("Excel2Json/chicken_Sheet1", new TextAsset(sheet.Insert(sheet.LastIndexOf(']'),
+            ",{\"name\":\"normal_gold\",\"title\":\"Gold Chicken\",\"unlock_type\":\"Coin\",\"unlock_description\":\"5000\"}")));
+        FieldInfo loaded = typeof(ChickenConfigManager).GetField("sLoad", BindingFlags.Static | BindingFlags.NonPublic);
+        loaded.SetValue(null, false);
+        try
+        {
+            ClothesScene();
+            Open();
+            Press("TabSuit");
+            Assert.Equal(new[] { "suit_worker", "suit_ninja", "suit_swordsman" }, Items("SuitGrids"));
+        }
+        finally
+        {
+            // The next Load reads the shipped sheet again.
+            loaded.SetValue(null, false);
+        }
     }
 
     [Fact]
