@@ -240,11 +240,11 @@ public class ClothesGridManager : MonoBehaviour {
                     suitUnlockNames.Add(name);
                 }
 
-                // Unlocked suits from save data are appended after the configured ones, so the
-                // same suit can appear twice if it is in both.
+                // Unlocked suits from save data are appended after the configured ones, unless
+                // already listed.
                 for (int j = 0; j < suitUnlockNames.Count; j++) {
                     string nonNormalFirstName = picturePath + suitUnlockNames[j];
-                    if (suitUnlockNames[j].Contains(pictureNames[i]) && !suitUnlockNames[j].Contains(Constant.NORMAL_KEY)) {
+                    if (suitUnlockNames[j].Contains(pictureNames[i]) && !suitUnlockNames[j].Contains(Constant.NORMAL_KEY) && !tmp.Contains(nonNormalFirstName)) {
                         tmp.Add(nonNormalFirstName);
                     }
                 }

@@ -68,6 +68,7 @@ public class RankList : MonoBehaviour {
     public void updateData(List<RankItemBean> dataArr)
     {
         RemoveAllChild();
+        mCurUser = null;
 
         foreach (RankItemBean data in dataArr)
         {
