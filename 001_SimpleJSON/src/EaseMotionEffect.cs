@@ -19,9 +19,10 @@ public class EaseMotionEffect
 	// c - target distance
 	public static float Interpolate(float t, int style, float[] param)
 	{
-		// Every style is clamped to 0 at t <= 0 and 1 at t >= 1.
+		// Every style is clamped to 0 at t <= 0 and 1 at t >= 1, except BackAndForth, which is back
+		// at 0 at t >= 1.
 		if(t <= 0.0f) { return 0.0f; }
-		if(t >= 1.0f) { return 1.0f; }
+		if(t >= 1.0f) { return style == BackAndForth ? 0.0f : 1.0f; }
 		
 		if(style == Linear) { return t; }
 		

@@ -307,9 +307,9 @@ public class AnimPlane : MonoBehaviour
         animPos = curPos;
         animScale = curScale;
 
-        // Zooms from 1 to intense and back over 0.2 s; the BackAndForth ease means the scale
-        // returns to its start.
-        Zoom(1, intense, 0.2f, EaseMotionEffect.BackAndForth, 0, WrapMode.Default);
+        // Zooms from curScale to intense times it and back over 0.2 s; the BackAndForth ease means
+        // the scale returns to its start.
+        Zoom(curScale, curScale * intense, 0.2f, EaseMotionEffect.BackAndForth, 0, WrapMode.Default);
     }
     
     public void Click()
@@ -423,9 +423,9 @@ public class AnimPlane : MonoBehaviour
     // 获取动画进度
     public float GetAnimProgress()
     {
-        // Progress uses the longest duration; finished kinds set theirs to 0, so once all are zero
-        // this divides by 0 and yields infinity or NaN.
-        return animElapse / Mathf.Max(moveDuration, Mathf.Max(rotateDuration, Mathf.Max(zoomDuration, fadeDuration)));
+        // Progress uses the longest duration of the kinds in animType; finished kinds set theirs to
+        // 0, so once all are zero this divides by 0 and yields infinity or NaN.
+        return animElapse / Mathf.Max((animType & PlaneAnimType.Move) != 0 ? moveDuration : 0, Mathf.Max((animType & PlaneAnimType.Rotate) != 0 ? rotateDuration : 0, Mathf.Max((animType & PlaneAnimType.Scale) != 0 ? zoomDuration : 0, (animType & PlaneAnimType.Fade) != 0 ? fadeDuration : 0)));
     }
 
     // 动画时间大于等于零判定为正在动画

@@ -66,7 +66,7 @@ public class AudioController : MonoBehaviour
 			music.volume = Mathf.Lerp(fadeIn?0f:maxVolume, fadeIn?maxVolume:0f, fadeTick / fadeDuration);
 			if(fadeTick >= fadeDuration) {
 				fadeTick = -1;
-				if(stopAfterFadeOut)
+				if(!fadeIn && stopAfterFadeOut)
 					music.Stop();
 			}
 		}

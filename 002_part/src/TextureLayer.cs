@@ -144,12 +144,12 @@ public class TextureLayer {
     }
 
     public void Click(float intense) {
-        // Setting animType directly replaces any flags left over before Zoom adds Scale. Zoom(1,
-        // intense) with BackAndForth pulses from 1 towards intense over 0.2 s, e.g. up to 1.15 by
-        // default.
+        // Setting animType directly replaces any flags left over before Zoom adds Scale. rcAnim is
+        // set to the base size, which Zoom scales to curScale; BackAndForth then pulses towards
+        // curScale * intense over 0.2 s, e.g. up to 1.15 times by default.
         animType = TextureLayerAnimType.Scale;
-        rcAnim = new Rect(curPos.x - rc.width * 0.5f * curScale, curPos.y - rc.height * 0.5f * curScale, rc.width * curScale, rc.height * curScale);
-        Zoom(1, intense, 0.2f, EaseMotionEffect.BackAndForth, 0, WrapMode.Default);
+        rcAnim = new Rect(curPos.x - rc.width * 0.5f, curPos.y - rc.height * 0.5f, rc.width, rc.height);
+        Zoom(curScale, curScale * intense, 0.2f, EaseMotionEffect.BackAndForth, 0, WrapMode.Default);
     }
 
     public void Click() {
@@ -231,9 +231,9 @@ public class TextureLayer {
     }
 
     public float GetAnimProgress() {
-        // Progress is measured against the longest of the three durations, and the animation only
-        // ends when that one finishes.
-        return animElapse / Mathf.Max(moveDuration, Mathf.Max(zoomDuration, fadeDuration));
+        // Progress is measured against the longest duration of the kinds in animType, and the
+        // animation only ends when that one finishes.
+        return animElapse / Mathf.Max((animType & TextureLayerAnimType.Move) != 0 ? moveDuration : 0, Mathf.Max((animType & TextureLayerAnimType.Scale) != 0 ? zoomDuration : 0, (animType & TextureLayerAnimType.Fade) != 0 ? fadeDuration : 0));
     }
 
     public void Animate() {
@@ -309,9 +309,8 @@ public class TextureLayer {
             // Mirrors about the vertical centre line of rcAnim, since x' = -x + 2x0 + w.
             m.SetRow(0, new Vector4(-1, 0, 0, 2 * rcAnim.x + rcAnim.width));
         } else if (curFlip == TextureLayerFlipType.Vertical) {
-            // A vertical flip mirrors about y = rc.height / 2 of the base rect, not about rcAnim's
-            // own centre.
-            m.SetRow(1, new Vector4(0, -1, 0, rc.height));
+            // Mirrors about the horizontal centre line of rcAnim, since y' = -y + 2y0 + h.
+            m.SetRow(1, new Vector4(0, -1, 0, 2 * rcAnim.y + rcAnim.height));
         }
         // GUI.matrix and GUI.color are global, so both are restored after drawing to keep them
         // from affecting later GUI calls.
