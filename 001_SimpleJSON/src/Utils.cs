@@ -122,12 +122,12 @@ public class Utils
 		}
 		AudioClip audioClip = null;
 		sAudioClips.TryGetValue(name, out audioClip);
-		// A failed load also caches null, so the next call goes down this branch again. Add then
-		// throws, because the key is already present.
+		// A failed load also caches null, so the next call goes down this branch again and
+		// stores the new result over it.
 		if (audioClip == null)
 		{
 			audioClip = (AudioClip)Resources.Load("Music Sfx/" + name);
-			sAudioClips.Add(name, audioClip);
+			sAudioClips[name] = audioClip;
 		}
 		if (audioSource != null)
 		{
@@ -288,12 +288,13 @@ public class Utils
 					Color color = dest[num2 + j];
 					Color color2 = src[num + j];
 					float a = color2.a + color.a * (1f - color2.a);
-					// Colours are weighted by alpha, giving the standard over blend. For example,
-					// a source alpha of 0.5 over an opaque destination gives alpha 1.
+					// Colours are weighted by alpha and divided by the result alpha, giving the
+					// standard over blend. For example, a source alpha of 0.5 over an opaque
+					// destination gives alpha 1.
 					float r = color2.r * color2.a + color.r * color.a * (1f - color2.a);
 					float g = color2.g * color2.a + color.g * color.a * (1f - color2.a);
 					float b = color2.b * color2.a + color.b * color.a * (1f - color2.a);
-					dest[num2 + j] = new Color(r, g, b, a);
+					dest[num2 + j] = new Color(r / a, g / a, b / a, a);
 				}
 			}
 		}

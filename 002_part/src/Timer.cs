@@ -27,7 +27,8 @@ public class Timer : MonoBehaviour
         TimerInfo info = new TimerInfo();
         info.id = id;
         info.interval = interval;
-        // Starting at 0 marks the entry as running; -1 marks it as fired and due for removal.
+        // Starting at 0 marks the entry as running; -1 marks it as fired or removed and due for
+        // removal.
         info.elapse = 0f;
         this.timers.Add( info );
     }
@@ -37,9 +38,11 @@ public class Timer : MonoBehaviour
         for (int i = 0; i < this.timers.Count; i++)
         {
             TimerInfo info = this.timers[i] as TimerInfo;
-            if (info.id == id)
+            // Only marked here, so an OnTimer handler calling this does not shift the entries
+            // Update is still walking; LateUpdate removes it.
+            if (info.id == id && info.elapse >= 0f)
             {
-                this.timers.RemoveAt( i );
+                info.elapse = -1f;
                 break;
             }
         }
