@@ -211,6 +211,7 @@ public class QuestDialogs : AbstractDialog {
         }
         else {
             guide.SetActive(true);
+            guide.transform.GetComponent<LevelGuide>().level = currentLevel;
         }
         SceneUtil.AttachNguiButtonsInViewTree(guide.transform, OnClick);
         state = GUIDE;
@@ -314,15 +315,13 @@ public class QuestDialogs : AbstractDialog {
     }
 
     /// <summary>
-    /// When the guide already exists, reopening only swaps back to the quest body and skips
-    /// rebuilding the items.
+    /// When the guide already exists, reopening first swaps back to the quest body.
     /// </summary>
     private void initPros(bool active) {
 
         if (active && guide != null) {
             guide.SetActive(!active);
             questDialog.SetActive(active);
-            return;
         }
 
         var url = string.Empty;

@@ -143,6 +143,28 @@ public class ChickenRunTests : ChickenRunScene
     }
 
     [Fact]
+    public void AfterTheGuideTheRetriedDialogChargesWhatItShows()
+    {
+        GameObject guide = Prefab("UIRes/ChickenRun/Dialog/QuestDialog/Guide");
+        guide.AddComponent<UnityEngine.UI.Image>();
+        guide.AddComponent<LevelGuide>();
+        Build(3);
+        Tap("tap_to_continue");
+        Assert.Equal(4, Quest.transform.Find("Guide").GetComponent<LevelGuide>().level);
+        Tap("know");
+        Until(() => Shown("Fail Dialog") != null);
+        Frames(1);
+        Shown("Fail Dialog").GetComponent<FailDialog>().OnClick(new GameObject("NegativeButton"));
+
+        // Double jump shows ticked again; unticked, nothing is charged.
+        Assert.True(GameObject.Find("GameProps").transform.GetChild(0).Find("CheckBox").GetChild(0).gameObject.activeSelf);
+        int coins = GameData.GetInstance().GetInt("coin");
+        Tap("DoubleJump");
+        Tap("tap_to_continue");
+        Assert.Equal(coins, GameData.GetInstance().GetInt("coin"));
+    }
+
+    [Fact]
     public void ReloadedLevelKeepsItsBestTimeAndCompletionTime()
     {
         GameLevelManagerNew.Load();
