@@ -10,6 +10,7 @@ public class GameSettingManager : MonoBehaviour {
 
     public void SetStartVideoPlayed(bool enable)
     {
+        EnsureInit();
         isStartVideoPlayed = enable;
         Save();
     }
@@ -23,6 +24,7 @@ public class GameSettingManager : MonoBehaviour {
 
     public void EraseData()
     {
+        EnsureInit();
         latestHelpControl = "normal";
         isHelpControlNeeded = true;
         isStartVideoPlayed = false;
@@ -35,6 +37,7 @@ public class GameSettingManager : MonoBehaviour {
 		if (help == null || help.Length == 0) {
 			return;
 		}
+		EnsureInit();
 		latestHelpControl = help;
 		isHelpControlNeeded = true;
 		Save ();
@@ -48,6 +51,7 @@ public class GameSettingManager : MonoBehaviour {
 	/// next Save.
 	/// </summary>
 	public void TurnOffHelpControl() {
+        EnsureInit();
         isHelpControlNeeded = false;
     }
 
