@@ -25,7 +25,7 @@ public class GameLevelManager : MonoBehaviour {
     // Get the current game level.
     public GameLevelInfo GetCurGameLevel()
     {
-        if (curGameLevel == null)
+        if (gameLevel == null)
         {
             GetGameLevel();
         }
@@ -57,8 +57,9 @@ public class GameLevelManager : MonoBehaviour {
             GetGameLevel();
         }
 
-        // If no level has been set yet, curGameLevel is still null here even after loading.
-        return curGameLevel.level >= gameLevel.Length - 1;
+        // With no level set yet, the current level is the one being played, as GetCurGameLevel
+        // gives it.
+        return (curGameLevel ?? GetCurGameLevel()).level >= GetGameLevel().Length - 1;
     }
 
     public void EraseData() {
@@ -76,7 +77,7 @@ public class GameLevelManager : MonoBehaviour {
     {
         if (curGameLevel == null)
         {
-            GetGameLevel();
+            curGameLevel = GetCurGameLevel();
         }
 
         curGameLevel.status = GameLevelStatus.Complete;
@@ -116,8 +117,7 @@ public class GameLevelManager : MonoBehaviour {
 
     public void ClearBestMatch()
     {
-        // Requires GetGameLevel to have run first; otherwise gameLevel is null.
-        for (int i = 0; i < gameLevel.Length; ++i)
+        for (int i = 0; i < GetGameLevel().Length; ++i)
         {
             gameLevel[i].ClearBestMatch();
         }
