@@ -51,7 +51,7 @@ public class LifeCountDownTask : CountDownTimer
                 int count = statusBarController.life;
                 if (addDeltaValue + count >= AUTO_GENERATE_LIMIT)
                 {
-                    addDeltaValue = AUTO_GENERATE_LIMIT - count;
+                    addDeltaValue = Math.Max(AUTO_GENERATE_LIMIT - count, 0);
                     // Reaching the cap clears the start time, so a later StartTask begins a fresh
                     // countdown from that moment.
                     lastStartTime = 0;
