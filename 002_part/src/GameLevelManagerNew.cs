@@ -186,6 +186,8 @@ public class GameLevelManagerNew {
                 if (curInfo.status == GameLevelStatus.Locked) {
                     curInfo.status = (i < level) ? GameLevelStatus.Complete : GameLevelStatus.NotComplete;
                     curInfo.achieveStar = (i < level) ? 3 : 0;
+                    if (i < level)
+                        lastFullPlayLevel = Mathf.Max(lastFullPlayLevel, i);
                 } else {
                     if (curInfo.status == GameLevelStatus.Complete)
                         lastFullPlayLevel = Mathf.Max(lastFullPlayLevel, i);
