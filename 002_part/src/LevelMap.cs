@@ -129,9 +129,9 @@ public class LevelMap : SceneMain
     }
 
     /// <summary>
-    /// Shows the upgrade tip at most once per local calendar day. The key keeps the last three show
-    /// times as a queue. Each value moves one place to the left, and the newest goes in slot 2. The
-    /// check reads slot 0.
+    /// Shows the upgrade tip up to three times per local calendar day. The key keeps the last three
+    /// show times as a queue. Each value moves one place to the left, and the newest goes in slot 2.
+    /// The check reads slot 0, the oldest.
     /// </summary>
     private void CheckShowUpgradeTip()
     {
