@@ -631,7 +631,7 @@ public class PlatformerController : MonoBehaviour
         }
         if (this.controller.isGrounded)
         {
-            this.movement.verticalSpeed -= this.movement.gravity * Time.deltaTime;
+            this.movement.verticalSpeed = -this.movement.gravity * Time.deltaTime;
         }
         else if (this.movement.verticalSpeed >= 0f)
         {

@@ -94,6 +94,9 @@ public class ChickenRunTests : ChickenRunScene
         Tap("tap_to_continue");
         Frames(1);
         Assert.Equal("2", Lives.Text);
+        // Off the ledge the chicken falls at one frame's gravity, not at the fall cap.
+        Until(() => !Chicken.IsGrounded());
+        Assert.Equal(-ChickenMovementConfig.sGravity * Time.deltaTime, Chicken.GetVelocity().y, 2);
         // Never jumping, the chicken runs into the first gap.
         Until(() => Chicken.GetStatus() == CharacterStatus.SaveLife);
         Frames(1);
