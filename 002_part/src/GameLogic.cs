@@ -438,6 +438,7 @@ public class GameLogic : MonoBehaviour {
                 levelAttributes.Reset();
                 timer.Reset();
                 background.SetTheme(gameLevel.level);
+                ResetQuest();
             }
         }
         else {

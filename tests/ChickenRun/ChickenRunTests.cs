@@ -46,6 +46,12 @@ public class ChickenRunTests : ChickenRunScene
         Assert.Null(GameObject.Find("Booster(Clone)"));
 
         Until(() => CoinsShown() == "1", Drive);
+
+        // Entered again from the map, the level places no rocket unless it is bought again.
+        Build(4);
+        Tap("tap_to_continue");
+        Frames(1);
+        Assert.Null(GameObject.Find("Booster(Clone)"));
     }
 
     [Fact]
@@ -142,6 +148,22 @@ public class ChickenRunTests : ChickenRunScene
         Tap("tap_to_continue");
         Frames(1);
         Assert.Null(GameObject.Find("Booster(Clone)"));
+        Assert.Equal("1", Lives.Text);
+    }
+
+    [Fact]
+    public void NextLevelStartsWithTheStartingLives()
+    {
+        Build(4);
+        Tap("Life");
+        Tap("tap_to_continue");
+        Until(() => Logic.status == Status.Complete, Drive);
+
+        // The complete popup's next-level button starts the next level in this scene.
+        Assert.True(Logic.OnMenuCommand(GameConstants.KMenuNextLevel, true));
+        Assert.True(Quest.gameObject.activeSelf);
+        Tap("tap_to_continue");
+        Frames(1);
         Assert.Equal("1", Lives.Text);
     }
 
