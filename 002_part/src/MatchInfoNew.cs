@@ -51,6 +51,7 @@ public class MatchInfoNew : MonoBehaviour
     /// </summary>
     public void Awake()
     {
+        timer = GetComponent<Timer>();
         infoGo = GameObject.Find("Info");
         deathPositionGo = GameObject.Find("DeathPosition");
         currentProgressGo = GameObject.Find("CurrentProgress");
