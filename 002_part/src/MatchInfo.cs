@@ -156,6 +156,8 @@ public class MatchInfo : MonoBehaviour {
 		warningPopup.Reset();
 		warningPopup.SetVisible(true);
 		warningPopup.Zoom(0.5f, 1.0f, 0.6f, EaseMotionEffect.Elastic, 0f, WrapMode.Once);
+		// Id 1 marks the warning as showing, so Resume shows it again after a Pause.
+		warningPopup.SetId(1);
 
 		StartCoroutine(FadeWraningPopup());
 	}
@@ -171,11 +173,13 @@ public class MatchInfo : MonoBehaviour {
 
 		yield return new WaitForSeconds(0.2f);
 		if (warningPopup.IsVisible()) warningPopup.SetVisible(false);
+		warningPopup.SetId(-1);
 	}
 
 	private void ClearWarningPopup() {
 
 		warningPopup.Reset();
+		warningPopup.SetId(-1);
 		warningPopup.SetVisible(false);
 	}
 
@@ -189,11 +193,18 @@ public class MatchInfo : MonoBehaviour {
 		itemPopups[index].Zoom(0.5f, 1.0f, 0.3f, EaseMotionEffect.Linear, 0f, WrapMode.Once);
 		itemPopups[index].Fade(0.0f, 1f, 0.3f, EaseMotionEffect.Linear, 0f, WrapMode.Once);
 
-		if (itemPopups[index].IsVisible()) {
-			itemPopups[index].Move(new Vector2(Screen.width*0.5f, Screen.height*0.32f), new Vector2(Screen.width*0.5f, Screen.height*0.22f), 0.2f, EaseMotionEffect.Linear, Vector2.zero, WrapMode.Once);
-			itemPopups[index].Fade(1.0f, 0f, 0.2f, EaseMotionEffect.Linear, 0f, WrapMode.Once);
+		StartCoroutine(FadeItemPopup());
+
+		// Like the warning, the popup stays up while it rises, then leaves upwards and fades out.
+		IEnumerator FadeItemPopup() {
+			yield return new WaitForSeconds(1.5f);
+			if (itemPopups[index].IsVisible()) {
+				itemPopups[index].Move(new Vector2(Screen.width*0.5f, Screen.height*0.32f), new Vector2(Screen.width*0.5f, Screen.height*0.22f), 0.2f, EaseMotionEffect.Linear, Vector2.zero, WrapMode.Once);
+				itemPopups[index].Fade(1.0f, 0f, 0.2f, EaseMotionEffect.Linear, 0f, WrapMode.Once);
+			}
+			yield return new WaitForSeconds(0.2f);
+			if (itemPopups[index].IsVisible()) itemPopups[index].SetVisible(false);
 		}
-		if (itemPopups[index].IsVisible()) itemPopups[index].SetVisible(false);
 	}
 
 	private void ClearItemPopups() {
