@@ -622,7 +622,7 @@ public class PlatformGenerator : MonoBehaviour {
 		for (int i = 0; i < allPlatforms.Count; i++) {
 			PlatformInfo info = allPlatforms [i];
 
-			if (info.platform.activeSelf && info.bridge == null) {
+			if (info.platform.activeSelf && info.bridge == null && info.subbridges == null) {
 				// Bridges all active platforms ahead of fromPos, and danger platforms anywhere,
 				// since gaps inside them need subbridges too.
 				if (info.startPos.x >= fromPos || info.dangerType > 0) {
