@@ -412,6 +412,11 @@ public class GameLogic : MonoBehaviour {
     /// </summary>
     private void SetStatus(Status status, int param) {
         GameLevelInfo gameLevel = gameLevelManager.GetCurGameLevel();
+        // A completed run's coins are credited by the complete dialog, so the run after it counts
+        // its own.
+        if (this.status == Status.Complete) {
+            coin = 0;
+        }
         this.status = status;
         dialogManager.ShowDialog("Quest", status, param);
         if (status == Status.MainMenu) {

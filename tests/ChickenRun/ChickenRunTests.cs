@@ -152,11 +152,18 @@ public class ChickenRunTests : ChickenRunScene
     }
 
     [Fact]
-    public void NextLevelStartsWithTheStartingLives()
+    public void RestartAndNextLevelStartWithNoCoinsAndTheStartingLives()
     {
         Build(4);
+        Tap("tap_to_continue");
+        Until(() => Logic.status == Status.Complete, Drive);
+        Until(() => GameObject.Find("Complete Dialog") != null);
+        GameObject.Find("Complete Dialog").GetComponent<CompleteDialog>().OnClick(new GameObject("RestartButton"));
         Tap("Life");
         Tap("tap_to_continue");
+        Frames(1);
+        // The coins of the completed run are credited, so the restarted run counts its own.
+        Assert.Equal("0", CoinsShown());
         Until(() => Logic.status == Status.Complete, Drive);
 
         // The complete popup's next-level button starts the next level in this scene.
@@ -165,6 +172,7 @@ public class ChickenRunTests : ChickenRunScene
         Tap("tap_to_continue");
         Frames(1);
         Assert.Equal("1", Lives.Text);
+        Assert.Equal("0", CoinsShown());
     }
 
     [Fact]
