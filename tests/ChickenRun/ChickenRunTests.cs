@@ -46,6 +46,12 @@ public class ChickenRunTests : ChickenRunScene
         Assert.Null(GameObject.Find("Booster(Clone)"));
 
         Until(() => CoinsShown() == "1", Drive);
+
+        // Entered again from the map, the level places no rocket unless it is bought again.
+        Build(4);
+        Tap("tap_to_continue");
+        Frames(1);
+        Assert.Null(GameObject.Find("Booster(Clone)"));
     }
 
     [Fact]
@@ -94,6 +100,9 @@ public class ChickenRunTests : ChickenRunScene
         Tap("tap_to_continue");
         Frames(1);
         Assert.Equal("2", Lives.Text);
+        // Off the ledge the chicken falls at one frame's gravity, not at the fall cap.
+        Until(() => !Chicken.IsGrounded());
+        Assert.Equal(-ChickenMovementConfig.sGravity * Time.deltaTime, Chicken.GetVelocity().y, 2);
         // Never jumping, the chicken runs into the first gap.
         Until(() => Chicken.GetStatus() == CharacterStatus.SaveLife);
         Frames(1);
@@ -162,6 +171,30 @@ public class ChickenRunTests : ChickenRunScene
         Tap("DoubleJump");
         Tap("tap_to_continue");
         Assert.Equal(coins, GameData.GetInstance().GetInt("coin"));
+    }
+
+    [Fact]
+    public void RestartAndNextLevelStartWithNoCoinsAndTheStartingLives()
+    {
+        Build(4);
+        Tap("tap_to_continue");
+        Until(() => Logic.status == Status.Complete, Drive);
+        Until(() => GameObject.Find("Complete Dialog") != null);
+        GameObject.Find("Complete Dialog").GetComponent<CompleteDialog>().OnClick(new GameObject("RestartButton"));
+        Tap("Life");
+        Tap("tap_to_continue");
+        Frames(1);
+        // The coins of the completed run are credited, so the restarted run counts its own.
+        Assert.Equal("0", CoinsShown());
+        Until(() => Logic.status == Status.Complete, Drive);
+
+        // The complete popup's next-level button starts the next level in this scene.
+        Assert.True(Logic.OnMenuCommand(GameConstants.KMenuNextLevel, true));
+        Assert.True(Quest.gameObject.activeSelf);
+        Tap("tap_to_continue");
+        Frames(1);
+        Assert.Equal("1", Lives.Text);
+        Assert.Equal("0", CoinsShown());
     }
 
     [Fact]
