@@ -78,12 +78,12 @@ public class Utils
 			}
 			else
 			{
-				string text = Application.dataPath;
+				string dataPath = Application.dataPath;
 				// Removes the last five characters, then the last path segment, and appends
 				// Documents to the folder that remains.
-				text = text.Substring(0, text.Length - 5);
-				text = text.Substring(0, text.LastIndexOf("/"));
-				strDocumentPath = text + "/Documents/";
+				dataPath = dataPath.Substring(0, dataPath.Length - 5);
+				dataPath = dataPath.Substring(0, dataPath.LastIndexOf("/"));
+				strDocumentPath = dataPath + "/Documents/";
 			}
 		}
 		return strDocumentPath;
@@ -110,13 +110,13 @@ public class Utils
 		{
 			return;
 		}
-		long num = (long)(Time.realtimeSinceStartup * 1000.0);
+		long now = (long)(Time.realtimeSinceStartup * 1000.0);
 		// Repeat calls for the same name within 10 ms are dropped. The time and name are still
 		// updated, so a steady stream of identical calls keeps being suppressed.
-		bool flag = num - lastSfxTime < 10 && lastSfxName == name;
+		bool isRepeat = now - lastSfxTime < 10 && lastSfxName == name;
 		lastSfxName = name;
-		lastSfxTime = num;
-		if (flag)
+		lastSfxTime = now;
+		if (isRepeat)
 		{
 			return;
 		}
@@ -145,8 +145,7 @@ public class Utils
 		string[] result = null;
 		try
 		{
-			bool flag = File.Exists(path);
-			if (!flag)
+			if (!File.Exists(path))
 			{
 				// A missing file is created empty, so the first read returns an empty array rather
 				// than failing. Any I/O error returns null.
@@ -194,13 +193,13 @@ public class Utils
 
 	public static bool IsRectIntersect(Rect rc1, Rect rc2)
 	{
-		float num = Mathf.Min(rc1.xMin, rc2.xMin);
-		float num2 = Mathf.Max(rc1.xMax, rc2.xMax);
-		float num3 = Mathf.Min(rc1.yMin, rc2.yMin);
-		float num4 = Mathf.Max(rc1.yMax, rc2.yMax);
+		float minX = Mathf.Min(rc1.xMin, rc2.xMin);
+		float maxX = Mathf.Max(rc1.xMax, rc2.xMax);
+		float minY = Mathf.Min(rc1.yMin, rc2.yMin);
+		float maxY = Mathf.Max(rc1.yMax, rc2.yMax);
 		// The rects overlap when the combined extent on each axis is no larger than the two sizes
 		// added together. Touching edges count as overlapping.
-		return num2 - num <= rc1.width + rc2.width && num4 - num3 <= rc1.height + rc2.height;
+		return maxX - minX <= rc1.width + rc2.width && maxY - minY <= rc1.height + rc2.height;
 	}
 
 	public static float Lerp(float from, float to, float cur)
@@ -210,13 +209,13 @@ public class Utils
 
 	public static Rect RectIntersect(Rect r1, Rect r2)
 	{
-		float num = Mathf.Max(r1.x, r2.x);
-		float num2 = Mathf.Max(r1.y, r2.y);
+		float x = Mathf.Max(r1.x, r2.x);
+		float y = Mathf.Max(r1.y, r2.y);
 		// Width or height comes out zero or negative when the rects do not overlap, and callers
 		// must check for that.
-		float width = Mathf.Min(r1.x + r1.width, r2.x + r2.width) - num;
-		float height = Mathf.Min(r1.y + r1.height, r2.y + r2.height) - num2;
-		return new Rect(num, num2, width, height);
+		float width = Mathf.Min(r1.x + r1.width, r2.x + r2.width) - x;
+		float height = Mathf.Min(r1.y + r1.height, r2.y + r2.height) - y;
+		return new Rect(x, y, width, height);
 	}
 
 	public static Rect Map3DPlaneTo2D(GameObject go, float w, float h)
@@ -232,14 +231,14 @@ public class Utils
 		}
 		// One view unit equals Screen.height / 20 pixels. X is mirrored around the screen centre,
 		// and the object's local z becomes screen y.
-		float x = (float)Screen.width * 0.5f - ((go.transform.localPosition.x + ((parent == null) ? 0f : parent.transform.localPosition.x)) * (float)Screen.height / 20f);
-		float y = (float)Screen.height * 0.5f + ((go.transform.localPosition.z + ((parent == null) ? 0f : parent.transform.localPosition.z)) * (float)Screen.height / 20f);
+		float x = Screen.width * 0.5f - ((go.transform.localPosition.x + ((parent == null) ? 0f : parent.transform.localPosition.x)) * Screen.height / 20f);
+		float y = Screen.height * 0.5f + ((go.transform.localPosition.z + ((parent == null) ? 0f : parent.transform.localPosition.z)) * Screen.height / 20f);
 		return new Rect(x - w / 2f, y - h / 2f, w, h);
 	}
 
 	public static Vector2 Map3DCoorTo2D(Vector2 p3d)
 	{
-		return new Vector2((float)Screen.width * 0.5f - p3d.x * (float)Screen.height / 20f, (float)Screen.height * 0.5f + p3d.y * (float)Screen.height / 20f);
+		return new Vector2(Screen.width * 0.5f - p3d.x * Screen.height / 20f, Screen.height * 0.5f + p3d.y * Screen.height / 20f);
 	}
 
 	public static Texture BlendTexture(Texture2D[] src, Texture2D dest, Vector2[] pos)
@@ -248,10 +247,10 @@ public class Utils
 		for (int i = 0; i < src.Length; i++)
 		{
 			// Null entries are skipped, but pos must still have an entry at every index.
-			if (!(src[i] == null))
+			if (src[i] != null)
 			{
-				Color[] pixels2 = src[i].GetPixels();
-				BlendARGB(pixels2, 0, 0, src[i].width, src[i].height, src[i].width, pixels, (int)pos[i].x, (int)pos[i].y, dest.width, dest.height, dest.width);
+				Color[] srcPixels = src[i].GetPixels();
+				BlendARGB(srcPixels, 0, 0, src[i].width, src[i].height, src[i].width, pixels, (int)pos[i].x, (int)pos[i].y, dest.width, dest.height, dest.width);
 			}
 		}
 		Texture2D texture2D = new Texture2D(dest.width, dest.height, TextureFormat.ARGB32, false);
@@ -265,36 +264,36 @@ public class Utils
 	{
 		// The source is clipped to the destination bounds, and the start offsets are shifted by
 		// the amount trimmed on each side.
-		Rect rect = Utils.RectIntersect(new Rect((float)dx, (float)dy, (float)sw, (float)sh), new Rect(0f, 0f, (float)dw, (float)dh));
+		Rect rect = Utils.RectIntersect(new Rect(dx, dy, sw, sh), new Rect(0f, 0f, dw, dh));
 		if (rect.width <= 0f || rect.height <= 0f)
 		{
 			return;
 		}
-		sx = (int)((float)sx + (rect.x - (float)dx));
-		sy = (int)((float)sy + (rect.y - (float)dy));
+		sx = (int)(sx + (rect.x - dx));
+		sy = (int)(sy + (rect.y - dy));
 		dx = (int)rect.x;
 		dy = (int)rect.y;
 		sw = (int)rect.width;
 		sh = (int)rect.height;
 		for (int i = 0; i < sh; i++)
 		{
-			int num = (sy + i) * sscan + sx;
-			int num2 = (dy + i) * dscan + dx;
+			int srcRow = (sy + i) * sscan + sx;
+			int destRow = (dy + i) * dscan + dx;
 			for (int j = 0; j < sw; j++)
 			{
 				// Fully transparent source pixels leave the destination unchanged.
-				if (src[num + j].a != 0f)
+				if (src[srcRow + j].a != 0f)
 				{
-					Color color = dest[num2 + j];
-					Color color2 = src[num + j];
-					float a = color2.a + color.a * (1f - color2.a);
+					Color destColor = dest[destRow + j];
+					Color srcColor = src[srcRow + j];
+					float a = srcColor.a + destColor.a * (1f - srcColor.a);
 					// Colours are weighted by alpha and divided by the result alpha, giving the
 					// standard over blend. For example, a source alpha of 0.5 over an opaque
 					// destination gives alpha 1.
-					float r = color2.r * color2.a + color.r * color.a * (1f - color2.a);
-					float g = color2.g * color2.a + color.g * color.a * (1f - color2.a);
-					float b = color2.b * color2.a + color.b * color.a * (1f - color2.a);
-					dest[num2 + j] = new Color(r / a, g / a, b / a, a);
+					float r = srcColor.r * srcColor.a + destColor.r * destColor.a * (1f - srcColor.a);
+					float g = srcColor.g * srcColor.a + destColor.g * destColor.a * (1f - srcColor.a);
+					float b = srcColor.b * srcColor.a + destColor.b * destColor.a * (1f - srcColor.a);
+					dest[destRow + j] = new Color(r / a, g / a, b / a, a);
 				}
 			}
 		}
@@ -323,45 +322,45 @@ public class Utils
 	{
 		// The inverse of MapViewVolumeXToScreen. The view spans 20 units vertically, and 0 is the
 		// screen centre.
-		return (screenX - (float)Screen.width * 0.5f) / (float)Screen.height * 20f;
+		return (screenX - Screen.width * 0.5f) / Screen.height * 20f;
 	}
 
 	public static float MapScreenYToViewVolume(float screenY)
 	{
-		return (0.5f - screenY / (float)Screen.height) * 20f;
+		return (0.5f - screenY / Screen.height) * 20f;
 	}
 
 	public static float MapViewVolumeXToScreen(float viewX)
 	{
-		return 0.5f * (float)Screen.width + viewX * (float)Screen.height / 20f;
+		return 0.5f * Screen.width + viewX * Screen.height / 20f;
 	}
 
 	public static float MapViewVolumeYToScreen(float viewY)
 	{
-		return (0.5f + viewY / 20f) * (float)Screen.height;
+		return (0.5f + viewY / 20f) * Screen.height;
 	}
 
 	public static float GetScreenScale()
 	{
-		return (float)Screen.height / GameConstants.kDesignHeight;
+		return Screen.height / GameConstants.kDesignHeight;
 	}
 
 	public static float GetAspectScale()
 	{
-		return (float)Screen.width * GameConstants.kDesignHeight / ((float)Screen.height * GameConstants.kDesignWidth);
+		return Screen.width * GameConstants.kDesignHeight / (Screen.height * GameConstants.kDesignWidth);
 	}
 
 	public static void GizmosDrawScreenRect(Rect screenRect)
 	{
 		Gizmos.color = new Color(1f, 0f, 0f, 1f);
-		float num = Utils.MapScreenXToViewVolume(screenRect.x);
-		float num2 = Utils.MapScreenXToViewVolume(screenRect.x + screenRect.width);
-		float num3 = Utils.MapScreenYToViewVolume(screenRect.y);
-		float num4 = Utils.MapScreenYToViewVolume(screenRect.y + screenRect.height);
-		Gizmos.DrawLine(new Vector2(num, num4), new Vector2(num, num3));
-		Gizmos.DrawLine(new Vector2(num2, num4), new Vector2(num2, num3));
-		Gizmos.DrawLine(new Vector2(num, num3), new Vector2(num2, num3));
-		Gizmos.DrawLine(new Vector2(num, num4), new Vector2(num2, num4));
+		float left = Utils.MapScreenXToViewVolume(screenRect.x);
+		float right = Utils.MapScreenXToViewVolume(screenRect.x + screenRect.width);
+		float top = Utils.MapScreenYToViewVolume(screenRect.y);
+		float bottom = Utils.MapScreenYToViewVolume(screenRect.y + screenRect.height);
+		Gizmos.DrawLine(new Vector2(left, bottom), new Vector2(left, top));
+		Gizmos.DrawLine(new Vector2(right, bottom), new Vector2(right, top));
+		Gizmos.DrawLine(new Vector2(left, top), new Vector2(right, top));
+		Gizmos.DrawLine(new Vector2(left, bottom), new Vector2(right, bottom));
 	}
 
 	private static Dictionary<string, AudioClip> sAudioClips = new Dictionary<string, AudioClip>();
