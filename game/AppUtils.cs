@@ -196,8 +196,7 @@ public class AppUtils
 	 */
 	public static void PlayVideo(string fileName)
 	{
-		/// MSG_PLAY_VIDEO
-		SendHostMessage(4101, 0, 0, fileName);
+		SendHostMessage(GameConstants.MSG_PLAY_VIDEO, 0, 0, fileName);
 	}
 	
 	/**

@@ -119,9 +119,6 @@ public class GameConstants
 	public const int MSG_ON_RESUME = 13;
 	public const int MSG_DISMISS_NATIVE_BANNER = 23;
 	public const int MSG_ON_BACK_PRESSED_TO_EXIT_VIA_UNITY = 4100;
-	/// <summary>
-	/// AppUtils.PlayVideo sends the literal 4101, so keep the two equal.
-	/// </summary>
 	public const int MSG_PLAY_VIDEO = 4101; 
 	public const int MSG_SHOW_GOLDEN_FINGER_VIA_UNITY = 4102;
 	public const int MSG_EXIT_GAME_VIA_UNITY = 4103; 
