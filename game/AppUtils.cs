@@ -283,7 +283,7 @@ public class AppUtils
 		return objActivity.Call<String>("getInternalStorage");
 	}
 	
-	public static Boolean IsGoldernFingerEnabled()
+	public static Boolean IsGoldenFingerEnabled()
 	{
 		// This and the methods below have no HasAndroidHost guard, so they need the host activity
 		// to exist and implement each method.

@@ -313,7 +313,7 @@ public class Home : SceneMain
             return;
         }
         
-        if (!AppUtils.IsGoldernFingerEnabled())
+        if (!AppUtils.IsGoldenFingerEnabled())
         {
             return;
         }
