@@ -55,14 +55,14 @@ public class ResourceManager {
     /// </summary>
     public static JSONArray LoadSheet(string name)
     {
-        name = "Excel2Json/" + name;
+        name = ResourceDef.SHEET_DIR + name;
         TextAsset json = LoadResource(name, false, 0) as TextAsset;
-        return JSON.Parse(json.text)["excel"].AsArray;
+        return JSON.Parse(json.text)[ResourceDef.EXCEL_KEY].AsArray;
     }
 
     public static JSONNode LoadAnim(string name)
     {
-        name = "Animation/" + name;
+        name = ResourceDef.ANIM_DIR + name;
         TextAsset json = LoadResource(name, true, 0) as TextAsset;
         return JSON.Parse(json.text);
     }
@@ -94,12 +94,12 @@ public class ResourceManager {
     public static GameObject LoadChicken(string name, Transform parent, GameData gameData)
     {
         if (name == null)
-            name = gameData.GetString("chicken", "normal");
+            name = gameData.GetString(GameDataDef.KEY_CHICKEN, GameDataDef.DEFAULT_CHICKEN);
 
-        name = "Chickens/" + name;
+        name = ResourceDef.CHICKEN_DIR + name;
         UnityEngine.Object obj = LoadResource(name, true);
         GameObject go = UnityEngine.Object.Instantiate(obj, parent) as GameObject;
-        if (name.Contains("normal"))
+        if (name.Contains(GameDataDef.DEFAULT_CHICKEN))
         {
             string hatName = gameData.GetString("hat", string.Empty);
             string glassesName = gameData.GetString("glasses", string.Empty);
