@@ -28,7 +28,7 @@ public class GeneralDialog : AbstractDialog
         string negative, string positive,
         OnClickDelegate OnNegative, OnClickDelegate OnPositive)
     {
-        GameObject prefab = ResourceManager.LoadPrefab("Dialog/GeneralDialog", true);
+        GameObject prefab = ResourceManager.LoadPrefab(ResourceDef.GENERAL_DIALOG, true);
         GameObject instance = Instantiate(prefab, parent);
         SceneUtil.ResetTransformOnAttachToCanvas(instance);
 
