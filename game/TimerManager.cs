@@ -173,8 +173,8 @@ public abstract class CountDownTimer
 
 public class TimerManager : MonoBehaviour {
 	public const int ONE_SECOND = 1000;
-	public const int ONE_MININUTE = 60 * ONE_SECOND;
-	public const int ONE_HOUR = 60 * ONE_MININUTE;
+	public const int ONE_MINUTE = 60 * ONE_SECOND;
+	public const int ONE_HOUR = 60 * ONE_MINUTE;
 	private const string MAIN = "Main";
 
 	/**
@@ -194,12 +194,12 @@ public class TimerManager : MonoBehaviour {
 		// Slots are set to null rather than removed during the pass, since Update or OnFinish can
 		// call Remove and change the list.
 		for (int i = 0; i < mTimers.Count; ++i) {
-			var countDonwTimer = mTimers[i];
-			if (countDonwTimer == null) {
+			var timer = mTimers[i];
+			if (timer == null) {
 				continue;
 			}
 
-			if(countDonwTimer.Update (timeSinceBoot)) {
+			if(timer.Update (timeSinceBoot)) {
 				mTimers[i] = null;
 			}
 		}
