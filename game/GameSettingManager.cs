@@ -113,26 +113,26 @@ public class GameSettingManager : MonoBehaviour {
         for (int i = 1; i < lines.Length; i++) {
             line = lines[i];
 			if (line.StartsWith("music=")) {
-				string bss = line.Substring(6, line.Length - 6);
+				string value = line.Substring(6, line.Length - 6);
 				// Compared without case, against the "True"/"False" text that Save writes for a
 				// bool. Any other value reads as false.
-				isMusicEnabled = string.Compare(bss, "true", true) == 0;
+				isMusicEnabled = string.Compare(value, "true", true) == 0;
 			}
 			else if (line.StartsWith("sfx=")) {
-				string bss = line.Substring(4, line.Length - 4);
-				isSfxEnabled = string.Compare(bss, "true", true) == 0;
+				string value = line.Substring(4, line.Length - 4);
+				isSfxEnabled = string.Compare(value, "true", true) == 0;
 			}
 			else if (line.StartsWith("latest_help_control=")) {
 				string help = line.Substring(20, line.Length - 20);
 				latestHelpControl = help;
 			}
             else if (line.StartsWith("help_control_needed=")) {
-                string bss = line.Substring(20, line.Length - 20);
-                isHelpControlNeeded = string.Compare(bss, "true", true) == 0;
+                string value = line.Substring(20, line.Length - 20);
+                isHelpControlNeeded = string.Compare(value, "true", true) == 0;
             }
             else if (line.StartsWith("start_video_played=")) {
-                string bss = line.Substring(19, line.Length - 19);
-                isStartVideoPlayed = string.Compare(bss, "true", true)== 0;
+                string value = line.Substring(19, line.Length - 19);
+                isStartVideoPlayed = string.Compare(value, "true", true)== 0;
             }
         }
 		
