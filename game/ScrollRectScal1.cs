@@ -23,32 +23,32 @@ public class ScrollRectScal1 : MonoBehaviour, IDragHandler{
     {
         // The scales are recomputed only while dragging, so inertial scrolling after release does
         // not update them.
-        float buttomScle = GetChangeScale(content.position.y, 1);
-        float middleScle = GetChangeScale(content.position.y, 2);
-        float topScle = GetChangeScale(content.position.y, 3);
-        buttom.gameObject.transform.localScale = new Vector3(buttomScle, buttomScle, 1);
-        middle.gameObject.transform.localScale = new Vector3(middleScle, middleScle, 1);
-        top.gameObject.transform.localScale = new Vector3(topScle, topScle, 1);
+        float bottomScale = GetChangeScale(content.position.y, 1);
+        float middleScale = GetChangeScale(content.position.y, 2);
+        float topScale = GetChangeScale(content.position.y, 3);
+        buttom.gameObject.transform.localScale = new Vector3(bottomScale, bottomScale, 1);
+        middle.gameObject.transform.localScale = new Vector3(middleScale, middleScale, 1);
+        top.gameObject.transform.localScale = new Vector3(topScale, topScale, 1);
     }
 
-    float GetChangeScale(float changeCondition, int position) {
+    float GetChangeScale(float contentY, int position) {
         // An unknown position returns -1, which would mirror the item.
-        float changeNum = -1;
+        float scale = -1;
         switch (position) {
             case 1:
                 // The scale is 1 + sin((123 - y)·π/224)·arg. At y = 123 the scale is 1, and at y =
                 // 11 the middle item reaches 1 + 1.5 = 2.5.
-                changeNum = 1 + Mathf.Sin((startNum - changeCondition) * Mathf.PI /224) * scaleArg1;
+                scale = 1 + Mathf.Sin((startNum - contentY) * Mathf.PI /224) * scaleArg1;
                 break;
             case 2:
-                changeNum = 1 + Mathf.Sin((startNum - changeCondition) * Mathf.PI / 224) * scaleArg2;
+                scale = 1 + Mathf.Sin((startNum - contentY) * Mathf.PI / 224) * scaleArg2;
                 break;
             case 3:
-                changeNum = 1 + Mathf.Sin((startNum - changeCondition) * Mathf.PI / 224) * scaleArg3;
+                scale = 1 + Mathf.Sin((startNum - contentY) * Mathf.PI / 224) * scaleArg3;
                 break;
             default:
                 break;
         }
-        return changeNum;
+        return scale;
     }
 }
