@@ -185,13 +185,12 @@ public class UIAnimationFrame
             time = Mathf.Min(time, lastFrame);  
         }
 
-        float[] target = this.frames;
-        int count = target.Length / component;
+        int count = frames.Length / component;
 
         int frame = 1;
         for (; frame < count; ++frame)
         {
-            if (target[frame * component] > time)
+            if (frames[frame * component] > time)
             {
                 break;
             }
@@ -203,14 +202,14 @@ public class UIAnimationFrame
         int idx2 = frame * component;
         // Two keys with the same time give a weight of 0; clamping holds the weight between 0 and
         // 1.
-        float weight = (target[idx2] > target[idx1]) ? ((time - target[idx1]) / (target[idx2] - target[idx1])) : 0;
+        float weight = (frames[idx2] > frames[idx1]) ? ((time - frames[idx1]) / (frames[idx2] - frames[idx1])) : 0;
         weight = Mathf.Max(weight, 0);
         weight = Mathf.Min(weight, 1);
 
         for (int i = 1; i < component; ++i)
         {
-            float u = target[idx1 + i];
-            float v = target[idx2 + i];
+            float u = frames[idx1 + i];
+            float v = frames[idx2 + i];
             sResult[i - 1] = (v - u) * weight + u;
         }
 
