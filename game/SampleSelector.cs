@@ -80,10 +80,10 @@ public class SampleSelector
         }
         
         // Each entry must be "key:number"; a missing number or duplicate key throws.
-        string[] arr = ParseUtil.ParseStringArray(data);
-        for (int i = 0; i < arr.Length; i++) {
-            string[] itemStr = arr[i].Split(DATA_SPLITOR);
-            config.Add(itemStr[0],Convert.ToInt32(itemStr[1]));
+        string[] entries = ParseUtil.ParseStringArray(data);
+        for (int i = 0; i < entries.Length; i++) {
+            string[] keyAndWeight = entries[i].Split(DATA_SPLITOR);
+            config.Add(keyAndWeight[0],Convert.ToInt32(keyAndWeight[1]));
         }
         
         return config;
