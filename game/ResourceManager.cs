@@ -128,11 +128,11 @@ public class ResourceManager {
 
     public static String[] GetFiles(string path) {
         // The file list is read from a sheet whose name is the path with '/' changed to '_'.
-        string key = path.Replace('/', '_');
-        JSONArray arr = LoadSheet(key);
-        string[] files = new String[arr.Count];
+        string sheetName = path.Replace('/', '_');
+        JSONArray rows = LoadSheet(sheetName);
+        string[] files = new String[rows.Count];
         for (int i = 0; i < files.Length; i++)
-            files[i] = arr[i];
+            files[i] = rows[i];
         return files;
     }
 }
