@@ -36,8 +36,6 @@ public class ScreenControl : MonoBehaviour {
 
     // Use this for initialization
     public void Awake() {
-        float screenScale = Utils.GetScreenScale();
-
         layers = new TextureLayer[6];
     }
 
@@ -90,8 +88,6 @@ public class ScreenControl : MonoBehaviour {
             // firing a command.
             lastPressedControl = -1;
         }
-
-        Status curStatus = gameLogic.GetStatus();
 
         foreach (TextureLayer layer in layers) {
             if (layer != null && layer.IsVisible() && layer.IsAnimating()) {
