@@ -68,7 +68,7 @@ public class DialogManagerNew : MonoBehaviour
             return null;
         }
 
-        mDialog = (GameObject)Instantiate(prefab, m_DialogCanvas.transform);
+        mDialog = Instantiate(prefab, m_DialogCanvas.transform);
         //scene rotation is about z axis but local position is about y axis
         SceneUtil.ResetTransformOnAttachToCanvas(mDialog);
 
