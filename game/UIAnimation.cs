@@ -75,10 +75,10 @@ public class UIAnimationInitState : UnityEngine.EventSystems.UIBehaviour {
             sy0 = myTrans.localScale.y;
             r0 = myTrans.localEulerAngles.z;
 
-            UnityEngine.UI.Image c = GetComponent<UnityEngine.UI.Image>();
-            if(c!=null)
+            UnityEngine.UI.Image image = GetComponent<UnityEngine.UI.Image>();
+            if(image!=null)
             {
-                a0 = c.color.a;
+                a0 = image.color.a;
             }
 
             CanvasGroup cg = GetComponent<CanvasGroup>();
