@@ -48,11 +48,7 @@ public class GameDataDef {
 	public const string KEY_HAVE_GUIDED_ROLE = "have_guided_role";
 	public const string KEY_HAVE_GUIDED_SPEED_UP = "have_guided_speed_up";
 	public const string KEY_HAVE_SHOW_VIDEO_SPEED_UP = "have_show_video_speed_up";
-	/// <summary>
-	/// The identifier is spelled GUIED but the stored string is "have_guided_double_jump"; changing
-	/// the string drops saved progress.
-	/// </summary>
-	public const string KEY_HAVE_GUIED_DOUBLE_JUMP = "have_guided_double_jump";
+	public const string KEY_HAVE_GUIDED_DOUBLE_JUMP = "have_guided_double_jump";
 	public const string KEY_HAVE_SHOW_VIDEO_DOUBLE_JUMP = "have_show_video_double_jump";
 	public const string KEY_GUIDE_LEVEL = "guide_level";
 
@@ -89,11 +85,7 @@ public class GameDataDef {
 	public const string KEY_PURCHASE_TIME = "purchase_time";		// the purchased time
 
 	public const string KEY_GAME_COMPLETE_CHEST = "complete_and_get_chest";
-	/// <summary>
-	/// The identifier has a doubled S but the stored string is "get_chests"; the string is what
-	/// must stay stable.
-	/// </summary>
-	public const string KEY_GET_CHESTSS = "get_chests";				//获得过的宝箱统计
+	public const string KEY_GET_CHESTS = "get_chests";				//获得过的宝箱统计
 
 	public const string KEY_TOTAL_REWARD_CHEST_COUNT = "total_reward_chest";	//total get chests
 
