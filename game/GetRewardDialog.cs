@@ -100,7 +100,7 @@ public class GetRewardDialog : ChestAdDialog
     /// added to the unlock list and the red-dot list, and each list is saved. Unknown types are
     /// ignored.
     /// </summary>
-    private void DealWihtReward()
+    private void GrantRewards()
     {
         GameData gameData = GameData.GetInstance();
         for (int i = 0; i < mRewardData.Length; i += 2)
@@ -185,7 +185,7 @@ public class GetRewardDialog : ChestAdDialog
     /// </summary>
     public override void Dismiss()
     {
-        DealWihtReward();
+        GrantRewards();
         dialogManager.canEscape = true;
         base.Dismiss();
     }
