@@ -139,12 +139,12 @@ public class GetRewardDialog : ChestAdDialog
         string value = SampleSelector.GetRandomSampleByWeight(data.adCoinRange);
         m_RewardAd.SetActive(false);
         m_ItemTop.SetActive(true);
-        string[] temp = mRewardData;
-        int newSize = temp.Length;
-        mRewardData = new string[newSize + 2];
-        temp.CopyTo(mRewardData, 0);
-        mRewardData[newSize] = "coin";
-        mRewardData[newSize + 1] = value;
+        string[] oldRewardData = mRewardData;
+        int oldLength = oldRewardData.Length;
+        mRewardData = new string[oldLength + 2];
+        oldRewardData.CopyTo(mRewardData, 0);
+        mRewardData[oldLength] = "coin";
+        mRewardData[oldLength + 1] = value;
         UpdateItemObject(m_RewardIconTop, m_RewardTextTop, "coin", value);
     }
 
