@@ -75,24 +75,24 @@ public class GetRewardDialog : ChestAdDialog
         }
     }
 
-    private void UpdateItemObject(GameObject image, GameObject txt, string type, string value)
+    private void UpdateItemObject(GameObject icon, GameObject label, string type, string value)
     {
-        Sprite img;
+        Sprite sprite;
         // A suit shows its clothes icon scaled by 1.6 and the label "New suit" in place of its id.
         // Every other type loads the "Reward_" + type sprite.
         if (type == "suit")
         {
-            img = ResourceManager.LoadSprite(ClothesConfigManager.GetClothesIconPath(value), false);
-            RectTransform rectTransform = image.GetComponent<RectTransform>();
+            sprite = ResourceManager.LoadSprite(ClothesConfigManager.GetClothesIconPath(value), false);
+            RectTransform rectTransform = icon.GetComponent<RectTransform>();
             rectTransform.localScale = new Vector3(1.6f, 1.6f, 1);
             value = "New suit";
         }
         else
         {
-            img = ResourceManager.LoadSprite("UIRes/Chest/DialogImage/" + PREFIX_REWARD + type, false);
+            sprite = ResourceManager.LoadSprite("UIRes/Chest/DialogImage/" + PREFIX_REWARD + type, false);
         }
-        SceneUtil.SetImage(image, img);
-        SceneUtil.SetTitle(txt, value);
+        SceneUtil.SetImage(icon, sprite);
+        SceneUtil.SetTitle(label, value);
     }
 
     /// <summary>
