@@ -56,7 +56,7 @@ public class ChestManager : MonoBehaviour
     private const string GUIDE_CHEST = "chestGuide";
     private const string GUIDE_BACK = "backGuide";
     private const string GUIDE_OPEN_NOW = "openNowGuide";
-    private const string GUIDE_AFTER_GET_REWRAD = "afterGetReward";
+    private const string GUIDE_AFTER_GET_REWARD = "afterGetReward";
 
     private GameData mGameData;
     private DialogManagerNew mDialogManager;
@@ -379,7 +379,7 @@ public class ChestManager : MonoBehaviour
                 mDialogManager.Dismiss();
                 OnChestOpen(0, ChestType.Fix_Level_1, CHEST_STATE_COUNT_DOWN);
                 break;
-            case GUIDE_AFTER_GET_REWRAD:
+            case GUIDE_AFTER_GET_REWARD:
                 mGameData.SetInt("have_guided_clothes", 0);
                 mGuideController.ShowGuide(GUIDE_BACK, OnGuideClick);
                 break;
