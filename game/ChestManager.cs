@@ -702,8 +702,8 @@ public class ChestManager : MonoBehaviour
         // slots.
         if (chestStorage[3] == null || ChestConfigManager.ConvertToChestType(chestStorage[3][KEY_INFO_CHEST_TYPE]) == ChestType.Locked)
         {
-            JSONClass firstChest = GetChestJson(ChestType.Empty);
-            chestStorage[3] = firstChest;
+            JSONClass emptyChest = GetChestJson(ChestType.Empty);
+            chestStorage[3] = emptyChest;
             mGameData.SaveJson(KEY_JSON);
             // The fourth slot's object may not exist yet, because UpdateAllChests skips a locked
             // fourth slot and a new save has only three slots.
@@ -711,7 +711,7 @@ public class ChestManager : MonoBehaviour
             {
                 Destroy(m_ChestLayout.transform.GetChild(3).gameObject);
             }
-            InsertChestByIndex(3, firstChest, CHEST_STATE_EMPTY);
+            InsertChestByIndex(3, emptyChest, CHEST_STATE_EMPTY);
         }
     }
 
