@@ -675,7 +675,6 @@ public class ChestManager : MonoBehaviour
         {
             // The guide is shown only until "have_guide_chest_open_now" has been set to 1 when the
             // guide ends.
-            int haveGuideChestOpenNow = mGameData.GetInt("have_guide_chest_open_now", 0);
             if (mGameData.GetInt("have_guide_chest_open_now", 0) == 0)
             {
                 mGuideController.ShowGuide(GUIDE_CHEST, OnGuideClick);
