@@ -588,22 +588,22 @@ public class ChestManager : MonoBehaviour
             return CHEST_STATE_LOCKED;
         }
 
-        long chestServiceTime = TimeUtil.GetServiceTimestamp();
+        long now = TimeUtil.GetServiceTimestamp();
         // Only the tutorial chest may use device time when server time is missing.
-        if (chestServiceTime == 0 && ChestConfigManager.ConvertToChestType(chestType) == ChestType.Fix_Level_1)
+        if (now == 0 && ChestConfigManager.ConvertToChestType(chestType) == ChestType.Fix_Level_1)
         {
-            chestServiceTime = TimeUtil.GetCurrentTimeStamp();
+            now = TimeUtil.GetCurrentTimeStamp();
         }
 
         long chestStartTime = Convert.ToInt64(json[KEY_INFO_CHEST_START_TIME]);
         long chestIntervalTime = Convert.ToInt64(json[KEY_INFO_CHEST_INTERVAL]);
         // Any other chest shows TAP_TO_UNLOCK while server time is unknown, even if it has already
         // been started.
-        if (chestStartTime == 0 || chestServiceTime == 0)
+        if (chestStartTime == 0 || now == 0)
         {
             return CHEST_STATE_TAP_TO_UNLOCK;
         }
-        else if (chestServiceTime - chestStartTime < chestIntervalTime)
+        else if (now - chestStartTime < chestIntervalTime)
         {
             return CHEST_STATE_COUNT_DOWN;
         }
@@ -615,14 +615,14 @@ public class ChestManager : MonoBehaviour
 
     private String GetFreeChestResDir(JSONClass json)
     {
-        long chestServiceTime = TimeUtil.GetServiceTimestamp();
+        long now = TimeUtil.GetServiceTimestamp();
         long chestStartTime = Convert.ToInt64(json[KEY_INFO_CHEST_START_TIME]);
         long chestIntervalTime = Convert.ToInt64(json[KEY_INFO_CHEST_INTERVAL]);
-        if (chestStartTime == 0 || chestServiceTime == 0)
+        if (chestStartTime == 0 || now == 0)
         {
             return PATH_RES_CHEST + "ChestFree";
         }
-        else if (chestServiceTime - chestStartTime < chestIntervalTime)
+        else if (now - chestStartTime < chestIntervalTime)
         {
             return PATH_RES_CHEST + "ChestFreeCountDown";
         }
@@ -835,12 +835,12 @@ public class ChestManager : MonoBehaviour
                 return 1;
             case CHEST_STATE_COUNT_DOWN:
                 long startTime = Convert.ToInt64(chestJson[KEY_INFO_CHEST_START_TIME]);
-                long chestServiceTime = TimeUtil.GetServiceTimestamp();
-                if (chestServiceTime == 0)
+                long now = TimeUtil.GetServiceTimestamp();
+                if (now == 0)
                 {
                     return 0;
                 }
-                return intervalTime - (chestServiceTime - startTime);
+                return intervalTime - (now - startTime);
             default:
                 return 0;
         }
