@@ -466,20 +466,20 @@ public class ChestManager : MonoBehaviour
         String[] itemArray = new String[data.item.Count * 2];
         for (int i = 0; i < data.item.Count; i++)
         {
-            Dictionary<String, int> dict = data.item[i];
+            Dictionary<String, int> itemWeights = data.item[i];
             String item = string.Empty;
             String[] notUnlockSuitNames = ClothesConfigManager.GetNotUnlockClothesNames();
             bool hasSuitRange = data.suitRange.Count > 0;
 
-            if (dict.Count == 1)
+            if (itemWeights.Count == 1)
             {
-                item = SampleSelector.GetRandomSampleByWeight(dict);
+                item = SampleSelector.GetRandomSampleByWeight(itemWeights);
             }
             else
             {
                 // When no clothes are left to unlock and there is no fixed suit range, the draw
                 // uses itemNoSuit so "suit" cannot be picked.
-                item = SampleSelector.GetRandomSampleByWeight((notUnlockSuitNames.Length > 0 || hasSuitRange) ? dict : data.itemNoSuit);
+                item = SampleSelector.GetRandomSampleByWeight((notUnlockSuitNames.Length > 0 || hasSuitRange) ? itemWeights : data.itemNoSuit);
             }
 
             // An item other than coin, gem or suit keeps an empty amount.
