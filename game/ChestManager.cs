@@ -210,10 +210,10 @@ public class ChestManager : MonoBehaviour
         }
         else
         {
-            JSONArray json = mGameData.GetJson(KEY_JSON)[KEY_CHEST_STORAGE].AsArray;
+            JSONArray chestStorage = mGameData.GetJson(KEY_JSON)[KEY_CHEST_STORAGE].AsArray;
             // The finished chest no longer holds the single countdown slot.
             mCountingDown = false;
-            UpdateChestStatus(index, json[index].AsObject, CHEST_STATE_CAN_OPEN);
+            UpdateChestStatus(index, chestStorage[index].AsObject, CHEST_STATE_CAN_OPEN);
         }
         UpdateRewardStateToHost();
     }
@@ -297,11 +297,11 @@ public class ChestManager : MonoBehaviour
     /// </summary>
     public int GetFirstEmptyPosition()
     {
-        JSONArray json = mGameData.GetJson(KEY_JSON)[KEY_CHEST_STORAGE].AsArray;
-        int length = json.Count;
+        JSONArray chestStorage = mGameData.GetJson(KEY_JSON)[KEY_CHEST_STORAGE].AsArray;
+        int length = chestStorage.Count;
         for (int i = 0; i < length; i++)
         {
-            ChestType type = (ChestType)Enum.Parse(typeof(ChestType), json[i][KEY_INFO_CHEST_TYPE]);
+            ChestType type = (ChestType)Enum.Parse(typeof(ChestType), chestStorage[i][KEY_INFO_CHEST_TYPE]);
             if (type == ChestType.Empty)
             {
                 return i;
