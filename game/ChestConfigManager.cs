@@ -136,7 +136,7 @@ public class ChestConfigManager
     /// <summary>
     /// Partial hours round up: 3601 seconds counts as 2 hours, costing 8.
     /// </summary>
-    public static int GetChestOpenCountBySeconds(long seconds) {
+    public static int GetChestOpenCostBySeconds(long seconds) {
         long hour = seconds / 3600;
         if(seconds % 3600 > 0) {
             hour++;

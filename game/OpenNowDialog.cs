@@ -56,7 +56,7 @@ public class OpenNowDialog : ChestConsumeDialog, ChestCountDownListener
         SceneUtil.SetTitle(m_TimeText, TimeUtil.GetFormatTimeStr(totalSecondsLeft));
         // The open cost is worked out again on every tick, so the purchase uses the cost for the
         // time left right now.
-        mCostToOpen = ChestConfigManager.GetChestOpenCountBySeconds(totalSecondsLeft);
+        mCostToOpen = ChestConfigManager.GetChestOpenCostBySeconds(totalSecondsLeft);
         SceneUtil.SetTitle(m_CostText, mCostToOpen + string.Empty);
     }
 
