@@ -70,12 +70,12 @@ public class ChestConfigManager
         if(sLoaded) { return; }
         sLoaded = true;
         
-        JSONArray array = ResourceManager.LoadSheet("chest_reward_Sheet1");
+        JSONArray rows = ResourceManager.LoadSheet("chest_reward_Sheet1");
         
         mRandomData = new Dictionary<ChestType, ChestRandomData>();
-        for (int i =0;i<array.Count;i++) {
-            ChestType type = ConvertToChestType(array[i][KEY_CHEST_TYPE]);
-            ChestRandomData data = GetChestData(array[i].AsObject);
+        for (int i =0;i<rows.Count;i++) {
+            ChestType type = ConvertToChestType(rows[i][KEY_CHEST_TYPE]);
+            ChestRandomData data = GetChestData(rows[i].AsObject);
             mRandomData.Add(type,data);
         }
     }
