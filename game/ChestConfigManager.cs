@@ -57,7 +57,7 @@ public class ChestConfigManager
     public static int[] ChestWeights = new int[] {40,5,15,10,30};
     public static Dictionary<ChestType,int> ChestDic = new Dictionary<ChestType, int>(){{ChestType.Bronze,40},{ChestType.Diamonds,5},{ChestType.Gold,15},{ChestType.Platinum,10},{ChestType.Silver,30}};
     
-    private static ChestType mFixSuitRewardChest = ChestType.Bronze;
+    private static ChestType mFixedChestImageType = ChestType.Bronze;
 
     private static bool sLoaded = false;
     private static Dictionary<ChestType, ChestRandomData> mRandomData;
@@ -164,8 +164,8 @@ public class ChestConfigManager
 
     public static string GetChestImageResDir(ChestType type) {
         // All fixed-level and AD types use the Bronze image folder.
-        bool isAdFixedChest = (int)type >= 6;
+        bool isFixedChest = (int)type >= 6;
         String imageDir = type.ToString();
-        return isAdFixedChest ? mFixSuitRewardChest.ToString() : imageDir;
+        return isFixedChest ? mFixedChestImageType.ToString() : imageDir;
     }
 }
