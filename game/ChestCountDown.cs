@@ -16,7 +16,7 @@ public class ChestCountdown : ChestBase {
 
     private long mStartTime;
 
-    private long mTotalCount;
+    private long mSecondsLeft;
 
     private bool isError;
 
@@ -28,7 +28,7 @@ public class ChestCountdown : ChestBase {
             if (mListener != null) {
                 // A new listener gets the current remaining seconds at once instead of waiting for
                 // the next tick.
-                mListener.OnTimeChange(mTotalCount);
+                mListener.OnTimeChange(mSecondsLeft);
             }
         }
         get { 
@@ -56,9 +56,9 @@ public class ChestCountdown : ChestBase {
         
         // Remaining = interval - elapsed, in milliseconds, then rounded to seconds; it may be zero
         // or negative, ending the countdown at once.
-        mTotalCount = ComputeTotalSecond(mTimeInterval - (now - mStartTime));
+        mSecondsLeft = ComputeTotalSecond(mTimeInterval - (now - mStartTime));
 
-        if (mTotalCount > 0) {
+        if (mSecondsLeft > 0) {
             StartCoroutine(CountDown());
         } else {
             mChestManager.OnChestTimeCountReachEnd(transform.GetSiblingIndex(), mChestType);
@@ -66,15 +66,15 @@ public class ChestCountdown : ChestBase {
     }
 
     private IEnumerator CountDown() {
-        while (mTotalCount > 0) {
-            string formatStr = TimeUtil.GetFormatTimeStr(mTotalCount);
+        while (mSecondsLeft > 0) {
+            string formatStr = TimeUtil.GetFormatTimeStr(mSecondsLeft);
             SceneUtil.SetTitle(mChestTimeText, formatStr);
 
             if (mListener != null) {
-                mListener.OnTimeChange(mTotalCount);
+                mListener.OnTimeChange(mSecondsLeft);
             }
             yield return new WaitForSeconds(1);
-            mTotalCount--;
+            mSecondsLeft--;
         }
 
         if (mListener != null) {
