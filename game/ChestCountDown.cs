@@ -18,7 +18,7 @@ public class ChestCountdown : ChestBase {
 
     private long mSecondsLeft;
 
-    private bool isError;
+    private bool mServerTimeUnknown;
 
     private ChestCountDownListener mListener;
 
@@ -49,7 +49,7 @@ public class ChestCountdown : ChestBase {
                 now = TimeUtil.GetCurrentTimeStamp();
             } else {
                 SceneUtil.SetTitle(mChestTimeText, "--H--M");
-                isError = true;
+                mServerTimeUnknown = true;
                 return;
             }
         }
@@ -86,7 +86,7 @@ public class ChestCountdown : ChestBase {
 
     public override void OnClick(GameObject go)
     {
-        if (isError) {
+        if (mServerTimeUnknown) {
             mChestManager.ShowNotNetWorkDialog();
             return ;
         }
