@@ -91,7 +91,7 @@ public class ChestCountdown : ChestBase {
             return ;
         }
         
-        if (!(this.mChestType == ChestType.Free)) {
+        if (this.mChestType != ChestType.Free) {
             mChestManager.OnCountDownChestClick(transform.GetSiblingIndex(), mChestType, this);
         }
     }
