@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class OpenNowDialog : ChestConsumeDialog, ChestCountDownListener
 {
-    private bool mFlagGuiding = false;
+    private bool mIsGuiding = false;
 
     public GameObject m_TimeText;
     public GameObject m_WatchAd;
@@ -21,12 +21,12 @@ public class OpenNowDialog : ChestConsumeDialog, ChestCountDownListener
     {
         set
         {
-            mFlagGuiding = value;
-            dialogManager.canEscape = !mFlagGuiding;
+            mIsGuiding = value;
+            dialogManager.canEscape = !mIsGuiding;
         }
         get
         {
-            return mFlagGuiding;
+            return mIsGuiding;
         }
     }
 
