@@ -120,8 +120,8 @@ public class GetRewardDialog : ChestAdDialog
                     // Writing at index Count appends to the SimpleJSON array.
                     unlockSuitList[unlockSuitList.Count] = value;
                     gameData.SaveJson("suit_unlock");
-                    JSONArray notifyList = gameData.GetArray("suit_set_red_dot");
-                    notifyList[notifyList.Count] = value;
+                    JSONArray redDotList = gameData.GetArray("suit_set_red_dot");
+                    redDotList[redDotList.Count] = value;
                     gameData.SaveJson("suit_set_red_dot");
                     break;
             }
