@@ -57,7 +57,7 @@ public class ChestConfigManager
     public static int[] ChestWeights = new int[] {40,5,15,10,30};
     public static Dictionary<ChestType,int> ChestDic = new Dictionary<ChestType, int>(){{ChestType.Bronze,40},{ChestType.Diamonds,5},{ChestType.Gold,15},{ChestType.Platinum,10},{ChestType.Silver,30}};
     
-    private static ChestType mFixSuitRewardChest = ChestType.Bronze;
+    private static ChestType mFixedChestImageType = ChestType.Bronze;
 
     private static bool sLoaded = false;
     private static Dictionary<ChestType, ChestRandomData> mRandomData;
@@ -70,12 +70,12 @@ public class ChestConfigManager
         if(sLoaded) { return; }
         sLoaded = true;
         
-        JSONArray array = ResourceManager.LoadSheet("chest_reward_Sheet1");
+        JSONArray rows = ResourceManager.LoadSheet("chest_reward_Sheet1");
         
         mRandomData = new Dictionary<ChestType, ChestRandomData>();
-        for (int i =0;i<array.Count;i++) {
-            ChestType type = ConvertToChestType(array[i][KEY_CHEST_TYPE]);
-            ChestRandomData data = GetChestData(array[i].AsObject);
+        for (int i =0;i<rows.Count;i++) {
+            ChestType type = ConvertToChestType(rows[i][KEY_CHEST_TYPE]);
+            ChestRandomData data = GetChestData(rows[i].AsObject);
             mRandomData.Add(type,data);
         }
     }
@@ -136,7 +136,7 @@ public class ChestConfigManager
     /// <summary>
     /// Partial hours round up: 3601 seconds counts as 2 hours, costing 8.
     /// </summary>
-    public static int GetChestOpenCountBySeconds(long seconds) {
+    public static int GetChestOpenCostBySeconds(long seconds) {
         long hour = seconds / 3600;
         if(seconds % 3600 > 0) {
             hour++;
@@ -164,8 +164,8 @@ public class ChestConfigManager
 
     public static string GetChestImageResDir(ChestType type) {
         // All fixed-level and AD types use the Bronze image folder.
-        bool isAdFixedChest = (int)type >= 6;
+        bool isFixedChest = (int)type >= 6;
         String imageDir = type.ToString();
-        return isAdFixedChest ? mFixSuitRewardChest.ToString() : imageDir;
+        return isFixedChest ? mFixedChestImageType.ToString() : imageDir;
     }
 }

@@ -56,7 +56,7 @@ public class ChestManager : MonoBehaviour
     private const string GUIDE_CHEST = "chestGuide";
     private const string GUIDE_BACK = "backGuide";
     private const string GUIDE_OPEN_NOW = "openNowGuide";
-    private const string GUIDE_AFTER_GET_REWRAD = "afterGetReward";
+    private const string GUIDE_AFTER_GET_REWARD = "afterGetReward";
 
     private GameData mGameData;
     private DialogManagerNew mDialogManager;
@@ -210,10 +210,10 @@ public class ChestManager : MonoBehaviour
         }
         else
         {
-            JSONArray json = mGameData.GetJson(KEY_JSON)[KEY_CHEST_STORAGE].AsArray;
+            JSONArray chestStorage = mGameData.GetJson(KEY_JSON)[KEY_CHEST_STORAGE].AsArray;
             // The finished chest no longer holds the single countdown slot.
             mCountingDown = false;
-            UpdateChestStatus(index, json[index].AsObject, CHEST_STATE_CAN_OPEN);
+            UpdateChestStatus(index, chestStorage[index].AsObject, CHEST_STATE_CAN_OPEN);
         }
         UpdateRewardStateToHost();
     }
@@ -297,11 +297,11 @@ public class ChestManager : MonoBehaviour
     /// </summary>
     public int GetFirstEmptyPosition()
     {
-        JSONArray json = mGameData.GetJson(KEY_JSON)[KEY_CHEST_STORAGE].AsArray;
-        int length = json.Count;
+        JSONArray chestStorage = mGameData.GetJson(KEY_JSON)[KEY_CHEST_STORAGE].AsArray;
+        int length = chestStorage.Count;
         for (int i = 0; i < length; i++)
         {
-            ChestType type = (ChestType)Enum.Parse(typeof(ChestType), json[i][KEY_INFO_CHEST_TYPE]);
+            ChestType type = (ChestType)Enum.Parse(typeof(ChestType), chestStorage[i][KEY_INFO_CHEST_TYPE]);
             if (type == ChestType.Empty)
             {
                 return i;
@@ -379,7 +379,7 @@ public class ChestManager : MonoBehaviour
                 mDialogManager.Dismiss();
                 OnChestOpen(0, ChestType.Fix_Level_1, CHEST_STATE_COUNT_DOWN);
                 break;
-            case GUIDE_AFTER_GET_REWRAD:
+            case GUIDE_AFTER_GET_REWARD:
                 mGameData.SetInt("have_guided_clothes", 0);
                 mGuideController.ShowGuide(GUIDE_BACK, OnGuideClick);
                 break;
@@ -466,20 +466,20 @@ public class ChestManager : MonoBehaviour
         String[] itemArray = new String[data.item.Count * 2];
         for (int i = 0; i < data.item.Count; i++)
         {
-            Dictionary<String, int> dict = data.item[i];
+            Dictionary<String, int> itemWeights = data.item[i];
             String item = string.Empty;
             String[] notUnlockSuitNames = ClothesConfigManager.GetNotUnlockClothesNames();
             bool hasSuitRange = data.suitRange.Count > 0;
 
-            if (dict.Count == 1)
+            if (itemWeights.Count == 1)
             {
-                item = SampleSelector.GetRandomSampleByWeight(dict);
+                item = SampleSelector.GetRandomSampleByWeight(itemWeights);
             }
             else
             {
                 // When no clothes are left to unlock and there is no fixed suit range, the draw
                 // uses itemNoSuit so "suit" cannot be picked.
-                item = SampleSelector.GetRandomSampleByWeight((notUnlockSuitNames.Length > 0 || hasSuitRange) ? dict : data.itemNoSuit);
+                item = SampleSelector.GetRandomSampleByWeight((notUnlockSuitNames.Length > 0 || hasSuitRange) ? itemWeights : data.itemNoSuit);
             }
 
             // An item other than coin, gem or suit keeps an empty amount.
@@ -588,22 +588,22 @@ public class ChestManager : MonoBehaviour
             return CHEST_STATE_LOCKED;
         }
 
-        long chestServiceTime = TimeUtil.GetServiceTimestamp();
+        long now = TimeUtil.GetServiceTimestamp();
         // Only the tutorial chest may use device time when server time is missing.
-        if (chestServiceTime == 0 && ChestConfigManager.ConvertToChestType(chestType) == ChestType.Fix_Level_1)
+        if (now == 0 && ChestConfigManager.ConvertToChestType(chestType) == ChestType.Fix_Level_1)
         {
-            chestServiceTime = TimeUtil.GetCurrentTimeStamp();
+            now = TimeUtil.GetCurrentTimeStamp();
         }
 
         long chestStartTime = Convert.ToInt64(json[KEY_INFO_CHEST_START_TIME]);
         long chestIntervalTime = Convert.ToInt64(json[KEY_INFO_CHEST_INTERVAL]);
         // Any other chest shows TAP_TO_UNLOCK while server time is unknown, even if it has already
         // been started.
-        if (chestStartTime == 0 || chestServiceTime == 0)
+        if (chestStartTime == 0 || now == 0)
         {
             return CHEST_STATE_TAP_TO_UNLOCK;
         }
-        else if (chestServiceTime - chestStartTime < chestIntervalTime)
+        else if (now - chestStartTime < chestIntervalTime)
         {
             return CHEST_STATE_COUNT_DOWN;
         }
@@ -615,14 +615,14 @@ public class ChestManager : MonoBehaviour
 
     private String GetFreeChestResDir(JSONClass json)
     {
-        long chestServiceTime = TimeUtil.GetServiceTimestamp();
+        long now = TimeUtil.GetServiceTimestamp();
         long chestStartTime = Convert.ToInt64(json[KEY_INFO_CHEST_START_TIME]);
         long chestIntervalTime = Convert.ToInt64(json[KEY_INFO_CHEST_INTERVAL]);
-        if (chestStartTime == 0 || chestServiceTime == 0)
+        if (chestStartTime == 0 || now == 0)
         {
             return PATH_RES_CHEST + "ChestFree";
         }
-        else if (chestServiceTime - chestStartTime < chestIntervalTime)
+        else if (now - chestStartTime < chestIntervalTime)
         {
             return PATH_RES_CHEST + "ChestFreeCountDown";
         }
@@ -675,7 +675,6 @@ public class ChestManager : MonoBehaviour
         {
             // The guide is shown only until "have_guide_chest_open_now" has been set to 1 when the
             // guide ends.
-            int haveGuideChestOpenNow = mGameData.GetInt("have_guide_chest_open_now", 0);
             if (mGameData.GetInt("have_guide_chest_open_now", 0) == 0)
             {
                 mGuideController.ShowGuide(GUIDE_CHEST, OnGuideClick);
@@ -702,8 +701,8 @@ public class ChestManager : MonoBehaviour
         // slots.
         if (chestStorage[3] == null || ChestConfigManager.ConvertToChestType(chestStorage[3][KEY_INFO_CHEST_TYPE]) == ChestType.Locked)
         {
-            JSONClass firstChest = GetChestJson(ChestType.Empty);
-            chestStorage[3] = firstChest;
+            JSONClass emptyChest = GetChestJson(ChestType.Empty);
+            chestStorage[3] = emptyChest;
             mGameData.SaveJson(KEY_JSON);
             // The fourth slot's object may not exist yet, because UpdateAllChests skips a locked
             // fourth slot and a new save has only three slots.
@@ -711,7 +710,7 @@ public class ChestManager : MonoBehaviour
             {
                 Destroy(m_ChestLayout.transform.GetChild(3).gameObject);
             }
-            InsertChestByIndex(3, firstChest, CHEST_STATE_EMPTY);
+            InsertChestByIndex(3, emptyChest, CHEST_STATE_EMPTY);
         }
     }
 
@@ -836,12 +835,12 @@ public class ChestManager : MonoBehaviour
                 return 1;
             case CHEST_STATE_COUNT_DOWN:
                 long startTime = Convert.ToInt64(chestJson[KEY_INFO_CHEST_START_TIME]);
-                long chestServiceTime = TimeUtil.GetServiceTimestamp();
-                if (chestServiceTime == 0)
+                long now = TimeUtil.GetServiceTimestamp();
+                if (now == 0)
                 {
                     return 0;
                 }
-                return intervalTime - (chestServiceTime - startTime);
+                return intervalTime - (now - startTime);
             default:
                 return 0;
         }

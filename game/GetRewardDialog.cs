@@ -75,24 +75,24 @@ public class GetRewardDialog : ChestAdDialog
         }
     }
 
-    private void UpdateItemObject(GameObject image, GameObject txt, string type, string value)
+    private void UpdateItemObject(GameObject icon, GameObject label, string type, string value)
     {
-        Sprite img;
+        Sprite sprite;
         // A suit shows its clothes icon scaled by 1.6 and the label "New suit" in place of its id.
         // Every other type loads the "Reward_" + type sprite.
         if (type == "suit")
         {
-            img = ResourceManager.LoadSprite(ClothesConfigManager.GetClothesIconPath(value), false);
-            RectTransform rectTransform = image.GetComponent<RectTransform>();
+            sprite = ResourceManager.LoadSprite(ClothesConfigManager.GetClothesIconPath(value), false);
+            RectTransform rectTransform = icon.GetComponent<RectTransform>();
             rectTransform.localScale = new Vector3(1.6f, 1.6f, 1);
             value = "New suit";
         }
         else
         {
-            img = ResourceManager.LoadSprite("UIRes/Chest/DialogImage/" + PREFIX_REWARD + type, false);
+            sprite = ResourceManager.LoadSprite("UIRes/Chest/DialogImage/" + PREFIX_REWARD + type, false);
         }
-        SceneUtil.SetImage(image, img);
-        SceneUtil.SetTitle(txt, value);
+        SceneUtil.SetImage(icon, sprite);
+        SceneUtil.SetTitle(label, value);
     }
 
     /// <summary>
@@ -100,7 +100,7 @@ public class GetRewardDialog : ChestAdDialog
     /// added to the unlock list and the red-dot list, and each list is saved. Unknown types are
     /// ignored.
     /// </summary>
-    private void DealWihtReward()
+    private void GrantRewards()
     {
         GameData gameData = GameData.GetInstance();
         for (int i = 0; i < mRewardData.Length; i += 2)
@@ -120,8 +120,8 @@ public class GetRewardDialog : ChestAdDialog
                     // Writing at index Count appends to the SimpleJSON array.
                     unlockSuitList[unlockSuitList.Count] = value;
                     gameData.SaveJson("suit_unlock");
-                    JSONArray notifyList = gameData.GetArray("suit_set_red_dot");
-                    notifyList[notifyList.Count] = value;
+                    JSONArray redDotList = gameData.GetArray("suit_set_red_dot");
+                    redDotList[redDotList.Count] = value;
                     gameData.SaveJson("suit_set_red_dot");
                     break;
             }
@@ -139,12 +139,12 @@ public class GetRewardDialog : ChestAdDialog
         string value = SampleSelector.GetRandomSampleByWeight(data.adCoinRange);
         m_RewardAd.SetActive(false);
         m_ItemTop.SetActive(true);
-        string[] temp = mRewardData;
-        int newSize = temp.Length;
-        mRewardData = new string[newSize + 2];
-        temp.CopyTo(mRewardData, 0);
-        mRewardData[newSize] = "coin";
-        mRewardData[newSize + 1] = value;
+        string[] oldRewardData = mRewardData;
+        int oldLength = oldRewardData.Length;
+        mRewardData = new string[oldLength + 2];
+        oldRewardData.CopyTo(mRewardData, 0);
+        mRewardData[oldLength] = "coin";
+        mRewardData[oldLength + 1] = value;
         UpdateItemObject(m_RewardIconTop, m_RewardTextTop, "coin", value);
     }
 
@@ -185,7 +185,7 @@ public class GetRewardDialog : ChestAdDialog
     /// </summary>
     public override void Dismiss()
     {
-        DealWihtReward();
+        GrantRewards();
         dialogManager.canEscape = true;
         base.Dismiss();
     }

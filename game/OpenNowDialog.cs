@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class OpenNowDialog : ChestConsumeDialog, ChestCountDownListener
 {
-    private bool mFlagGuiding = false;
+    private bool mIsGuiding = false;
 
     public GameObject m_TimeText;
     public GameObject m_WatchAd;
@@ -21,12 +21,12 @@ public class OpenNowDialog : ChestConsumeDialog, ChestCountDownListener
     {
         set
         {
-            mFlagGuiding = value;
-            dialogManager.canEscape = !mFlagGuiding;
+            mIsGuiding = value;
+            dialogManager.canEscape = !mIsGuiding;
         }
         get
         {
-            return mFlagGuiding;
+            return mIsGuiding;
         }
     }
 
@@ -56,7 +56,7 @@ public class OpenNowDialog : ChestConsumeDialog, ChestCountDownListener
         SceneUtil.SetTitle(m_TimeText, TimeUtil.GetFormatTimeStr(totalSecondsLeft));
         // The open cost is worked out again on every tick, so the purchase uses the cost for the
         // time left right now.
-        mCostToOpen = ChestConfigManager.GetChestOpenCountBySeconds(totalSecondsLeft);
+        mCostToOpen = ChestConfigManager.GetChestOpenCostBySeconds(totalSecondsLeft);
         SceneUtil.SetTitle(m_CostText, mCostToOpen + string.Empty);
     }
 
