@@ -156,21 +156,21 @@ public class PlatformerController : MonoBehaviour
         // velocity is kept so a jump off the platform carries its motion (see ApplyJumping).
         if (this.activePlatform != null)
         {
-            Vector3 position = this.activePlatform.position - this.activePlatformLastPosition;
-            base.transform.position += position;
-            this.lastPlatformVelocity = position / Time.deltaTime;
+            Vector3 platformOffset = this.activePlatform.position - this.activePlatformLastPosition;
+            base.transform.position += platformOffset;
+            this.lastPlatformVelocity = platformOffset / Time.deltaTime;
         }
         else
         {
             this.lastPlatformVelocity = Vector3.zero;
         }
-        Vector3 position2 = base.transform.position;
-        Vector3 a = this.movement.direction * this.movement.speed + new Vector3(0f, this.movement.verticalSpeed, 0f) + this.movement.inAirVelocity;
-        a *= Time.deltaTime;
-        this.movement.collisionFlags = this.controller.Move(a);
+        Vector3 startPosition = base.transform.position;
+        Vector3 motion = this.movement.direction * this.movement.speed + new Vector3(0f, this.movement.verticalSpeed, 0f) + this.movement.inAirVelocity;
+        motion *= Time.deltaTime;
+        this.movement.collisionFlags = this.controller.Move(motion);
         // Velocity is measured from the actual displacement, so collisions that stop the Move are
         // reflected in it.
-        this.movement.velocity = (base.transform.position - position2) / Time.deltaTime;
+        this.movement.velocity = (base.transform.position - startPosition) / Time.deltaTime;
         if (this.movement.direction.sqrMagnitude > 0.01f)
         {
             base.transform.rotation = Quaternion.Slerp(base.transform.rotation, Quaternion.LookRotation(this.movement.direction), Time.deltaTime * this.movement.rotationSmoothing);
@@ -188,10 +188,10 @@ public class PlatformerController : MonoBehaviour
                 this.jump.jumping = false;
                 this.jump.multipleJumpCount = 0f;
                 base.SendMessage("DidLand", SendMessageOptions.DontRequireReceiver);
-                Vector3 a2 = this.movement.direction * this.movement.speed + this.movement.inAirVelocity;
-                if (a2.sqrMagnitude > 0.01f)
+                Vector3 landingVelocity = this.movement.direction * this.movement.speed + this.movement.inAirVelocity;
+                if (landingVelocity.sqrMagnitude > 0.01f)
                 {
-                    this.movement.direction = a2.normalized;
+                    this.movement.direction = landingVelocity.normalized;
                 }
             }
         }
@@ -213,10 +213,10 @@ public class PlatformerController : MonoBehaviour
         if (this.boosterEffectTick >= 0f)
         {
             this.boosterEffectTick += Time.deltaTime;
-            float num = ChickenMovementConfig.sRocketTime;
-            float itemProgress = 1f - this.boosterEffectTick / num;
-            this.matchInfo.UpdateItemProgress(itemProgress, this.boosterEffectTick >= num - GameConstants.KItemBoosterEffectGoneWarningAhead);
-            this.matchInfoNew.UpdateItemProgress(itemProgress, this.boosterEffectTick >= num - GameConstants.KItemBoosterEffectGoneWarningAhead);
+            float rocketTime = ChickenMovementConfig.sRocketTime;
+            float itemProgress = 1f - this.boosterEffectTick / rocketTime;
+            this.matchInfo.UpdateItemProgress(itemProgress, this.boosterEffectTick >= rocketTime - GameConstants.KItemBoosterEffectGoneWarningAhead);
+            this.matchInfoNew.UpdateItemProgress(itemProgress, this.boosterEffectTick >= rocketTime - GameConstants.KItemBoosterEffectGoneWarningAhead);
         }
         this.UpdateCameraAttributes(this.movement.velocity);
         // A status only expires when it was given both a started elapse (>= 0) and a positive
