@@ -327,7 +327,7 @@ public class PlatformerController : MonoBehaviour
             this.SetStatus(this.statusLast);
             return;
         }
-        bool flag = this.status == CharacterStatus.LastStatus;
+        bool resumingLastStatus = this.status == CharacterStatus.LastStatus;
         // Entering LastStatus first sets status to LastStatus, then recurses with statusLast; this
         // flag lets the recursive call skip restarting the fall-cliff death timer and the rocket
         // timers, so resuming from Pause keeps their remaining time.
@@ -380,17 +380,17 @@ public class PlatformerController : MonoBehaviour
                 this.statusDuration = 3f;
                 this.statusLast = CharacterStatus.Normal;
                 this.statusNext = CharacterStatus.AutoRun;
-                Vector2 vector = this.platformGenerator.FindSafeRenewPoint(this.lastGroundedPosition);
+                Vector2 renewPoint = this.platformGenerator.FindSafeRenewPoint(this.lastGroundedPosition);
                 // A negative x from FindSafeRenewPoint means no safe point was found, so the
                 // level's fixed renew point is used; either way the character is placed 4 units
                 // above it and drops onto the platform.
-                if (vector.x < 0f)
+                if (renewPoint.x < 0f)
                 {
                     base.transform.position = new Vector3(this.gameLogic.characterRenewPoint.x, this.gameLogic.characterRenewPoint.y, 0f) + new Vector3(0f, 4f, 0f);
                 }
                 else
                 {
-                    base.transform.position = new Vector3(vector.x, vector.y, 0f) + new Vector3(0f, 4f, 0f);
+                    base.transform.position = new Vector3(renewPoint.x, renewPoint.y, 0f) + new Vector3(0f, 4f, 0f);
                 }
                 this.saveLifeFlag = true;
             }
@@ -425,7 +425,7 @@ public class PlatformerController : MonoBehaviour
         }
         if (status == CharacterStatus.FallCliff)
         {
-            if (!flag)
+            if (!resumingLastStatus)
             {
                 this.timer.AddTimer(TimerId.KFallCliffDeath, 1.5f);
             }
@@ -437,15 +437,15 @@ public class PlatformerController : MonoBehaviour
         }
         if (status == CharacterStatus.AutoRunNoFallBoost)
         {
-            if (!flag)
+            if (!resumingLastStatus)
             {
                 this.timer.RemoveTimer(TimerId.KAutoRunNoFallBoost);
                 this.timer.RemoveTimer(TimerId.KAutoRunNoFallBoostRestoreJump);
-                float num = ChickenMovementConfig.sRocketTime;
-                this.timer.AddTimer(TimerId.KAutoRunNoFallBoost, num);
+                float rocketTime = ChickenMovementConfig.sRocketTime;
+                this.timer.AddTimer(TimerId.KAutoRunNoFallBoost, rocketTime);
                 // The jump button comes back before the boost ends, ahead by the warning interval,
                 // e.g. a rocket time of 5 with a warning ahead of 1 restores jump at 4 seconds.
-                this.timer.AddTimer(TimerId.KAutoRunNoFallBoostRestoreJump, num - GameConstants.KItemBoosterEffectGoneWarningAhead);
+                this.timer.AddTimer(TimerId.KAutoRunNoFallBoostRestoreJump, rocketTime - GameConstants.KItemBoosterEffectGoneWarningAhead);
                 this.boosterEffectTick = 0f;
             }
         }
@@ -461,20 +461,20 @@ public class PlatformerController : MonoBehaviour
             }
             this.matchInfoNew.UpdateItemProgress(-1f, false);
         }
-        PlatformerPlayerAnimation component = base.GetComponent<PlatformerPlayerAnimation>();
+        PlatformerPlayerAnimation playerAnimation = base.GetComponent<PlatformerPlayerAnimation>();
         if (status == CharacterStatus.SaveLife)
         {
-            component.ResetMovement();
+            playerAnimation.ResetMovement();
         }
         else if (status == CharacterStatus.FallCliff)
         {
             Utils.PlaySfx("fall cliff", 1f);
-            component.DidFallCliff();
+            playerAnimation.DidFallCliff();
         }
         else if (status == CharacterStatus.Win)
         {
             Utils.PlaySfx("win joy", 1f);
-            component.DidWin();
+            playerAnimation.DidWin();
         }
         else if (status == CharacterStatus.AutoRunNoFallBoost)
         {
@@ -484,7 +484,7 @@ public class PlatformerController : MonoBehaviour
                 transform.gameObject.SetActive(true);
             }
         }
-        component.StartStopAnimation(status != CharacterStatus.Pause);
+        playerAnimation.StartStopAnimation(status != CharacterStatus.Pause);
     }
     public void EnableSpeedControl(bool enable)
     {
