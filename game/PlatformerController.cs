@@ -478,10 +478,9 @@ public class PlatformerController : MonoBehaviour
         }
         else if (status == CharacterStatus.AutoRunNoFallBoost)
         {
-            Transform transform = m_rocketTransform;
-            if (transform != null && !transform.gameObject.activeSelf)
+            if (m_rocketTransform != null && !m_rocketTransform.gameObject.activeSelf)
             {
-                transform.gameObject.SetActive(true);
+                m_rocketTransform.gameObject.SetActive(true);
             }
         }
         playerAnimation.StartStopAnimation(status != CharacterStatus.Pause);
@@ -960,10 +959,9 @@ public class PlatformerController : MonoBehaviour
         }
         if (go == null && !show)
         {
-            Transform transform = this.m_rocketTransform;
-            if (transform != null && transform.gameObject.activeSelf)
+            if (this.m_rocketTransform != null && this.m_rocketTransform.gameObject.activeSelf)
             {
-                transform.gameObject.SetActive(false);
+                this.m_rocketTransform.gameObject.SetActive(false);
             }
         }
     }
@@ -976,10 +974,9 @@ public class PlatformerController : MonoBehaviour
         this.statusLast = CharacterStatus.Normal;
         this.statusNext = CharacterStatus.AutoRun;
         this.SetStatus(this.statusNext);
-        Transform transform = this.m_rocketTransform;
-        if (transform != null)
+        if (this.m_rocketTransform != null)
         {
-            transform.gameObject.SetActive(false);
+            this.m_rocketTransform.gameObject.SetActive(false);
         }
         // On a normal expiry one more jump is allowed in the air, so the player can recover after
         // the boost ends above a gap.
