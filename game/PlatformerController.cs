@@ -527,35 +527,35 @@ public class PlatformerController : MonoBehaviour
         }
         if (this.controller.isGrounded)
         {
-            float speedModifier = this.movement.speedModifier;
-            float num = 1f;
+            float previousSpeedModifier = this.movement.speedModifier;
+            float targetSpeedModifier = 1f;
             if (this.IsSpeedUpButtonHold())
             {
-                num = ChickenMovementConfig.sSpeedModifierMax;
+                targetSpeedModifier = ChickenMovementConfig.sSpeedModifierMax;
             }
             // Lerping by deltaTime * 10 approaches the target exponentially; the 0.001 snap makes
             // it land exactly so UpdateMoveSpeed stops being called every frame.
-            this.movement.speedModifier = Mathf.Lerp(this.movement.speedModifier, num, Time.deltaTime * 10f);
-            if (Mathf.Abs(this.movement.speedModifier - num) < 0.001f)
+            this.movement.speedModifier = Mathf.Lerp(this.movement.speedModifier, targetSpeedModifier, Time.deltaTime * 10f);
+            if (Mathf.Abs(this.movement.speedModifier - targetSpeedModifier) < 0.001f)
             {
-                this.movement.speedModifier = num;
+                this.movement.speedModifier = targetSpeedModifier;
             }
-            if (this.movement.speedModifier != speedModifier)
+            if (this.movement.speedModifier != previousSpeedModifier)
             {
                 this.UpdateMoveSpeed(this.movement.speedModifier);
             }
-            float num2 = this.movement.speedSmoothing * Time.deltaTime;
+            float speedLerpFactor = this.movement.speedSmoothing * Time.deltaTime;
             // Input is clamped to 1 so diagonal or overdriven axes cannot exceed run speed.
-            float num3 = Mathf.Min(Mathf.Abs(inputAxisH), 1f);
+            float targetSpeed = Mathf.Min(Mathf.Abs(inputAxisH), 1f);
             if (this.IsRunButtonHold() && this.canControl)
             {
-                num3 *= this.movement.runSpeed;
+                targetSpeed *= this.movement.runSpeed;
             }
             else
             {
-                num3 *= this.movement.walkSpeed;
+                targetSpeed *= this.movement.walkSpeed;
             }
-            this.movement.speed = Mathf.Lerp(this.movement.speed, num3, num2);
+            this.movement.speed = Mathf.Lerp(this.movement.speed, targetSpeed, speedLerpFactor);
             this.movement.hangTime = 0f;
             return;
         }
