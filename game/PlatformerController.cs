@@ -602,29 +602,28 @@ public class PlatformerController : MonoBehaviour
     }
     private void ApplyGravity()
     {
-        bool flag = this.IsJumpButtonHold();
+        bool jumpHeld = this.IsJumpButtonHold();
         if (!this.canControl)
         {
-            flag = false;
+            jumpHeld = false;
         }
         if (this.jump.jumping && !this.jump.reachedApex && this.movement.verticalSpeed <= 0f)
         {
             this.jump.reachedApex = true;
             base.SendMessage("DidJumpReachApex", SendMessageOptions.DontRequireReceiver);
         }
-        bool flag2;
+        bool extendingJump;
         // Holding jump while rising suspends gravity until extraHeight above the start height is
         // reached, or the head hits a ceiling, giving a higher jump for a longer press.
-        if (this.jump.jumping && this.movement.verticalSpeed > 0f && flag && base.transform.position.y < this.jump.lastStartHeight + this.jump.extraHeight)
+        if (this.jump.jumping && this.movement.verticalSpeed > 0f && jumpHeld && base.transform.position.y < this.jump.lastStartHeight + this.jump.extraHeight)
         {
-            flag2 = !this.IsTouchingCeiling();
+            extendingJump = !this.IsTouchingCeiling();
         }
         else
         {
-            flag2 = false;
+            extendingJump = false;
         }
-        bool flag3 = flag2;
-        if (flag3)
+        if (extendingJump)
         {
             return;
         }
