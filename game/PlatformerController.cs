@@ -737,8 +737,8 @@ public class PlatformerController : MonoBehaviour
     {
         // The previous frame's touch state is captured first so a "begin" fires only on the frame
         // a touch first enters the area.
-        bool flag = this.touchSpeedBegin || this.touchSpeed;
-        bool flag2 = this.touchJumpBegin || this.touchJump;
+        bool wasTouchingSpeed = this.touchSpeedBegin || this.touchSpeed;
+        bool wasTouchingJump = this.touchJumpBegin || this.touchJump;
         if (this.touchSpeedBegin)
         {
             this.touchSpeedBegin = false;
@@ -749,7 +749,7 @@ public class PlatformerController : MonoBehaviour
         }
         this.touchSpeed = false;
         this.touchJump = false;
-        Rect[] array = new Rect[1];
+        Rect[] hitRects = new Rect[1];
         Touch[] touches = Input.touches;
         for (int i = 0; i < touches.Length; i++)
         {
@@ -761,8 +761,8 @@ public class PlatformerController : MonoBehaviour
             {
                 if (this.joystickSpeed.IsVisible() && touch.phase != TouchPhase.Canceled && touch.phase != TouchPhase.Ended)
                 {
-                    array[0] = this.joystickSpeed.GetHitRect();
-                    if (Utils.HitTest(p, array) >= 0)
+                    hitRects[0] = this.joystickSpeed.GetHitRect();
+                    if (Utils.HitTest(p, hitRects) >= 0)
                     {
                         this.touchSpeed = true;
                     }
@@ -772,8 +772,8 @@ public class PlatformerController : MonoBehaviour
             {
                 // Without a visible button, the lower-left 48% of the screen, below the top 20%,
                 // acts as the speed area.
-                array[0] = new Rect(0f, (float)Screen.height * 0.2f, (float)Screen.width * 0.48f, (float)Screen.height * 0.8f);
-                if (Utils.HitTest(p, array) >= 0)
+                hitRects[0] = new Rect(0f, (float)Screen.height * 0.2f, (float)Screen.width * 0.48f, (float)Screen.height * 0.8f);
+                if (Utils.HitTest(p, hitRects) >= 0)
                 {
                     this.touchSpeed = true;
                 }
@@ -782,8 +782,8 @@ public class PlatformerController : MonoBehaviour
             {
                 if (this.joystickJump.IsVisible() && touch.phase != TouchPhase.Canceled && touch.phase != TouchPhase.Ended)
                 {
-                    array[0] = this.joystickJump.GetHitRect();
-                    if (Utils.HitTest(p, array) >= 0)
+                    hitRects[0] = this.joystickJump.GetHitRect();
+                    if (Utils.HitTest(p, hitRects) >= 0)
                     {
                         this.touchJump = true;
                     }
@@ -793,8 +793,8 @@ public class PlatformerController : MonoBehaviour
             {
                 // The jump area is the lower-right 48% when speed is enabled, otherwise the whole
                 // lower screen.
-                array[0] = (this.joystickSpeedEnabled ? new Rect((float)Screen.width * 0.52f, (float)Screen.height * 0.2f, (float)Screen.width * 0.48f, (float)Screen.height * 0.8f) : new Rect(0f, (float)Screen.height * 0.2f, (float)Screen.width, (float)Screen.height * 0.8f));
-                if (Utils.HitTest(p, array) >= 0)
+                hitRects[0] = (this.joystickSpeedEnabled ? new Rect((float)Screen.width * 0.52f, (float)Screen.height * 0.2f, (float)Screen.width * 0.48f, (float)Screen.height * 0.8f) : new Rect(0f, (float)Screen.height * 0.2f, (float)Screen.width, (float)Screen.height * 0.8f));
+                if (Utils.HitTest(p, hitRects) >= 0)
                 {
                     this.touchJump = true;
                 }
@@ -802,7 +802,7 @@ public class PlatformerController : MonoBehaviour
         }
         if (this.touchSpeed)
         {
-            if (!flag)
+            if (!wasTouchingSpeed)
             {
                 this.touchSpeedBegin = true;
                 if (this.joystickSpeed != null)
@@ -825,7 +825,7 @@ public class PlatformerController : MonoBehaviour
         }
         if (this.touchJump)
         {
-            if (!flag2)
+            if (!wasTouchingJump)
             {
                 this.touchJumpBegin = true;
                 if (this.joystickJump != null)
