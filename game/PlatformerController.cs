@@ -867,42 +867,43 @@ public class PlatformerController : MonoBehaviour
             this.joystickJump.SetVisible(false);
         }
     }
-    private void UpdateCameraAttributes(Vector3 speed)
+    private void UpdateCameraAttributes(Vector3 velocity)
     {
-        CameraTargetAttributes component = base.GetComponent<CameraTargetAttributes>();
-        if (component != null)
+        CameraTargetAttributes cameraAttributes = base.GetComponent<CameraTargetAttributes>();
+        if (cameraAttributes != null)
         {
-            bool flag = Utils.GetScreenResProfile() == GameConstants.KScreenRes7681024;
+            bool largeScreen = Utils.GetScreenResProfile() == GameConstants.KScreenRes7681024;
             float distanceModifier = 1f;
             if (this.status != CharacterStatus.Win)
             {
-                float num = Mathf.Abs(speed.x);
+                float speedX = Mathf.Abs(velocity.x);
                 if (this.status == CharacterStatus.AutoRunNoFallBoost)
                 {
-                    distanceModifier = (flag ? 1.8f : 1.3f);
+                    distanceModifier = (largeScreen ? 1.8f : 1.3f);
                 }
                 else
                 {
-                    float b = flag ? 1.5f : 1.2f;
-                    float b2 = flag ? 2.5f : 2f;
-                    if (num <= this.movement.walkSpeed)
+                    float walkDistanceModifier = largeScreen ? 1.5f : 1.2f;
+                    float runDistanceModifier = largeScreen ? 2.5f : 2f;
+                    if (speedX <= this.movement.walkSpeed)
                     {
-                        // Camera pulls out with speed: up to walkSpeed it eases towards b using
-                        // speed / 5, beyond that towards b2 over the next 10 units, e.g. speed 10
-                        // on a small screen gives Lerp(1.2, 2, 0.5) = 1.6.
-                        distanceModifier = Mathf.Lerp(1f, b, num / 5f);
+                        // Camera pulls out with speed: up to walkSpeed it eases towards
+                        // walkDistanceModifier using speed / 5, beyond that towards
+                        // runDistanceModifier over the next 10 units, e.g. speed 10 on a small screen
+                        // gives Lerp(1.2, 2, 0.5) = 1.6.
+                        distanceModifier = Mathf.Lerp(1f, walkDistanceModifier, speedX / 5f);
                     }
                     else
                     {
-                        distanceModifier = Mathf.Lerp(b, b2, (num - 5f) / 10f);
+                        distanceModifier = Mathf.Lerp(walkDistanceModifier, runDistanceModifier, (speedX - 5f) / 10f);
                     }
                 }
             }
-            component.distanceModifier = distanceModifier;
-            component.lookAheadDistance = (this.canControl ? ((this.status == CharacterStatus.AutoRunNoFallBoost) ? 0.5f : 2f) : 0f);
+            cameraAttributes.distanceModifier = distanceModifier;
+            cameraAttributes.lookAheadDistance = (this.canControl ? ((this.status == CharacterStatus.AutoRunNoFallBoost) ? 0.5f : 2f) : 0f);
             // While falling off a cliff the camera rises from 0 to 12 over the 1.5 s before the
             // death timer fires.
-            component.heightOffset = ((this.status == CharacterStatus.FallCliff) ? Mathf.Lerp(0f, 12f, this.fallCliffAnimTick / 1.5f) : 2f);
+            cameraAttributes.heightOffset = ((this.status == CharacterStatus.FallCliff) ? Mathf.Lerp(0f, 12f, this.fallCliffAnimTick / 1.5f) : 2f);
         }
     }
     private void UpdateActivePlatformMovement()
