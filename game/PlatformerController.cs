@@ -656,22 +656,22 @@ public class PlatformerController : MonoBehaviour
         this.jump.lastTime = Time.time;
         this.jump.lastStartHeight = base.transform.position.y;
         this.jump.lastButtonTime = -10f;
-        GameObject gameObject = null;
+        GameObject fxPrefab = null;
         // The second and later jumps in one airtime use the power-jump effect.
         if (this.jump.multipleJumpCount > 1f)
         {
             if (this.fxPowerJumpPrefab != null)
             {
-                gameObject = this.fxPowerJumpPrefab;
+                fxPrefab = this.fxPowerJumpPrefab;
             }
         }
         else if (this.fxJumpPrefab != null)
         {
-            gameObject = this.fxJumpPrefab;
+            fxPrefab = this.fxJumpPrefab;
         }
-        if (gameObject != null)
+        if (fxPrefab != null)
         {
-            UnityEngine.Object.Instantiate(gameObject, base.transform.position + ((this.movement.speed >= 1f) ? new Vector3(1f, 0.5f, 0f) : new Vector3(0f, 0.5f, 0f)), Quaternion.identity);
+            UnityEngine.Object.Instantiate(fxPrefab, base.transform.position + ((this.movement.speed >= 1f) ? new Vector3(1f, 0.5f, 0f) : new Vector3(0f, 0.5f, 0f)), Quaternion.identity);
         }
         Utils.PlaySfx("jump", 1f);
     }
