@@ -274,8 +274,8 @@ public class PlatformerController : MonoBehaviour
         this.ClearSafeLifeStatus();
         this.statusLast = CharacterStatus.Normal;
         this.SetStatus(CharacterStatus.NoControl);
-        PlatformerPlayerAnimation component = base.GetComponent<PlatformerPlayerAnimation>();
-        component.ResetMovement();
+        PlatformerPlayerAnimation playerAnimation = base.GetComponent<PlatformerPlayerAnimation>();
+        playerAnimation.ResetMovement();
     }
     public void OnDeath()
     {
@@ -729,9 +729,9 @@ public class PlatformerController : MonoBehaviour
     {
         this.movement.walkSpeed = ChickenMovementConfig.sWalkSpeed * factor;
         this.movement.runSpeed = ChickenMovementConfig.sRunSpeed * factor;
-        PlatformerPlayerAnimation component = base.gameObject.GetComponent<PlatformerPlayerAnimation>();
-        component.SetWalkAnimSpeedFactor(factor);
-        component.SetRunAnimSpeedFactor(factor);
+        PlatformerPlayerAnimation playerAnimation = base.gameObject.GetComponent<PlatformerPlayerAnimation>();
+        playerAnimation.SetWalkAnimSpeedFactor(factor);
+        playerAnimation.SetRunAnimSpeedFactor(factor);
     }
     private void UpdateTouchStatus()
     {
