@@ -96,11 +96,11 @@ public class PlatformerController : MonoBehaviour
         float screenScale = Utils.GetScreenScale();
         if (this.texSpeed != null)
         {
-            this.joystickSpeed = new TextureLayer(0, new Rect(-50f * screenScale, (float)Screen.height - (float)this.texSpeed.height * 0.8f * screenScale, (float)this.texSpeed.width * 0.8f * screenScale, (float)this.texSpeed.height * 0.8f * screenScale), this.texSpeed);
+            this.joystickSpeed = new TextureLayer(0, new Rect(-50f * screenScale, Screen.height - this.texSpeed.height * 0.8f * screenScale, this.texSpeed.width * 0.8f * screenScale, this.texSpeed.height * 0.8f * screenScale), this.texSpeed);
         }
         if (this.texJump != null)
         {
-            this.joystickJump = new TextureLayer(0, new Rect((float)Screen.width - (float)this.texJump.width * screenScale + 50f * screenScale, (float)Screen.height - (float)this.texJump.height * 0.8f * screenScale, (float)this.texJump.width * 0.8f * screenScale, (float)this.texJump.height * 0.8f * screenScale), this.texJump);
+            this.joystickJump = new TextureLayer(0, new Rect(Screen.width - this.texJump.width * screenScale + 50f * screenScale, Screen.height - this.texJump.height * 0.8f * screenScale, this.texJump.width * 0.8f * screenScale, this.texJump.height * 0.8f * screenScale), this.texJump);
         }
         this.fxTrail = base.transform.Find("Effect/Trail").gameObject;
         this.fxInAir = base.transform.Find("Effect/In Air").gameObject;
@@ -493,7 +493,7 @@ public class PlatformerController : MonoBehaviour
     {
         // The count is stored as float and compared to multipleJumpCount; 2 allows one extra jump
         // in the air.
-        this.jump.maxMultipleJumpCount = (float)(enable ? 2 : 1);
+        this.jump.maxMultipleJumpCount = enable ? 2 : 1;
         this.jump.multipleJumpCount = 0f;
     }
     public void OnTimer(TimerId id)
@@ -756,7 +756,7 @@ public class PlatformerController : MonoBehaviour
             Touch touch = touches[i];
             Vector2 p = touch.position;
             // Touch y is measured from the bottom; GUI rects use top-down y, so it is flipped.
-            p.y = (float)Screen.height - p.y;
+            p.y = Screen.height - p.y;
             if (this.joystickSpeed != null)
             {
                 if (this.joystickSpeed.IsVisible() && touch.phase != TouchPhase.Canceled && touch.phase != TouchPhase.Ended)
@@ -772,7 +772,7 @@ public class PlatformerController : MonoBehaviour
             {
                 // Without a visible button, the lower-left 48% of the screen, below the top 20%,
                 // acts as the speed area.
-                hitRects[0] = new Rect(0f, (float)Screen.height * 0.2f, (float)Screen.width * 0.48f, (float)Screen.height * 0.8f);
+                hitRects[0] = new Rect(0f, Screen.height * 0.2f, Screen.width * 0.48f, Screen.height * 0.8f);
                 if (Utils.HitTest(p, hitRects) >= 0)
                 {
                     this.touchSpeed = true;
@@ -793,7 +793,7 @@ public class PlatformerController : MonoBehaviour
             {
                 // The jump area is the lower-right 48% when speed is enabled, otherwise the whole
                 // lower screen.
-                hitRects[0] = (this.joystickSpeedEnabled ? new Rect((float)Screen.width * 0.52f, (float)Screen.height * 0.2f, (float)Screen.width * 0.48f, (float)Screen.height * 0.8f) : new Rect(0f, (float)Screen.height * 0.2f, (float)Screen.width, (float)Screen.height * 0.8f));
+                hitRects[0] = (this.joystickSpeedEnabled ? new Rect(Screen.width * 0.52f, Screen.height * 0.2f, Screen.width * 0.48f, Screen.height * 0.8f) : new Rect(0f, Screen.height * 0.2f, Screen.width, Screen.height * 0.8f));
                 if (Utils.HitTest(p, hitRects) >= 0)
                 {
                     this.touchJump = true;
