@@ -84,18 +84,18 @@ public class PlatformPatternManager : MonoBehaviour
         Array.Sort(ySortedArray);
 
         List<DangerPlatformPattern> res = new List<DangerPlatformPattern>();
-        DangerPlatformPattern nextPlatform = new DangerPlatformPattern();
-        nextPlatform.type = PlatformType.None;
+        DangerPlatformPattern groupSeparator = new DangerPlatformPattern();
+        groupSeparator.type = PlatformType.None;
         for (int i = 0; i < groupCount; i++)
         {
-            int groupId = difficulties[i];
+            int difficulty = difficulties[i];
             // Picks a random row among those with exactly this difficulty, using the end indexes
             // stored by Load.
-            int seedMin = PatternGroupIndecies[groupId - 1] + 1;
-            int seedMax = PatternGroupIndecies[groupId] + 1;
-            int seed = Random.Range(seedMin, seedMax);
-            DangerPlatformPattern[] patterns = sPlatformPatternGroups[seed].patterns;
-            sGeneratedPlatfomrsInfo += sPlatformPatternGroups[seed].id + "(" + ySortedArray[i] + "), ";
+            int firstGroupIndex = PatternGroupIndecies[difficulty - 1] + 1;
+            int endGroupIndex = PatternGroupIndecies[difficulty] + 1;
+            int groupIndex = Random.Range(firstGroupIndex, endGroupIndex);
+            DangerPlatformPattern[] patterns = sPlatformPatternGroups[groupIndex].patterns;
+            sGeneratedPlatfomrsInfo += sPlatformPatternGroups[groupIndex].id + "(" + ySortedArray[i] + "), ";
             for (int j = 0; j < patterns.Length; j++)
             {
                 var p1 = patterns[j];
@@ -107,14 +107,14 @@ public class PlatformPatternManager : MonoBehaviour
                 // Only the last platform of a group carries the group's coins.
                 if (j == patterns.Length - 1)
                 {
-                    p.coins = sPlatformPatternGroups[seed].coins;
+                    p.coins = sPlatformPatternGroups[groupIndex].coins;
                 }
                 p.generatePositionX = ySortedArray[i];
                 res.Add(p);
             }
             // The same None-type instance is added after every group as a separator, so changing
             // it changes every separator.
-            res.Add(nextPlatform);
+            res.Add(groupSeparator);
         }
 
         return res;
