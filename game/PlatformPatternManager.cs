@@ -74,14 +74,14 @@ public class PlatformPatternManager : MonoBehaviour
         if (groupCount <= 0)
             return null;
 
-        float[] ySortedArray = new float[groupCount];
+        float[] sortedPositionsX = new float[groupCount];
         for (int i = 0; i < groupCount; i++)
         {
-            ySortedArray[i] = // 将排版的高度范围定制在画面高度的25%~95%
+            sortedPositionsX[i] = // 将排版的高度范围定制在画面高度的25%~95%
                 Random.Range(0.25f, 0.95f) * levelDifficulty.targetLength;
         }
         // Sorted so the groups are laid out in order of increasing position along the level.
-        Array.Sort(ySortedArray);
+        Array.Sort(sortedPositionsX);
 
         List<DangerPlatformPattern> res = new List<DangerPlatformPattern>();
         DangerPlatformPattern groupSeparator = new DangerPlatformPattern();
@@ -95,7 +95,7 @@ public class PlatformPatternManager : MonoBehaviour
             int endGroupIndex = PatternGroupIndecies[difficulty] + 1;
             int groupIndex = Random.Range(firstGroupIndex, endGroupIndex);
             DangerPlatformPattern[] patterns = sPlatformPatternGroups[groupIndex].patterns;
-            sGeneratedPlatfomrsInfo += sPlatformPatternGroups[groupIndex].id + "(" + ySortedArray[i] + "), ";
+            sGeneratedPlatfomrsInfo += sPlatformPatternGroups[groupIndex].id + "(" + sortedPositionsX[i] + "), ";
             for (int j = 0; j < patterns.Length; j++)
             {
                 var p1 = patterns[j];
@@ -109,7 +109,7 @@ public class PlatformPatternManager : MonoBehaviour
                 {
                     p.coins = sPlatformPatternGroups[groupIndex].coins;
                 }
-                p.generatePositionX = ySortedArray[i];
+                p.generatePositionX = sortedPositionsX[i];
                 res.Add(p);
             }
             // The same None-type instance is added after every group as a separator, so changing
