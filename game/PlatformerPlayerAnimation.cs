@@ -57,12 +57,12 @@ public class PlatformerPlayerAnimation : MonoBehaviour {
 			// while they play.
 			int layerIndex = 1;
 			
-			AnimationState aState = component["jump"];
-			aState.layer = layerIndex;	
+			AnimationState jumpState = component["jump"];
+			jumpState.layer = layerIndex;	
 			// Speeds are multiplied, not assigned, so each extra call to ResetAnimations compounds
 			// them on the same components, e.g. 1.5 twice gives 2.25.
-			aState.speed *= jumpAnimationSpeedModifier;
-			aState.wrapMode = WrapMode.Once;
+			jumpState.speed *= jumpAnimationSpeedModifier;
+			jumpState.wrapMode = WrapMode.Once;
 			
 			AnimationState jumpFallState = component["jumpFall"];
 			jumpFallState.layer = layerIndex;	
