@@ -628,9 +628,9 @@ public class PlatformGenerator : MonoBehaviour {
 				if (info.startPos.x >= fromPos || info.dangerType > 0) {
 					Vector2 from = this.gameLogic.platformStartPoint;
 					if (i > 0) {
-						from = (Vector2)this.allPlatforms [i-1].endPos;
+						from = this.allPlatforms [i-1].endPos;
 					}
-					Vector2 to = (Vector2)info.startPos;
+					Vector2 to = info.startPos;
 					info.bridge = CreateBridge (from, to, info.platform.name, this.transform);
 
 					if (info.dangerType > 0) {
