@@ -271,7 +271,7 @@ public class PlatformerController : MonoBehaviour
         base.transform.position = this.spawnPoint;
         this.lastGroundedPosition = this.spawnPoint;
         this.timer.Reset();
-        this.ClearSafeLifeStatus();
+        this.ClearSaveLifeStatus();
         this.statusLast = CharacterStatus.Normal;
         this.SetStatus(CharacterStatus.NoControl);
         PlatformerPlayerAnimation playerAnimation = base.GetComponent<PlatformerPlayerAnimation>();
@@ -360,7 +360,7 @@ public class PlatformerController : MonoBehaviour
             this.statusDuration = 0f;
             this.statusNext = CharacterStatus.Normal;
             this.UpdateJoystick(false, false);
-            this.ClearSafeLifeStatus();
+            this.ClearSaveLifeStatus();
         }
         else if (status == CharacterStatus.SaveLife)
         {
@@ -370,7 +370,7 @@ public class PlatformerController : MonoBehaviour
             this.canControl = false;
             this.UpdateJoystick(false, false);
             // saveLifeFlag makes the respawn happen once per SaveLife; repeated SaveLife calls
-            // reset movement but do not move the character again until ClearSafeLifeStatus clears
+            // reset movement but do not move the character again until ClearSaveLifeStatus clears
             // the flag.
             if (!this.saveLifeFlag)
             {
@@ -402,7 +402,7 @@ public class PlatformerController : MonoBehaviour
             this.statusDuration = 0f;
             this.statusNext = CharacterStatus.Normal;
             this.UpdateJoystick(this.movement.speedModifierEnabled, status != CharacterStatus.AutoRunNoJump && status != CharacterStatus.AutoRunNoFallBoost);
-            this.ClearSafeLifeStatus();
+            this.ClearSaveLifeStatus();
         }
         // status is assigned only after the branches above, because they read the previous value
         // of this.status (saved into statusLast).
@@ -914,7 +914,7 @@ public class PlatformerController : MonoBehaviour
         // character by the same offset.
         this.activePlatform.position += new Vector3(inputAxisH, 0f, 0f) * 5f * Time.deltaTime;
     }
-    private void ClearSafeLifeStatus()
+    private void ClearSaveLifeStatus()
     {
         if (this.saveLifeFlag)
         {
