@@ -405,12 +405,12 @@ public class PlatformGenerator : MonoBehaviour {
 
 		Vector2 posAdvance = new Vector2 (0, 0);
 		float shortLength = Mathf.Max (1, this.newPlatformShortestLimit);
-		float nextPlayformAdvance = -1;
+		float forcedTilesLeft = -1;
 		PlatformType type = RandomPlatformType ();
 		PlatformType lastType = PlatformType.None;
-		// Stops when no type is chosen, or when a forced follow-up tile (nextPlayformAdvance 1
+		// Stops when no type is chosen, or when a forced follow-up tile (forcedTilesLeft 1
 		// counted down to 0) has been placed.
-		while (type != PlatformType.None && nextPlayformAdvance != 0) {
+		while (type != PlatformType.None && forcedTilesLeft != 0) {
 			GameObject go = GameObject.Instantiate (platformTypePrefabs [(int)type], platformContainerGo.transform);
 			posAdvance += GetPlatformTileAdvance (type);
 			go.transform.localPosition = posAdvance;
@@ -428,7 +428,7 @@ public class PlatformGenerator : MonoBehaviour {
 
 			shortLength -= 1;
 			lastType = type;
-			if (nextPlayformAdvance < 0) {
+			if (forcedTilesLeft < 0) {
 				type = PlatformType.None;
 				if (!finalPlatform) {
 					if (shortLength > 0) {
@@ -444,14 +444,14 @@ public class PlatformGenerator : MonoBehaviour {
 				}
 			}
 			else {
-				nextPlayformAdvance -= 1;
+				forcedTilesLeft -= 1;
 			}
 
 			// In easy levels a stretch may not end on a downward slope; one flat or upward tile is
 			// added, and then the loop stops.
 			if (type == PlatformType.None && safeSlopeDownPlatform && lastType == PlatformType.SlopeDown) {
 				type = UnityEngine.Random.value < 0.5f ? PlatformType.Flat : PlatformType.SlopeUp;
-				nextPlayformAdvance = 1;
+				forcedTilesLeft = 1;
 			}
 		}
 
