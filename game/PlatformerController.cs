@@ -96,11 +96,11 @@ public class PlatformerController : MonoBehaviour
         float screenScale = Utils.GetScreenScale();
         if (this.texSpeed != null)
         {
-            this.joystickSpeed = new TextureLayer(0, new Rect(-50f * screenScale, (float)Screen.height - (float)this.texSpeed.height * 0.8f * screenScale, (float)this.texSpeed.width * 0.8f * screenScale, (float)this.texSpeed.height * 0.8f * screenScale), this.texSpeed);
+            this.joystickSpeed = new TextureLayer(0, new Rect(-50f * screenScale, Screen.height - this.texSpeed.height * 0.8f * screenScale, this.texSpeed.width * 0.8f * screenScale, this.texSpeed.height * 0.8f * screenScale), this.texSpeed);
         }
         if (this.texJump != null)
         {
-            this.joystickJump = new TextureLayer(0, new Rect((float)Screen.width - (float)this.texJump.width * screenScale + 50f * screenScale, (float)Screen.height - (float)this.texJump.height * 0.8f * screenScale, (float)this.texJump.width * 0.8f * screenScale, (float)this.texJump.height * 0.8f * screenScale), this.texJump);
+            this.joystickJump = new TextureLayer(0, new Rect(Screen.width - this.texJump.width * screenScale + 50f * screenScale, Screen.height - this.texJump.height * 0.8f * screenScale, this.texJump.width * 0.8f * screenScale, this.texJump.height * 0.8f * screenScale), this.texJump);
         }
         this.fxTrail = base.transform.Find("Effect/Trail").gameObject;
         this.fxInAir = base.transform.Find("Effect/In Air").gameObject;
@@ -156,21 +156,21 @@ public class PlatformerController : MonoBehaviour
         // velocity is kept so a jump off the platform carries its motion (see ApplyJumping).
         if (this.activePlatform != null)
         {
-            Vector3 position = this.activePlatform.position - this.activePlatformLastPosition;
-            base.transform.position += position;
-            this.lastPlatformVelocity = position / Time.deltaTime;
+            Vector3 platformOffset = this.activePlatform.position - this.activePlatformLastPosition;
+            base.transform.position += platformOffset;
+            this.lastPlatformVelocity = platformOffset / Time.deltaTime;
         }
         else
         {
             this.lastPlatformVelocity = Vector3.zero;
         }
-        Vector3 position2 = base.transform.position;
-        Vector3 a = this.movement.direction * this.movement.speed + new Vector3(0f, this.movement.verticalSpeed, 0f) + this.movement.inAirVelocity;
-        a *= Time.deltaTime;
-        this.movement.collisionFlags = this.controller.Move(a);
+        Vector3 startPosition = base.transform.position;
+        Vector3 motion = this.movement.direction * this.movement.speed + new Vector3(0f, this.movement.verticalSpeed, 0f) + this.movement.inAirVelocity;
+        motion *= Time.deltaTime;
+        this.movement.collisionFlags = this.controller.Move(motion);
         // Velocity is measured from the actual displacement, so collisions that stop the Move are
         // reflected in it.
-        this.movement.velocity = (base.transform.position - position2) / Time.deltaTime;
+        this.movement.velocity = (base.transform.position - startPosition) / Time.deltaTime;
         if (this.movement.direction.sqrMagnitude > 0.01f)
         {
             base.transform.rotation = Quaternion.Slerp(base.transform.rotation, Quaternion.LookRotation(this.movement.direction), Time.deltaTime * this.movement.rotationSmoothing);
@@ -188,10 +188,10 @@ public class PlatformerController : MonoBehaviour
                 this.jump.jumping = false;
                 this.jump.multipleJumpCount = 0f;
                 base.SendMessage("DidLand", SendMessageOptions.DontRequireReceiver);
-                Vector3 a2 = this.movement.direction * this.movement.speed + this.movement.inAirVelocity;
-                if (a2.sqrMagnitude > 0.01f)
+                Vector3 landingVelocity = this.movement.direction * this.movement.speed + this.movement.inAirVelocity;
+                if (landingVelocity.sqrMagnitude > 0.01f)
                 {
-                    this.movement.direction = a2.normalized;
+                    this.movement.direction = landingVelocity.normalized;
                 }
             }
         }
@@ -213,10 +213,10 @@ public class PlatformerController : MonoBehaviour
         if (this.boosterEffectTick >= 0f)
         {
             this.boosterEffectTick += Time.deltaTime;
-            float num = ChickenMovementConfig.sRocketTime;
-            float itemProgress = 1f - this.boosterEffectTick / num;
-            this.matchInfo.UpdateItemProgress(itemProgress, this.boosterEffectTick >= num - GameConstants.KItemBoosterEffectGoneWarningAhead);
-            this.matchInfoNew.UpdateItemProgress(itemProgress, this.boosterEffectTick >= num - GameConstants.KItemBoosterEffectGoneWarningAhead);
+            float rocketTime = ChickenMovementConfig.sRocketTime;
+            float itemProgress = 1f - this.boosterEffectTick / rocketTime;
+            this.matchInfo.UpdateItemProgress(itemProgress, this.boosterEffectTick >= rocketTime - GameConstants.KItemBoosterEffectGoneWarningAhead);
+            this.matchInfoNew.UpdateItemProgress(itemProgress, this.boosterEffectTick >= rocketTime - GameConstants.KItemBoosterEffectGoneWarningAhead);
         }
         this.UpdateCameraAttributes(this.movement.velocity);
         // A status only expires when it was given both a started elapse (>= 0) and a positive
@@ -271,11 +271,11 @@ public class PlatformerController : MonoBehaviour
         base.transform.position = this.spawnPoint;
         this.lastGroundedPosition = this.spawnPoint;
         this.timer.Reset();
-        this.ClearSafeLifeStatus();
+        this.ClearSaveLifeStatus();
         this.statusLast = CharacterStatus.Normal;
         this.SetStatus(CharacterStatus.NoControl);
-        PlatformerPlayerAnimation component = base.GetComponent<PlatformerPlayerAnimation>();
-        component.ResetMovement();
+        PlatformerPlayerAnimation playerAnimation = base.GetComponent<PlatformerPlayerAnimation>();
+        playerAnimation.ResetMovement();
     }
     public void OnDeath()
     {
@@ -327,7 +327,7 @@ public class PlatformerController : MonoBehaviour
             this.SetStatus(this.statusLast);
             return;
         }
-        bool flag = this.status == CharacterStatus.LastStatus;
+        bool resumingLastStatus = this.status == CharacterStatus.LastStatus;
         // Entering LastStatus first sets status to LastStatus, then recurses with statusLast; this
         // flag lets the recursive call skip restarting the fall-cliff death timer and the rocket
         // timers, so resuming from Pause keeps their remaining time.
@@ -360,7 +360,7 @@ public class PlatformerController : MonoBehaviour
             this.statusDuration = 0f;
             this.statusNext = CharacterStatus.Normal;
             this.UpdateJoystick(false, false);
-            this.ClearSafeLifeStatus();
+            this.ClearSaveLifeStatus();
         }
         else if (status == CharacterStatus.SaveLife)
         {
@@ -370,7 +370,7 @@ public class PlatformerController : MonoBehaviour
             this.canControl = false;
             this.UpdateJoystick(false, false);
             // saveLifeFlag makes the respawn happen once per SaveLife; repeated SaveLife calls
-            // reset movement but do not move the character again until ClearSafeLifeStatus clears
+            // reset movement but do not move the character again until ClearSaveLifeStatus clears
             // the flag.
             if (!this.saveLifeFlag)
             {
@@ -380,17 +380,17 @@ public class PlatformerController : MonoBehaviour
                 this.statusDuration = 3f;
                 this.statusLast = CharacterStatus.Normal;
                 this.statusNext = CharacterStatus.AutoRun;
-                Vector2 vector = this.platformGenerator.FindSafeRenewPoint(this.lastGroundedPosition);
+                Vector2 renewPoint = this.platformGenerator.FindSafeRenewPoint(this.lastGroundedPosition);
                 // A negative x from FindSafeRenewPoint means no safe point was found, so the
                 // level's fixed renew point is used; either way the character is placed 4 units
                 // above it and drops onto the platform.
-                if (vector.x < 0f)
+                if (renewPoint.x < 0f)
                 {
                     base.transform.position = new Vector3(this.gameLogic.characterRenewPoint.x, this.gameLogic.characterRenewPoint.y, 0f) + new Vector3(0f, 4f, 0f);
                 }
                 else
                 {
-                    base.transform.position = new Vector3(vector.x, vector.y, 0f) + new Vector3(0f, 4f, 0f);
+                    base.transform.position = new Vector3(renewPoint.x, renewPoint.y, 0f) + new Vector3(0f, 4f, 0f);
                 }
                 this.saveLifeFlag = true;
             }
@@ -402,7 +402,7 @@ public class PlatformerController : MonoBehaviour
             this.statusDuration = 0f;
             this.statusNext = CharacterStatus.Normal;
             this.UpdateJoystick(this.movement.speedModifierEnabled, status != CharacterStatus.AutoRunNoJump && status != CharacterStatus.AutoRunNoFallBoost);
-            this.ClearSafeLifeStatus();
+            this.ClearSaveLifeStatus();
         }
         // status is assigned only after the branches above, because they read the previous value
         // of this.status (saved into statusLast).
@@ -425,7 +425,7 @@ public class PlatformerController : MonoBehaviour
         }
         if (status == CharacterStatus.FallCliff)
         {
-            if (!flag)
+            if (!resumingLastStatus)
             {
                 this.timer.AddTimer(TimerId.KFallCliffDeath, 1.5f);
             }
@@ -437,15 +437,15 @@ public class PlatformerController : MonoBehaviour
         }
         if (status == CharacterStatus.AutoRunNoFallBoost)
         {
-            if (!flag)
+            if (!resumingLastStatus)
             {
                 this.timer.RemoveTimer(TimerId.KAutoRunNoFallBoost);
                 this.timer.RemoveTimer(TimerId.KAutoRunNoFallBoostRestoreJump);
-                float num = ChickenMovementConfig.sRocketTime;
-                this.timer.AddTimer(TimerId.KAutoRunNoFallBoost, num);
+                float rocketTime = ChickenMovementConfig.sRocketTime;
+                this.timer.AddTimer(TimerId.KAutoRunNoFallBoost, rocketTime);
                 // The jump button comes back before the boost ends, ahead by the warning interval,
                 // e.g. a rocket time of 5 with a warning ahead of 1 restores jump at 4 seconds.
-                this.timer.AddTimer(TimerId.KAutoRunNoFallBoostRestoreJump, num - GameConstants.KItemBoosterEffectGoneWarningAhead);
+                this.timer.AddTimer(TimerId.KAutoRunNoFallBoostRestoreJump, rocketTime - GameConstants.KItemBoosterEffectGoneWarningAhead);
                 this.boosterEffectTick = 0f;
             }
         }
@@ -461,30 +461,29 @@ public class PlatformerController : MonoBehaviour
             }
             this.matchInfoNew.UpdateItemProgress(-1f, false);
         }
-        PlatformerPlayerAnimation component = base.GetComponent<PlatformerPlayerAnimation>();
+        PlatformerPlayerAnimation playerAnimation = base.GetComponent<PlatformerPlayerAnimation>();
         if (status == CharacterStatus.SaveLife)
         {
-            component.ResetMovement();
+            playerAnimation.ResetMovement();
         }
         else if (status == CharacterStatus.FallCliff)
         {
             Utils.PlaySfx("fall cliff", 1f);
-            component.DidFallCliff();
+            playerAnimation.DidFallCliff();
         }
         else if (status == CharacterStatus.Win)
         {
             Utils.PlaySfx("win joy", 1f);
-            component.DidWin();
+            playerAnimation.DidWin();
         }
         else if (status == CharacterStatus.AutoRunNoFallBoost)
         {
-            Transform transform = m_rocketTransform;
-            if (transform != null && !transform.gameObject.activeSelf)
+            if (m_rocketTransform != null && !m_rocketTransform.gameObject.activeSelf)
             {
-                transform.gameObject.SetActive(true);
+                m_rocketTransform.gameObject.SetActive(true);
             }
         }
-        component.StartStopAnimation(status != CharacterStatus.Pause);
+        playerAnimation.StartStopAnimation(status != CharacterStatus.Pause);
     }
     public void EnableSpeedControl(bool enable)
     {
@@ -494,7 +493,7 @@ public class PlatformerController : MonoBehaviour
     {
         // The count is stored as float and compared to multipleJumpCount; 2 allows one extra jump
         // in the air.
-        this.jump.maxMultipleJumpCount = (float)(enable ? 2 : 1);
+        this.jump.maxMultipleJumpCount = enable ? 2 : 1;
         this.jump.multipleJumpCount = 0f;
     }
     public void OnTimer(TimerId id)
@@ -528,35 +527,35 @@ public class PlatformerController : MonoBehaviour
         }
         if (this.controller.isGrounded)
         {
-            float speedModifier = this.movement.speedModifier;
-            float num = 1f;
+            float previousSpeedModifier = this.movement.speedModifier;
+            float targetSpeedModifier = 1f;
             if (this.IsSpeedUpButtonHold())
             {
-                num = ChickenMovementConfig.sSpeedModifierMax;
+                targetSpeedModifier = ChickenMovementConfig.sSpeedModifierMax;
             }
             // Lerping by deltaTime * 10 approaches the target exponentially; the 0.001 snap makes
             // it land exactly so UpdateMoveSpeed stops being called every frame.
-            this.movement.speedModifier = Mathf.Lerp(this.movement.speedModifier, num, Time.deltaTime * 10f);
-            if (Mathf.Abs(this.movement.speedModifier - num) < 0.001f)
+            this.movement.speedModifier = Mathf.Lerp(this.movement.speedModifier, targetSpeedModifier, Time.deltaTime * 10f);
+            if (Mathf.Abs(this.movement.speedModifier - targetSpeedModifier) < 0.001f)
             {
-                this.movement.speedModifier = num;
+                this.movement.speedModifier = targetSpeedModifier;
             }
-            if (this.movement.speedModifier != speedModifier)
+            if (this.movement.speedModifier != previousSpeedModifier)
             {
                 this.UpdateMoveSpeed(this.movement.speedModifier);
             }
-            float num2 = this.movement.speedSmoothing * Time.deltaTime;
+            float speedLerpFactor = this.movement.speedSmoothing * Time.deltaTime;
             // Input is clamped to 1 so diagonal or overdriven axes cannot exceed run speed.
-            float num3 = Mathf.Min(Mathf.Abs(inputAxisH), 1f);
+            float targetSpeed = Mathf.Min(Mathf.Abs(inputAxisH), 1f);
             if (this.IsRunButtonHold() && this.canControl)
             {
-                num3 *= this.movement.runSpeed;
+                targetSpeed *= this.movement.runSpeed;
             }
             else
             {
-                num3 *= this.movement.walkSpeed;
+                targetSpeed *= this.movement.walkSpeed;
             }
-            this.movement.speed = Mathf.Lerp(this.movement.speed, num3, num2);
+            this.movement.speed = Mathf.Lerp(this.movement.speed, targetSpeed, speedLerpFactor);
             this.movement.hangTime = 0f;
             return;
         }
@@ -603,29 +602,28 @@ public class PlatformerController : MonoBehaviour
     }
     private void ApplyGravity()
     {
-        bool flag = this.IsJumpButtonHold();
+        bool jumpHeld = this.IsJumpButtonHold();
         if (!this.canControl)
         {
-            flag = false;
+            jumpHeld = false;
         }
         if (this.jump.jumping && !this.jump.reachedApex && this.movement.verticalSpeed <= 0f)
         {
             this.jump.reachedApex = true;
             base.SendMessage("DidJumpReachApex", SendMessageOptions.DontRequireReceiver);
         }
-        bool flag2;
+        bool extendingJump;
         // Holding jump while rising suspends gravity until extraHeight above the start height is
         // reached, or the head hits a ceiling, giving a higher jump for a longer press.
-        if (this.jump.jumping && this.movement.verticalSpeed > 0f && flag && base.transform.position.y < this.jump.lastStartHeight + this.jump.extraHeight)
+        if (this.jump.jumping && this.movement.verticalSpeed > 0f && jumpHeld && base.transform.position.y < this.jump.lastStartHeight + this.jump.extraHeight)
         {
-            flag2 = !this.IsTouchingCeiling();
+            extendingJump = !this.IsTouchingCeiling();
         }
         else
         {
-            flag2 = false;
+            extendingJump = false;
         }
-        bool flag3 = flag2;
-        if (flag3)
+        if (extendingJump)
         {
             return;
         }
@@ -658,22 +656,22 @@ public class PlatformerController : MonoBehaviour
         this.jump.lastTime = Time.time;
         this.jump.lastStartHeight = base.transform.position.y;
         this.jump.lastButtonTime = -10f;
-        GameObject gameObject = null;
+        GameObject fxPrefab = null;
         // The second and later jumps in one airtime use the power-jump effect.
         if (this.jump.multipleJumpCount > 1f)
         {
             if (this.fxPowerJumpPrefab != null)
             {
-                gameObject = this.fxPowerJumpPrefab;
+                fxPrefab = this.fxPowerJumpPrefab;
             }
         }
         else if (this.fxJumpPrefab != null)
         {
-            gameObject = this.fxJumpPrefab;
+            fxPrefab = this.fxJumpPrefab;
         }
-        if (gameObject != null)
+        if (fxPrefab != null)
         {
-            UnityEngine.Object.Instantiate(gameObject, base.transform.position + ((this.movement.speed >= 1f) ? new Vector3(1f, 0.5f, 0f) : new Vector3(0f, 0.5f, 0f)), Quaternion.identity);
+            UnityEngine.Object.Instantiate(fxPrefab, base.transform.position + ((this.movement.speed >= 1f) ? new Vector3(1f, 0.5f, 0f) : new Vector3(0f, 0.5f, 0f)), Quaternion.identity);
         }
         Utils.PlaySfx("jump", 1f);
     }
@@ -731,16 +729,16 @@ public class PlatformerController : MonoBehaviour
     {
         this.movement.walkSpeed = ChickenMovementConfig.sWalkSpeed * factor;
         this.movement.runSpeed = ChickenMovementConfig.sRunSpeed * factor;
-        PlatformerPlayerAnimation component = base.gameObject.GetComponent<PlatformerPlayerAnimation>();
-        component.SetWalkAnimSpeedFactor(factor);
-        component.SetRunAnimSpeedFactor(factor);
+        PlatformerPlayerAnimation playerAnimation = base.gameObject.GetComponent<PlatformerPlayerAnimation>();
+        playerAnimation.SetWalkAnimSpeedFactor(factor);
+        playerAnimation.SetRunAnimSpeedFactor(factor);
     }
     private void UpdateTouchStatus()
     {
         // The previous frame's touch state is captured first so a "begin" fires only on the frame
         // a touch first enters the area.
-        bool flag = this.touchSpeedBegin || this.touchSpeed;
-        bool flag2 = this.touchJumpBegin || this.touchJump;
+        bool wasTouchingSpeed = this.touchSpeedBegin || this.touchSpeed;
+        bool wasTouchingJump = this.touchJumpBegin || this.touchJump;
         if (this.touchSpeedBegin)
         {
             this.touchSpeedBegin = false;
@@ -751,20 +749,20 @@ public class PlatformerController : MonoBehaviour
         }
         this.touchSpeed = false;
         this.touchJump = false;
-        Rect[] array = new Rect[1];
+        Rect[] hitRects = new Rect[1];
         Touch[] touches = Input.touches;
         for (int i = 0; i < touches.Length; i++)
         {
             Touch touch = touches[i];
             Vector2 p = touch.position;
             // Touch y is measured from the bottom; GUI rects use top-down y, so it is flipped.
-            p.y = (float)Screen.height - p.y;
+            p.y = Screen.height - p.y;
             if (this.joystickSpeed != null)
             {
                 if (this.joystickSpeed.IsVisible() && touch.phase != TouchPhase.Canceled && touch.phase != TouchPhase.Ended)
                 {
-                    array[0] = this.joystickSpeed.GetHitRect();
-                    if (Utils.HitTest(p, array) >= 0)
+                    hitRects[0] = this.joystickSpeed.GetHitRect();
+                    if (Utils.HitTest(p, hitRects) >= 0)
                     {
                         this.touchSpeed = true;
                     }
@@ -774,8 +772,8 @@ public class PlatformerController : MonoBehaviour
             {
                 // Without a visible button, the lower-left 48% of the screen, below the top 20%,
                 // acts as the speed area.
-                array[0] = new Rect(0f, (float)Screen.height * 0.2f, (float)Screen.width * 0.48f, (float)Screen.height * 0.8f);
-                if (Utils.HitTest(p, array) >= 0)
+                hitRects[0] = new Rect(0f, Screen.height * 0.2f, Screen.width * 0.48f, Screen.height * 0.8f);
+                if (Utils.HitTest(p, hitRects) >= 0)
                 {
                     this.touchSpeed = true;
                 }
@@ -784,8 +782,8 @@ public class PlatformerController : MonoBehaviour
             {
                 if (this.joystickJump.IsVisible() && touch.phase != TouchPhase.Canceled && touch.phase != TouchPhase.Ended)
                 {
-                    array[0] = this.joystickJump.GetHitRect();
-                    if (Utils.HitTest(p, array) >= 0)
+                    hitRects[0] = this.joystickJump.GetHitRect();
+                    if (Utils.HitTest(p, hitRects) >= 0)
                     {
                         this.touchJump = true;
                     }
@@ -795,8 +793,8 @@ public class PlatformerController : MonoBehaviour
             {
                 // The jump area is the lower-right 48% when speed is enabled, otherwise the whole
                 // lower screen.
-                array[0] = (this.joystickSpeedEnabled ? new Rect((float)Screen.width * 0.52f, (float)Screen.height * 0.2f, (float)Screen.width * 0.48f, (float)Screen.height * 0.8f) : new Rect(0f, (float)Screen.height * 0.2f, (float)Screen.width, (float)Screen.height * 0.8f));
-                if (Utils.HitTest(p, array) >= 0)
+                hitRects[0] = (this.joystickSpeedEnabled ? new Rect(Screen.width * 0.52f, Screen.height * 0.2f, Screen.width * 0.48f, Screen.height * 0.8f) : new Rect(0f, Screen.height * 0.2f, Screen.width, Screen.height * 0.8f));
+                if (Utils.HitTest(p, hitRects) >= 0)
                 {
                     this.touchJump = true;
                 }
@@ -804,7 +802,7 @@ public class PlatformerController : MonoBehaviour
         }
         if (this.touchSpeed)
         {
-            if (!flag)
+            if (!wasTouchingSpeed)
             {
                 this.touchSpeedBegin = true;
                 if (this.joystickSpeed != null)
@@ -827,7 +825,7 @@ public class PlatformerController : MonoBehaviour
         }
         if (this.touchJump)
         {
-            if (!flag2)
+            if (!wasTouchingJump)
             {
                 this.touchJumpBegin = true;
                 if (this.joystickJump != null)
@@ -869,42 +867,43 @@ public class PlatformerController : MonoBehaviour
             this.joystickJump.SetVisible(false);
         }
     }
-    private void UpdateCameraAttributes(Vector3 speed)
+    private void UpdateCameraAttributes(Vector3 velocity)
     {
-        CameraTargetAttributes component = base.GetComponent<CameraTargetAttributes>();
-        if (component != null)
+        CameraTargetAttributes cameraAttributes = base.GetComponent<CameraTargetAttributes>();
+        if (cameraAttributes != null)
         {
-            bool flag = Utils.GetScreenResProfile() == GameConstants.KScreenRes7681024;
+            bool largeScreen = Utils.GetScreenResProfile() == GameConstants.KScreenRes7681024;
             float distanceModifier = 1f;
             if (this.status != CharacterStatus.Win)
             {
-                float num = Mathf.Abs(speed.x);
+                float speedX = Mathf.Abs(velocity.x);
                 if (this.status == CharacterStatus.AutoRunNoFallBoost)
                 {
-                    distanceModifier = (flag ? 1.8f : 1.3f);
+                    distanceModifier = (largeScreen ? 1.8f : 1.3f);
                 }
                 else
                 {
-                    float b = flag ? 1.5f : 1.2f;
-                    float b2 = flag ? 2.5f : 2f;
-                    if (num <= this.movement.walkSpeed)
+                    float walkDistanceModifier = largeScreen ? 1.5f : 1.2f;
+                    float runDistanceModifier = largeScreen ? 2.5f : 2f;
+                    if (speedX <= this.movement.walkSpeed)
                     {
-                        // Camera pulls out with speed: up to walkSpeed it eases towards b using
-                        // speed / 5, beyond that towards b2 over the next 10 units, e.g. speed 10
-                        // on a small screen gives Lerp(1.2, 2, 0.5) = 1.6.
-                        distanceModifier = Mathf.Lerp(1f, b, num / 5f);
+                        // Camera pulls out with speed: up to walkSpeed it eases towards
+                        // walkDistanceModifier using speed / 5, beyond that towards
+                        // runDistanceModifier over the next 10 units, e.g. speed 10 on a small screen
+                        // gives Lerp(1.2, 2, 0.5) = 1.6.
+                        distanceModifier = Mathf.Lerp(1f, walkDistanceModifier, speedX / 5f);
                     }
                     else
                     {
-                        distanceModifier = Mathf.Lerp(b, b2, (num - 5f) / 10f);
+                        distanceModifier = Mathf.Lerp(walkDistanceModifier, runDistanceModifier, (speedX - 5f) / 10f);
                     }
                 }
             }
-            component.distanceModifier = distanceModifier;
-            component.lookAheadDistance = (this.canControl ? ((this.status == CharacterStatus.AutoRunNoFallBoost) ? 0.5f : 2f) : 0f);
+            cameraAttributes.distanceModifier = distanceModifier;
+            cameraAttributes.lookAheadDistance = (this.canControl ? ((this.status == CharacterStatus.AutoRunNoFallBoost) ? 0.5f : 2f) : 0f);
             // While falling off a cliff the camera rises from 0 to 12 over the 1.5 s before the
             // death timer fires.
-            component.heightOffset = ((this.status == CharacterStatus.FallCliff) ? Mathf.Lerp(0f, 12f, this.fallCliffAnimTick / 1.5f) : 2f);
+            cameraAttributes.heightOffset = ((this.status == CharacterStatus.FallCliff) ? Mathf.Lerp(0f, 12f, this.fallCliffAnimTick / 1.5f) : 2f);
         }
     }
     private void UpdateActivePlatformMovement()
@@ -915,7 +914,7 @@ public class PlatformerController : MonoBehaviour
         // character by the same offset.
         this.activePlatform.position += new Vector3(inputAxisH, 0f, 0f) * 5f * Time.deltaTime;
     }
-    private void ClearSafeLifeStatus()
+    private void ClearSaveLifeStatus()
     {
         if (this.saveLifeFlag)
         {
@@ -960,10 +959,9 @@ public class PlatformerController : MonoBehaviour
         }
         if (go == null && !show)
         {
-            Transform transform = this.m_rocketTransform;
-            if (transform != null && transform.gameObject.activeSelf)
+            if (this.m_rocketTransform != null && this.m_rocketTransform.gameObject.activeSelf)
             {
-                transform.gameObject.SetActive(false);
+                this.m_rocketTransform.gameObject.SetActive(false);
             }
         }
     }
@@ -976,10 +974,9 @@ public class PlatformerController : MonoBehaviour
         this.statusLast = CharacterStatus.Normal;
         this.statusNext = CharacterStatus.AutoRun;
         this.SetStatus(this.statusNext);
-        Transform transform = this.m_rocketTransform;
-        if (transform != null)
+        if (this.m_rocketTransform != null)
         {
-            transform.gameObject.SetActive(false);
+            this.m_rocketTransform.gameObject.SetActive(false);
         }
         // On a normal expiry one more jump is allowed in the air, so the player can recover after
         // the boost ends above a gap.
