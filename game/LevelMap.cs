@@ -440,7 +440,7 @@ public class LevelMap : SceneMain
     {
         base.HandleMessage(msgStr);
         Message msg = Message.Obtain(msgStr);
-        if (msg.what == 4497)
+        if (msg.what == GameConstants.MSG_RESULT_GET_SERVER_TIME)
         {
             mChestManager.OnServiceTimeUpdate();
         }

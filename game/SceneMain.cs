@@ -40,22 +40,22 @@ public class SceneMain: MonoBehaviour
 	public virtual void HandleMessage(string msgStr)
 	{
 		Message msg = Message.Obtain(msgStr);
-		if (msg.what == 4497)
+		if (msg.what == GameConstants.MSG_RESULT_GET_SERVER_TIME)
 		{
 			// long.Parse throws if extra is not a number.
 			long serviceTimestamp = long.Parse(msg.extra);
 			TimeUtil.serviceTimestamp = serviceTimestamp;
 
 			LifeCountDownTask.TryUpdateTime();
-		} else if (msg.what == 4398)
+		} else if (msg.what == GameConstants.MSG_VIDEO_READY)
 		{
 			RewardVideo.GetInstance().isAndroidVideoReady = msg.arg1 == 1;
 		}
-		else if (msg.what == 4399)
+		else if (msg.what == GameConstants.MSG_VIDEO_RESULT)
 		{
 			RewardVideo.GetInstance().OnAndroidVideoResult(msg.arg1);
 		}
-		else if (msg.what == 12) {
+		else if (msg.what == GameConstants.MSG_ON_PAUSE) {
 			ChestManager.UpdateRewardStateToHost ();
 		}
 	}
