@@ -18,10 +18,10 @@ public class Splash : MonoBehaviour {
     public void Start() {
         // Runs before any loading, and the messages are sent in this order.
         AppUtils.VerifyHostSignature();
-        AppUtils.SendHostMessage(4300, 3562, 0);
-        AppUtils.SendHostMessage(4300, 4540, 0);
-        AppUtils.SendHostMessage(4300, 4726, 0);
-        AppUtils.SendHostMessage(4300, 4724, 0);
+        AppUtils.SendHostMessage(GameConstants.MSG_START_LOAD_GOMO_AD, GameConstants.GOMO_AD_MODULE_DEFAULT, 0);
+        AppUtils.SendHostMessage(GameConstants.MSG_START_LOAD_GOMO_AD, GameConstants.GOMO_AD_MODULE_BANNER, 0);
+        AppUtils.SendHostMessage(GameConstants.MSG_START_LOAD_GOMO_AD, GameConstants.GOMO_AD_MODULE_FAIL_DIALOG_CLOSE, 0);
+        AppUtils.SendHostMessage(GameConstants.MSG_START_LOAD_GOMO_AD, GameConstants.GOMO_AD_MODULE_PASS_DIALOG_NEXT, 0);
         GameData instance = GameData.GetInstance();
         // Stored only on the very first launch and never overwritten afterwards.
         if (!instance.HasKey("first_run_time")) {
