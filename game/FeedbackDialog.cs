@@ -20,7 +20,7 @@ public class FeedbackDialog : AbstractDialog
 						
 						// Host message 4109 carries the feedback text; both numeric arguments stay
 						// zero.
-						AppUtils.SendHostMessage (4109, 0, 0, result);
+						AppUtils.SendHostMessage (GameConstants.MSG_SEND_FEEDBACK_VIA_UNITY, 0, 0, result);
 						GameLogic gameLogicc = GameObject.Find ("/Game Logic")
 								.GetComponent<GameLogic> ();
 						gameLogicc.OnMenuCommand (GameConstants.KMenuLevelMenu);

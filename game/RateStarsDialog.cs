@@ -14,11 +14,11 @@ public class RateStarsDialog : AbstractDialog
             case "NegativeButton":
                 Dismiss();
                 ChickenRun chickenRun = GameObject.Find("/Main").GetComponent<ChickenRun>();
-                FeedbackDialog[] feedbackDialogs = chickenRun.ShowDialog(7).GetComponents<FeedbackDialog>();
+                FeedbackDialog[] feedbackDialogs = chickenRun.ShowDialog(ChickenRun.FEEDBACK_DIALOG_INDEX).GetComponents<FeedbackDialog>();
                 AppUtils.Upload101WithTab("chicken2_feedback_show");
                 break;
             case "PositiveButton":
-                AppUtils.PostHostMessage(4108, 0, 0, null, 550L);
+                AppUtils.PostHostMessage(GameConstants.MSG_BROWSE_MARKET_VIA_UNITY, 0, 0, null, 550L);
                 GameLogic gameLogic = GameObject.Find("/Game Logic").GetComponent<GameLogic>();
                 gameLogic.OnMenuCommand(GameConstants.KMenuLevelMenu, false);
                 AppUtils.Upload101WithTab("chicken2_star_gp");

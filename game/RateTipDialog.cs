@@ -34,7 +34,7 @@ public class RateTipDialog : AbstractDialog
                 Dismiss();
                 ChickenRun chickenRun = GameObject.Find("/Main").GetComponent<ChickenRun>();
                 // Dialog 6 is opened here, and RateStarsDialog opens dialog 7 on decline.
-                chickenRun.ShowDialog(6);
+                chickenRun.ShowDialog(ChickenRun.RATE_STARS_DIALOG_INDEX);
                 AppUtils.Upload101WithTab("chicken2_star_show");
                 break;
         }
