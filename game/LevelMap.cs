@@ -19,7 +19,7 @@ public class LevelMap : SceneMain
     /// </summary>
     private static int sPrepareToshowUpgradeTip;
 
-    private PageSlider isLandPageSlider;
+    private PageSlider islandPageSlider;
 
     private GameData mGameData;
     private GameObject mIslandScrollView;
@@ -65,7 +65,7 @@ public class LevelMap : SceneMain
         base.Awake();
         mBg1 = GameObject.Find("BG1").GetComponent<Image>();
         mBg2 = GameObject.Find("BG2").GetComponent<Image>();
-        isLandPageSlider = GameObject.Find("Islands").transform.GetComponent<PageSlider>();
+        islandPageSlider = GameObject.Find("Islands").transform.GetComponent<PageSlider>();
         mGameData = GameData.GetInstance();
         mIslandScrollView = GameObject.Find("Islands");
         mIslandContainer = mIslandScrollView.GetComponent<ScrollRect>().content;
@@ -109,8 +109,8 @@ public class LevelMap : SceneMain
         int index = currentLevel.islandId - 1;
 
         IslandConfig[] islands = LevelConfigManager.GetIslandConfigs();
-        isLandPageSlider.Count = islands.Length;
-        isLandPageSlider.ApplyScrollingIndex(index);
+        islandPageSlider.Count = islands.Length;
+        islandPageSlider.ApplyScrollingIndex(index);
 
         // Called directly because the slider's change event may not fire for the first index.
         LevelMap_OnIndexChanged(index);
@@ -172,10 +172,10 @@ public class LevelMap : SceneMain
             case "GameMode":
                 // Gives a random chest chosen by weight. The choice is saved as pending first, so
                 // it is not lost if the chest flow is interrupted.
-                ChestManager cm = gameObject.GetComponent<ChestManager>();
-                ChestType ctype = SampleSelector.GetRandomSampleByWeight(ChestConfigManager.ChestDic);
-                mGameData.SetString("complete_and_get_chest", ctype.ToString());
-                cm.OnGetNewChest(ctype);
+                ChestManager chestManager = gameObject.GetComponent<ChestManager>();
+                ChestType chestType = SampleSelector.GetRandomSampleByWeight(ChestConfigManager.ChestDic);
+                mGameData.SetString("complete_and_get_chest", chestType.ToString());
+                chestManager.OnGetNewChest(chestType);
                 break;
             default:
                 if (go.name.StartsWith(LEVEL_PREFIX))
@@ -207,8 +207,8 @@ public class LevelMap : SceneMain
 
     private GameObject LoadIsland(int id, Transform parent, GameData gameData)
     {
-        IslandConfig[] isLands = LevelConfigManager.GetIslandConfigs();
-        IslandConfig island = isLands[id - 1];
+        IslandConfig[] islands = LevelConfigManager.GetIslandConfigs();
+        IslandConfig island = islands[id - 1];
         Object prefab = ResourceManager.LoadResource("UIRes/Island/IslandFrame");
         GameObject obj = Instantiate(prefab, parent) as GameObject;
         obj.name = island.name;
@@ -221,16 +221,16 @@ public class LevelMap : SceneMain
         Sprite bg = ResourceManager.LoadSprite("UIRes/Island/" + island.bg, true);
         mBackgrounds[id - 1] = bg;
 
-        LevelConfig[] level = LevelConfigManager.GetLevelConfigs();
+        LevelConfig[] levels = LevelConfigManager.GetLevelConfigs();
         GameLevelInfo[] levelInfo = GameLevelManagerNew.GetGameLevelInfos();
         // Levels are stored one island after another. The loop starts at the island's first level
         // (1-based id) and stops at the first level of another island. A firstLevelId of 0 or less
         // means the island has no levels.
         if (island.firstLevelId > 0)
         {
-            for (int i = island.firstLevelId - 1; i < level.Length; ++i)
+            for (int i = island.firstLevelId - 1; i < levels.Length; ++i)
             {
-                LevelConfig item = level[i];
+                LevelConfig item = levels[i];
                 if (item.islandId != id)
                 {
                     break;
@@ -309,18 +309,18 @@ public class LevelMap : SceneMain
         bool countStarted = levelInfo.countDownTimer != null && levelInfo.countDownTimer.IsRunning();
         long beatStartTime = gameData.GetLongInArray("level_complete_at_server_time", levelInfo.level);
         long now = TimeUtil.GetServiceTimestamp();
-        bool flagTimeValid = false;
+        bool isWaiting = false;
         long restTime = 0;
         // Milliseconds: hours × 3,600,000. The product is int arithmetic, so it overflows above
         // about 596 hours.
-        long preSplit = 1000 * 60 * 60 * levelInfo.chestLevelWaitHours;
+        long waitTime = 1000 * 60 * 60 * levelInfo.chestLevelWaitHours;
 
         if (levelInfo.status == GameLevelStatus.Complete)
         {
             SetLevelStars(go.transform, levelInfo.achieveStar);
-            restTime = beatStartTime + preSplit - now;
+            restTime = beatStartTime + waitTime - now;
             // A server time of 0 (unknown) never counts as waiting.
-            flagTimeValid = now > 0 && restTime > 0;
+            isWaiting = now > 0 && restTime > 0;
             if (restTime < 0)
             {
                 restTime = 0;
@@ -328,7 +328,7 @@ public class LevelMap : SceneMain
         }
 
         GameObject timeText = go.transform.Find("cloud/time").gameObject;
-        TypogenicTextHolder2D text = go.GetComponent<TypogenicTextHolder2D>();
+        TypogenicTextHolder2D textHolder = go.GetComponent<TypogenicTextHolder2D>();
 
         bool showTime = false;
         bool showOpen = false;
@@ -336,7 +336,7 @@ public class LevelMap : SceneMain
         if (now < 0)
         {
         }
-        else if (flagTimeValid)
+        else if (isWaiting)
         {
             showTime = true;
             if (!countStarted)
@@ -352,8 +352,8 @@ public class LevelMap : SceneMain
             {
                 levelInfo.countDownTimer.countdownInterval = 1000;
             }
-            string timeText2 = TimeUtil.SimpleFormatTime(restTime);
-            go.transform.Find("cloud").GetComponent<TypogenicTextHolder2D>().SetText(timeText2);
+            string restTimeText = TimeUtil.SimpleFormatTime(restTime);
+            go.transform.Find("cloud").GetComponent<TypogenicTextHolder2D>().SetText(restTimeText);
         }
         else
         {
@@ -363,12 +363,12 @@ public class LevelMap : SceneMain
         }
 
         timeText.SetActive(showTime);
-        text.SetTextActive(showOpen);
+        textHolder.SetTextActive(showOpen);
 
         if (!UIAnimationManager.IsAnimating(go.transform))
         {
-            string sa = levelInfo.status == GameLevelStatus.NotComplete ? "Level/current_level_chest_entrance" : "Level/level_chest_entrance";
-            UIAnimationManager.StartAnimation(sa, go.transform);
+            string animationName = levelInfo.status == GameLevelStatus.NotComplete ? "Level/current_level_chest_entrance" : "Level/level_chest_entrance";
+            UIAnimationManager.StartAnimation(animationName, go.transform);
         }
     }
 
