@@ -90,8 +90,8 @@ public class Role : SceneMain
             roleAtrributeBar.SetChicken(chickenName);
         }
         string rank = ChickenConfigManager.GetChickenRank(chickenName);
-        Sprite s = ResourceManager.LoadSprite("UIRes/Role/chicken_rank_" + rank, true);
-        SceneUtil.SetImage(m_ChickenRank.gameObject, s);
+        Sprite rankSprite = ResourceManager.LoadSprite("UIRes/Role/chicken_rank_" + rank, true);
+        SceneUtil.SetImage(m_ChickenRank.gameObject, rankSprite);
         curChickenName = chickenName;
     }
 
@@ -131,7 +131,7 @@ public class Role : SceneMain
         }
         string resource = args[0];
         string chickenName = args[1];
-        string sCost = args[2];
+        string costText = args[2];
         int cost = 0;
         ConsumeInfo consumeInfo = new ConsumeInfo();
         // An unknown resource is ignored. "Package" sends the player to the Shop's package tab
@@ -140,13 +140,13 @@ public class Role : SceneMain
         {
             case "Coin":
                 // int.Parse throws on a non-numeric cost.
-                cost = int.Parse(sCost);
+                cost = int.Parse(costText);
                 consumeInfo.code = CODE_PURCHASE_CHICKEN;
                 consumeInfo.extra = chickenName;
                 m_StatusBar.ConsumeResource("coin", cost, consumeInfo, OnPurchaseResult);
                 break;
             case "Gem":
-                cost = int.Parse(sCost);
+                cost = int.Parse(costText);
                 consumeInfo.code = CODE_PURCHASE_CHICKEN;
                 consumeInfo.extra = chickenName;
                 m_StatusBar.ConsumeResource("gem", cost, consumeInfo, OnPurchaseResult);
@@ -164,14 +164,14 @@ public class Role : SceneMain
             switch (result.info.code)
             {
                 case CODE_PURCHASE_CHICKEN:
-                    string cn = result.info.extra as string;
-                    Debug.Log("unlock chicken name = " + cn);
+                    string chickenName = result.info.extra as string;
+                    Debug.Log("unlock chicken name = " + chickenName);
                     // The gallery is notified before analytics so the unlocked state updates right
                     // away.
-                    SendMessage("OnChickenPurchased_From_Role", cn);
+                    SendMessage("OnChickenPurchased_From_Role", chickenName);
                     int index = -1;
                     // Any name not listed, including "normal", reports index -1.
-                    switch (cn)
+                    switch (chickenName)
                     {
                         case "worker":
                             index = 1;
