@@ -152,7 +152,7 @@ public class Role : SceneMain
                 m_StatusBar.ConsumeResource("gem", cost, consumeInfo, OnPurchaseResult);
                 break;
             case "Package":
-                SceneUtil.GotoScene("Shop", SceneManager.GetActiveScene().name, 0, (object)"TabPackage");
+                SceneUtil.GotoScene("Shop", SceneManager.GetActiveScene().name, 0, "TabPackage");
                 break;
         }
     }
