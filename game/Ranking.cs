@@ -13,8 +13,7 @@ public class Ranking : SceneMain
             case "NameEditor":
                 string nickname = GameData.GetInstance().GetString("nickname");
                 // A missing or empty nickname starts the editor with "User".
-                bool flag = nickname == null || nickname.Length == 0;
-                if(flag)
+                if (nickname == null || nickname.Length == 0)
                 {
                     nickname = "User";
                 }

@@ -10,7 +10,7 @@ public class SceneMain: MonoBehaviour
 	public virtual void Awake()
 	{
 		if (GameObject.FindGameObjectWithTag ("BGM") == null) {
-			GameObject go = Object.Instantiate(ResourceManager.LoadPrefab("Music Sfx/BGM", true));
+			Object.Instantiate(ResourceManager.LoadPrefab("Music Sfx/BGM", true));
 		}
 	}
 
