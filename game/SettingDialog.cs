@@ -65,8 +65,8 @@ public class SettingDialog : AbstractDialog
         sound = this.transform.Find("body/Options/Sound");
         music = this.transform.Find("body/Options/Music");
         // Missing keys default to 1, so sound and music start enabled.
-        soundSwitch = gameData.GetInt("setting_sound_switch", 1) == 0 ? false : true;
-        musicSwitch = gameData.GetInt("setting_music_switch", 1) == 0 ? false : true;
+        soundSwitch = gameData.GetInt("setting_sound_switch", 1) != 0;
+        musicSwitch = gameData.GetInt("setting_music_switch", 1) != 0;
         changeToggleButtonUi(sound.GetChild(2), soundSwitch);
         changeToggleButtonUi(music.GetChild(2), musicSwitch);
     }

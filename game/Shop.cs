@@ -36,7 +36,7 @@ public class Shop : SceneMain
 	protected override void OnBackKeyPressed()
 	{
 		string gotoScene = "Home";
-		if (SceneUtil.fromSceneName != null && SceneUtil.fromSceneName != null) {
+		if (SceneUtil.fromSceneName != null) {
 			gotoScene = SceneUtil.fromSceneName;
 		}
 		SceneUtil.GotoScene (gotoScene);
