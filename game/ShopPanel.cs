@@ -66,8 +66,8 @@ public class ShopPanel : MonoBehaviour {
 
         if (goName.Contains("Coins") || goName.Contains("Lifes"))
         {
-			string params_cost = go.transform.FindChild ("title").GetComponent<TypogenicText2D> ().Text;
-			PurchaseManager.GetInstance ().ConsumeGems (params_cost, goName, "1");
+			string cost = go.transform.FindChild ("title").GetComponent<TypogenicText2D> ().Text;
+			PurchaseManager.GetInstance ().ConsumeGems (cost, goName, "1");
         }
         else
         {
@@ -114,8 +114,8 @@ public class ShopPanel : MonoBehaviour {
 				List<PackBean> packBeans = ShopConfigmanager.packBeans;
 				for (int i = 0; i < packBeans.Count; i++) {
 					PackBean bean = packBeans [i];
-					Transform trans = packagePanel.transform.Find ("PackageGridlayout");
-					GameObject packageGo = Instantiate (Resources.Load ("UIRes/Shop/Packageitem"), trans) as GameObject;
+					Transform packageGrid = packagePanel.transform.Find ("PackageGridlayout");
+					GameObject packageGo = Instantiate (Resources.Load ("UIRes/Shop/Packageitem"), packageGrid) as GameObject;
 					packageGo.name = packageGo.name + "_" + bean.name;
 					packageGo.SendMessage ("SetContentText", bean.GetRewardName(bean.rewardName));
 					packageGo.SendMessage ("SetContentIcon", new List<string>(bean.picNames));
@@ -136,13 +136,13 @@ public class ShopPanel : MonoBehaviour {
 			}
 		} else if (name.EndsWith ("Vip")) {
 			if (vipPanel == null) {
-				Transform tmpP = GameObject.Find ("Panel").transform;
-				vipPanel = Instantiate (Resources.Load ("UIRes/Shop/VipPanel"), tmpP) as GameObject;
-				Transform buyBt = vipPanel.transform.Find ("Panel/BuyButton");
-				buyBt.name = ShopConfigmanager.vipBean.name;
+				Transform panelRoot = GameObject.Find ("Panel").transform;
+				vipPanel = Instantiate (Resources.Load ("UIRes/Shop/VipPanel"), panelRoot) as GameObject;
+				Transform buyButton = vipPanel.transform.Find ("Panel/BuyButton");
+				buyButton.name = ShopConfigmanager.vipBean.name;
 
 				bool isVip = PurchaseManager.CheckIfVip();
-				buyBt.gameObject.SetActive(!isVip);
+				buyButton.gameObject.SetActive(!isVip);
 				panels.Add (vipPanel);
 			}
 			ShowPanel (vipPanel);
@@ -203,8 +203,8 @@ public class ShopPanel : MonoBehaviour {
         }
         else if (bean.name.Contains("Vip_Subscription") && vipPanel != null && bean.purchaseTime != 0)
         {
-            Transform buyBt = vipPanel.transform.Find("Panel/Vip_Subscription");
-            buyBt.gameObject.SetActive(false);
+            Transform buyButton = vipPanel.transform.Find("Panel/Vip_Subscription");
+            buyButton.gameObject.SetActive(false);
         }
     }
 }
