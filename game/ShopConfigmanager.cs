@@ -85,21 +85,21 @@ public class ShopConfigmanager
 
     private static void LoadInappBillingConfigs()
     {
-        JSONArray item = ResourceManager.LoadSheet("shop_inapp_billing_Sheet1");
-        for (int i = 0; i < item.Count; i++)
+        JSONArray rows = ResourceManager.LoadSheet("shop_inapp_billing_Sheet1");
+        for (int i = 0; i < rows.Count; i++)
         {
-            string name = (string)item[i][KEY_NAME];
-            string cost = (string)item[i][KEY_COST];
-            string reward = (string)item[i][KEY_REWARD];
-            string pic_name = (string)item[i][KEY_PIC_NAME];
-            string productId = (string)item[i][KEY_PRODUCT_ID];
+            string name = (string)rows[i][KEY_NAME];
+            string cost = (string)rows[i][KEY_COST];
+            string reward = (string)rows[i][KEY_REWARD];
+            string pic_name = (string)rows[i][KEY_PIC_NAME];
+            string productId = (string)rows[i][KEY_PRODUCT_ID];
 
             if (name.Contains("Pack"))
             {
                 PackBean packBean = new PackBean();
                 packBean.name = name;
-                packBean.cost = (string)item[i][KEY_COST];
-                packBean.productId = (string)item[i][KEY_PRODUCT_ID];
+                packBean.cost = (string)rows[i][KEY_COST];
+                packBean.productId = (string)rows[i][KEY_PRODUCT_ID];
                 packBean = ParsePackRewardString(reward, packBean);
 
                 packBean.picNames = ParseString(pic_name);
@@ -122,13 +122,13 @@ public class ShopConfigmanager
 
     private static void LoadShopPurchaseByGems()
     {
-        JSONArray item = ResourceManager.LoadSheet("shop_purchase_by_gems_Sheet1");
-        for (int i = 0; i < item.Count; i++)
+        JSONArray rows = ResourceManager.LoadSheet("shop_purchase_by_gems_Sheet1");
+        for (int i = 0; i < rows.Count; i++)
         {
-            string name = (string)item[i][KEY_NAME];
-            string cost = (string)item[i][KEY_COST];
-            string reward = (string)item[i][KEY_REWARD];
-            string pic_name = (string)item[i][KEY_PIC_NAME];
+            string name = (string)rows[i][KEY_NAME];
+            string cost = (string)rows[i][KEY_COST];
+            string reward = (string)rows[i][KEY_REWARD];
+            string pic_name = (string)rows[i][KEY_PIC_NAME];
 
             if (name.Contains("Coins"))
             {
