@@ -88,18 +88,18 @@ public class ShopConfigmanager
         JSONArray rows = ResourceManager.LoadSheet("shop_inapp_billing_Sheet1");
         for (int i = 0; i < rows.Count; i++)
         {
-            string name = (string)rows[i][KEY_NAME];
-            string cost = (string)rows[i][KEY_COST];
-            string reward = (string)rows[i][KEY_REWARD];
-            string pic_name = (string)rows[i][KEY_PIC_NAME];
-            string productId = (string)rows[i][KEY_PRODUCT_ID];
+            string name = rows[i][KEY_NAME];
+            string cost = rows[i][KEY_COST];
+            string reward = rows[i][KEY_REWARD];
+            string pic_name = rows[i][KEY_PIC_NAME];
+            string productId = rows[i][KEY_PRODUCT_ID];
 
             if (name.Contains("Pack"))
             {
                 PackBean packBean = new PackBean();
                 packBean.name = name;
-                packBean.cost = (string)rows[i][KEY_COST];
-                packBean.productId = (string)rows[i][KEY_PRODUCT_ID];
+                packBean.cost = rows[i][KEY_COST];
+                packBean.productId = rows[i][KEY_PRODUCT_ID];
                 packBean = ParsePackRewardString(reward, packBean);
 
                 packBean.picNames = ParseString(pic_name);
@@ -125,10 +125,10 @@ public class ShopConfigmanager
         JSONArray rows = ResourceManager.LoadSheet("shop_purchase_by_gems_Sheet1");
         for (int i = 0; i < rows.Count; i++)
         {
-            string name = (string)rows[i][KEY_NAME];
-            string cost = (string)rows[i][KEY_COST];
-            string reward = (string)rows[i][KEY_REWARD];
-            string pic_name = (string)rows[i][KEY_PIC_NAME];
+            string name = rows[i][KEY_NAME];
+            string cost = rows[i][KEY_COST];
+            string reward = rows[i][KEY_REWARD];
+            string pic_name = rows[i][KEY_PIC_NAME];
 
             if (name.Contains("Coins"))
             {
