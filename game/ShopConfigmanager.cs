@@ -14,16 +14,16 @@ public class PackBean : ProductBean
 
     public string[] GetRewardName(string[] rewardName)
     {
-        string[] _result = new string[rewardName.Length];
+        string[] names = new string[rewardName.Length];
         for (int i = 0; i < rewardName.Length; i++)
         {
-            _result[i] = rewardName[i].Replace('_', ' ');
+            names[i] = rewardName[i].Replace('_', ' ');
             if (rewardName[i].Contains("Gems") || rewardName[i].Contains("Life") || rewardName[i].Contains("Coin"))
             {
-                _result[i] = rewardName[i].Split('_')[1];
+                names[i] = rewardName[i].Split('_')[1];
             }
         }
-        return _result;
+        return names;
     }
 }
 public class VipBean : ProductBean
@@ -156,29 +156,29 @@ public class ShopConfigmanager
 
     private static string[] ParseString(string value)
     {
-        string[] tmpStr = ParseUtil.ParseStringArray(value);
-        string[] _result = new string[tmpStr.Length];
-        for (int i = 0; i < tmpStr.Length; i++)
+        string[] values = ParseUtil.ParseStringArray(value);
+        string[] copy = new string[values.Length];
+        for (int i = 0; i < values.Length; i++)
         {
-            _result[i] = tmpStr[i];
+            copy[i] = values[i];
         }
-        return _result;
+        return copy;
     }
 
     private static PackBean ParsePackRewardString(string value, PackBean bean)
     {
-        string[] tmpStr = ParseUtil.ParseStringArray(value);
+        string[] rewards = ParseUtil.ParseStringArray(value);
         
-        bean.rewardName = new string[tmpStr.Length];
-        bean.rewardType = new string[tmpStr.Length];
-        for (int i = 0; i < tmpStr.Length; i++)
+        bean.rewardName = new string[rewards.Length];
+        bean.rewardType = new string[rewards.Length];
+        for (int i = 0; i < rewards.Length; i++)
         {
-            string[] tmp = tmpStr[i].Split(SPLITOR);
+            string[] typeAndName = rewards[i].Split(SPLITOR);
             
-            if (tmp.Length >= 2)
+            if (typeAndName.Length >= 2)
             {
-                bean.rewardName[i] = tmp[1];
-                bean.rewardType[i] = tmp[0];
+                bean.rewardName[i] = typeAndName[1];
+                bean.rewardType[i] = typeAndName[0];
             }
         }
         return bean;
