@@ -61,7 +61,7 @@ public class StatusBar : MonoBehaviour
 		isAlone = gameObject.name != NAME_STATUSBAR;
 		if (!isAlone)
 		{
-			SetButtonListsner ();
+			SetButtonListeners ();
 		}
 	}
 
@@ -194,9 +194,9 @@ public class StatusBar : MonoBehaviour
 	public void OnClick(GameObject go)
 	{
 		string curSceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-		string nameWithoutExtension = go.name;
+		string buttonName = go.name;
 		
-		switch (nameWithoutExtension)
+		switch (buttonName)
 		{
 		case BUTTON_ADD_LIFE:
 			AppUtils.Upload101WithTab("chicken2_shop_enter", string.Empty, 2);
@@ -346,7 +346,7 @@ public class StatusBar : MonoBehaviour
         dialogController.resourceType = type;
     }
 
-	private void SetButtonListsner()
+	private void SetButtonListeners()
 	{
         SceneUtil.AttachNguiButton(m_AddLife.gameObject, OnClick, true);
         SceneUtil.AttachNguiButton(m_AddGem, OnClick, true);
