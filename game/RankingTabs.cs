@@ -26,13 +26,13 @@ public class RankingTabs : MonoBehaviour {
             Tabs.Add(curTab.gameObject);
             for(int j = 0; j < curTab.childCount; ++j)
             {
-                Transform curEvent = curTab.GetChild(j);
-                if(string.Equals(curEvent.name,"Focus"))
+                Transform child = curTab.GetChild(j);
+                if(string.Equals(child.name,"Focus"))
                 {
-                    FocusItem.Add(curEvent.gameObject);
-                }else if (string.Equals(curEvent.name,"UnFocus"))
+                    FocusItem.Add(child.gameObject);
+                }else if (string.Equals(child.name,"UnFocus"))
                 {
-                    UnFocusItem.Add(curEvent.gameObject);
+                    UnFocusItem.Add(child.gameObject);
                 }
             }
         }

@@ -60,17 +60,17 @@ public class RankingsManager : MonoBehaviour {
     public void ShowLoadingView() {
         // The name "Loading" is the lookup key; Show and Remove both depend on the instance being
         // renamed to it.
-        var lodingSign = scrollParent.transform.FindChild("Loading");
-        if (lodingSign == null) {
+        var loadingView = scrollParent.transform.FindChild("Loading");
+        if (loadingView == null) {
             GameObject obj = Instantiate(Resources.Load("UIRes/Rankings/Loading"), scrollParent.transform) as GameObject;
             obj.name = "Loading";
         }
     }
 
     public void RemoveLoadingView() {
-        var lodingSign = scrollParent.transform.FindChild("Loading");
-        if (lodingSign != null) {
-            Destroy(lodingSign.gameObject);
+        var loadingView = scrollParent.transform.FindChild("Loading");
+        if (loadingView != null) {
+            Destroy(loadingView.gameObject);
         }
     }
 
