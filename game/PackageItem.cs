@@ -11,18 +11,18 @@ public class PackageItem : MonoBehaviour {
     private List<Transform> packageContentTransform = new List<Transform>();
 
     private void Awake() {
-        Transform transformNeed = gameObject.transform;
-        titleText = transformNeed.FindChild("Title").FindChild("title_text").gameObject;
+        Transform root = gameObject.transform;
+        titleText = root.FindChild("Title").FindChild("title_text").gameObject;
         // Only direct children whose names start with "PackageContent" are collected, in hierarchy
         // order; this order maps to text and icon indices.
-        for (int i = 0; i < transformNeed.childCount; i++) {
-            Transform fatherTransform = transformNeed.GetChild(i);
-            if (fatherTransform.name.StartsWith("PackageContent")) {
-                packageContentTransform.Add(fatherTransform);
+        for (int i = 0; i < root.childCount; i++) {
+            Transform child = root.GetChild(i);
+            if (child.name.StartsWith("PackageContent")) {
+                packageContentTransform.Add(child);
             }
         }
-        mBuyButton = transformNeed.FindChild("PackageBuyButton").gameObject;
-        buttonText = transformNeed.FindChild("PackageBuyButton").FindChild("price_text").gameObject;
+        mBuyButton = root.FindChild("PackageBuyButton").gameObject;
+        buttonText = root.FindChild("PackageBuyButton").FindChild("price_text").gameObject;
     }
 
     // Use this for initialization
