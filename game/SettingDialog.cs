@@ -74,8 +74,8 @@ public class SettingDialog : AbstractDialog
     /// <summary>
     /// Child 0 shows when off, child 1 when on; exactly one is active.
     /// </summary>
-    private void changeToggleButtonUi(Transform transform,bool active) {
-        transform.GetChild(0).gameObject.SetActive(!active);
-        transform.GetChild(1).gameObject.SetActive(active);
+    private void changeToggleButtonUi(Transform toggle,bool active) {
+        toggle.GetChild(0).gameObject.SetActive(!active);
+        toggle.GetChild(1).gameObject.SetActive(active);
     }
 }
