@@ -15,11 +15,11 @@ public class UpgradeTipDialog : AbstractDialog
         PlatformPatternManager.Load();
 
         int lastLevelIndex = LevelConfigManager.sPlayingLevelIndex;
-        LevelDifficulty bean = PlatformPatternManager.GetLevelDifficulty(lastLevelIndex);
+        LevelDifficulty difficulty = PlatformPatternManager.GetLevelDifficulty(lastLevelIndex);
 
-        mChicken = bean.upgradeTipChicken;
-        Sprite spChick = ResourceManager.LoadSprite("UIRes/Shop/Package/" + mChicken, false);
-        SceneUtil.SetImage(transform.Find("body/content/item1/icon").gameObject, spChick);
+        mChicken = difficulty.upgradeTipChicken;
+        Sprite icon = ResourceManager.LoadSprite("UIRes/Shop/Package/" + mChicken, false);
+        SceneUtil.SetImage(transform.Find("body/content/item1/icon").gameObject, icon);
     }
 
     public override void OnClick(GameObject go)
