@@ -451,8 +451,8 @@ public class PurchaseManager
     {
         string bigPicName = string.Empty;
         string smallPicName = string.Empty;
-        int smallRewardNum = 0;
-        int bigRewardNum = 0;
+        int smallPackIndex = 0;
+        int bigPackIndex = 0;
         int rewardNum = 0;
         for (int i = 0; i < currencyBeans.Count; i++)
         {
@@ -460,21 +460,21 @@ public class PurchaseManager
             rewardNum = int.Parse(bean.rewardNum);
             if (rewardNum >= outOfCurrencyNum)
             {
-                bigRewardNum = !bean.name.Contains("Gem") && i == 0 ? i : i + 1;
-                if (bigRewardNum >= currencyBeans.Count)
+                bigPackIndex = !bean.name.Contains("Gem") && i == 0 ? i : i + 1;
+                if (bigPackIndex >= currencyBeans.Count)
                 {	
-                    bigRewardNum = currencyBeans.Count - 1;
+                    bigPackIndex = currencyBeans.Count - 1;
                 }
 
                 if (isTwoPack)
                 {
-                    smallRewardNum = i;
+                    smallPackIndex = i;
                 }
 
                 break;
             }
         }
-        return new PackRecommendBean() { bigPack = currencyBeans[bigRewardNum], smallPack = currencyBeans[smallRewardNum] };
+        return new PackRecommendBean() { bigPack = currencyBeans[bigPackIndex], smallPack = currencyBeans[smallPackIndex] };
     }
 
 	/// <summary>
