@@ -52,7 +52,7 @@ public class PackageItem : MonoBehaviour {
                 return;
             }
             GameObject t = packageContentTransform[i].FindChild("icon").gameObject;
-            SceneUtil.SetImage(t,ResourceManager.LoadSprite("UIRes/Shop/Package/" + picNames[i], false));
+            SceneUtil.SetImage(t,ResourceManager.LoadSprite(ResourceDef.SHOP_PACK_DIR + picNames[i], false));
         }
     }
 

@@ -117,13 +117,13 @@ public class ResourceDialog : AbstractDialog {
         switch (type)
         {
             case "coin":
-                imageDir = "UIRes/Shop/Coin/";
+                imageDir = ShopPanel.SHOP_COIN_DIR;
                 break;
             case "gem":
-                imageDir = "UIRes/Shop/Gem/";
+                imageDir = ShopPanel.SHOP_GEM_DIR;
                 break;
             case "life":
-                imageDir = "UIRes/Shop/Life/";
+                imageDir = ShopPanel.SHOP_LIFE_DIR;
                 break;
         }
         return imageDir;

@@ -18,7 +18,7 @@ public class UpgradeTipDialog : AbstractDialog
         LevelDifficulty difficulty = PlatformPatternManager.GetLevelDifficulty(lastLevelIndex);
 
         mChicken = difficulty.upgradeTipChicken;
-        Sprite icon = ResourceManager.LoadSprite("UIRes/Shop/Package/" + mChicken, false);
+        Sprite icon = ResourceManager.LoadSprite(ResourceDef.SHOP_PACK_DIR + mChicken, false);
         SceneUtil.SetImage(transform.Find("body/content/item1/icon").gameObject, icon);
     }
 
