@@ -95,7 +95,7 @@ public class Home : SceneMain
         } else if (mGuideType == GUIDE_TYPE_CLOTHES) {
             mGuideController.ShowGuide(GUIDE_NAME_CLOTHES, OnClick);
             // Setting this to 0 makes the role red dot below show while the clothes guide runs.
-            gameData.SetInt("have_guided_role", 0); 
+            gameData.SetInt(GameDataDef.KEY_HAVE_GUIDED_ROLE, 0); 
         }
             
         float splashHideDelay = 0.25f;
@@ -113,7 +113,7 @@ public class Home : SceneMain
 
         CheckIfHaveNewClothes();
         
-        if (gameData.GetInt("have_guided_role", 1) == 0) 
+        if (gameData.GetInt(GameDataDef.KEY_HAVE_GUIDED_ROLE, 1) == 0) 
         {
             m_RoleDot.SetActive(true);
         }
@@ -202,10 +202,10 @@ public class Home : SceneMain
                 // During the start guide a player who has never started goes straight into the
                 // first level with 9 lives and an intro video; otherwise the level map opens.
                 if (mGuideType == GUIDE_TYPE_START) {
-                    if (gameData.GetInt("have_guided_start", 0) == 0) {
+                    if (gameData.GetInt(GameDataDef.KEY_HAVE_GUIDED_START, 0) == 0) {
                         AppUtils.PlayVideo("video_start");
                         LevelConfigManager.sPlayingLevelIndex = 0;
-                        gameData.SetInt ("life", 9);
+                        gameData.SetInt (GameDataDef.KEY_LIFE, 9);
                         GotoScene ("Chicken Run");
                     } else {
                         GotoScene ("LevelMap");
@@ -220,7 +220,7 @@ public class Home : SceneMain
                 GotoScene ("Shop");
                 break;
             case GUIDE_NAME_CLOTHES:
-                gameData.SetInt("have_guided_clothes", 1);
+                gameData.SetInt(GameDataDef.KEY_HAVE_GUIDED_CLOTHES, 1);
                 GotoScene("Clothes");
                 break;
             case "Clothes":
@@ -330,11 +330,11 @@ public class Home : SceneMain
     /// the clothes guide only comes after both.
     /// </summary>
     private int confirmGuideType() {
-        int hasGuidedStart = gameData.GetInt("have_guided_start", 0);
+        int hasGuidedStart = gameData.GetInt(GameDataDef.KEY_HAVE_GUIDED_START, 0);
         // Defaults to 1, so the clothes guide shows only once something has set this key to 0.
-        int hasGuidedClothes = gameData.GetInt("have_guided_clothes", 1);
+        int hasGuidedClothes = gameData.GetInt(GameDataDef.KEY_HAVE_GUIDED_CLOTHES, 1);
         
-        int hasGuideChestOpenNow = gameData.GetInt("have_guide_chest_open_now", 0);
+        int hasGuideChestOpenNow = gameData.GetInt(GameDataDef.KEY_HAVE_GUIDED_CHESTS_OPEN_NOW, 0);
 
         int guideType = GUIDE_TYPE_NONE;
         if (hasGuidedStart == 0 || hasGuideChestOpenNow == 0) {
@@ -347,7 +347,7 @@ public class Home : SceneMain
     }
 
     private void CheckIfHaveNewClothes() { 
-        JSONArray suitSetData = gameData.GetArray("suit_set_red_dot");
+        JSONArray suitSetData = gameData.GetArray(GameDataDef.KEY_SUIT_SET_RED_DOT);
         if (suitSetData.Count != 0) {  
             // show red dot            
             RedDotManager.SetLittleRedDot(clothesItem.transform,
@@ -380,7 +380,7 @@ public class Home : SceneMain
         }
         
         GameData gameData = GameData.GetInstance();
-        string SP_KEY_UPDATE_TIP_TIME = "update_tip_time";
+        string SP_KEY_UPDATE_TIP_TIME = GameDataDef.KEY_UPDATE_TIP_TIME;
         var lastTipTimeStamp = gameData.GetLong(SP_KEY_UPDATE_TIP_TIME);
         // The stored value is DateTime.ToBinary output; only its date is compared with today's
         // date.

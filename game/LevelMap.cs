@@ -91,7 +91,7 @@ public class LevelMap : SceneMain
         int islandCount = LevelConfigManager.GetIslandCount();
         mBackgrounds = new Sprite[islandCount];
 
-        mStarCount = mGameData.GetInt("level_total_stars");
+        mStarCount = mGameData.GetInt(GameDataDef.KEY_LEVEL_TOTAL_STARS);
         SceneUtil.SetTitle(mStarCollected, "" + mStarCount);
 
         // Island ids start at 1. They are loaded in order so the scroll pages line up with the
@@ -101,7 +101,7 @@ public class LevelMap : SceneMain
             LoadIsland(i, mIslandContainer, mGameData);
         }
 
-        int currentLevelId = mGameData.GetInt("level_current");
+        int currentLevelId = mGameData.GetInt(GameDataDef.KEY_LEVEL_CURRENT);
         LevelConfig[] levels = LevelConfigManager.GetLevelConfigs();
         // level_current is used as an index into the level configs. The island shown first is the
         // one that holds that level, changed to a 0-based index.
@@ -140,7 +140,7 @@ public class LevelMap : SceneMain
             sPrepareToshowUpgradeTip = -1;
 
             GameData gameData = GameData.GetInstance();
-            string key = "level_map_upgrade_tip_time";
+            string key = GameDataDef.KEY_LEVEL_MAP_UPGRADE_TIP_TIME;
             long lastShowTimestamp = gameData.GetLongInArray(key, 0);
 
             System.DateTime beforeDate = System.DateTime.FromBinary(lastShowTimestamp).Date;
@@ -174,7 +174,7 @@ public class LevelMap : SceneMain
                 // it is not lost if the chest flow is interrupted.
                 ChestManager chestManager = gameObject.GetComponent<ChestManager>();
                 ChestType chestType = SampleSelector.GetRandomSampleByWeight(ChestConfigManager.ChestDic);
-                mGameData.SetString("complete_and_get_chest", chestType.ToString());
+                mGameData.SetString(GameDataDef.KEY_GAME_COMPLETE_CHEST, chestType.ToString());
                 chestManager.OnGetNewChest(chestType);
                 break;
             default:
@@ -307,7 +307,7 @@ public class LevelMap : SceneMain
     public void UpdateLevelChest(GameData gameData, GameLevelInfo levelInfo, GameObject go)
     {
         bool countStarted = levelInfo.countDownTimer != null && levelInfo.countDownTimer.IsRunning();
-        long beatStartTime = gameData.GetLongInArray("level_complete_at_server_time", levelInfo.level);
+        long beatStartTime = gameData.GetLongInArray(GameDataDef.KEY_LEVEL_COMPLETE_AT_SERVER_TIME, levelInfo.level);
         long now = TimeUtil.GetServiceTimestamp();
         bool isWaiting = false;
         long restTime = 0;
@@ -426,7 +426,7 @@ public class LevelMap : SceneMain
             int levelIndex = int.Parse(result.info.extra.ToString());
             if (levelIndex >= 0)
             {
-                int levelCurrent = mGameData.GetInt("level_current");
+                int levelCurrent = mGameData.GetInt(GameDataDef.KEY_LEVEL_CURRENT);
                 if (levelIndex <= levelCurrent)
                 {
                     LevelConfigManager.sPlayingLevelIndex = levelIndex;

@@ -25,7 +25,7 @@ public class NoPositionDialog : ChestConsumeDialog
             case NAME_BTN_CLOSE:
                 // Clears the pending chest record, so the chest the player declined is not offered
                 // again.
-                GameData.GetInstance().SetString("complete_and_get_chest", string.Empty);
+                GameData.GetInstance().SetString(GameDataDef.KEY_GAME_COMPLETE_CHEST, string.Empty);
                 Dismiss();
                 break;
             case NAME_BTN_PURCHASE:

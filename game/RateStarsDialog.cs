@@ -23,7 +23,7 @@ public class RateStarsDialog : AbstractDialog
                 gameLogic.OnMenuCommand(GameConstants.KMenuLevelMenu, false);
                 AppUtils.Upload101WithTab("chicken2_star_gp");
                 // Setting the count to 999 is meant to stop the rating tip from appearing again.
-                GameData.GetInstance().SetInt("rate_tip_show_count", 999);
+                GameData.GetInstance().SetInt(GameDataDef.KEY_RATE_TIP_SHOW_COUNT, 999);
                 break;
         }
     }

@@ -33,8 +33,8 @@ public class Role : SceneMain
         base.Awake();
         mChickenGallery = GetComponent<ChickenGallery>();
         // Opening this screen marks the role guide as seen.
-        GameData.GetInstance().SetInt("have_guided_role", 1);
-        curChickenName = GameData.GetInstance().GetString("chicken", "normal");
+        GameData.GetInstance().SetInt(GameDataDef.KEY_HAVE_GUIDED_ROLE, 1);
+        curChickenName = GameData.GetInstance().GetString(GameDataDef.KEY_CHICKEN, GameDataDef.DEFAULT_CHICKEN);
     }
 
     public override void Start()

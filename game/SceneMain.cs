@@ -25,8 +25,8 @@ public class SceneMain: MonoBehaviour
 
 		GameData gameData = GameData.GetInstance();
 		// A missing setting means on; only a stored 0 turns music or sound off.
-		Utils.isBgMusicEnabled = (!gameData.HasKey("setting_music_switch") || (gameData.GetInt("setting_music_switch") != 0));
-		Utils.isSfxEnabled = (!gameData.HasKey("setting_sound_switch") || (gameData.GetInt("setting_sound_switch") != 0));
+		Utils.isBgMusicEnabled = (!gameData.HasKey(GameDataDef.SETTING_MUSIC) || (gameData.GetInt(GameDataDef.SETTING_MUSIC) != 0));
+		Utils.isSfxEnabled = (!gameData.HasKey(GameDataDef.SETTING_SOUND) || (gameData.GetInt(GameDataDef.SETTING_SOUND) != 0));
 		BackgroundMusic.sInstance.ApplyMusicSetting();
 
 		BackgroundMusic.sInstance.PlayMusic("Music Sfx/menu bg");

@@ -34,7 +34,7 @@ public class SettingDialog : AbstractDialog
                 // Child 2 of each option row holds the toggle whose children 0 and 1 are the off
                 // and on images.
                 changeToggleButtonUi(sound.transform.GetChild(2), soundSwitch);
-                gameData.SetInt("setting_sound_switch", soundSwitch ? 1 : 0);
+                gameData.SetInt(GameDataDef.SETTING_SOUND, soundSwitch ? 1 : 0);
                 break;
             case "MusicToggleButton":
                 musicSwitch = !musicSwitch;
@@ -42,7 +42,7 @@ public class SettingDialog : AbstractDialog
                 // Sets the flag before ApplyMusicSetting so the music player reads the new value.
                 BackgroundMusic.sInstance.ApplyMusicSetting();
                 changeToggleButtonUi(music.transform.GetChild(2), musicSwitch);
-                gameData.SetInt("setting_music_switch", musicSwitch ? 1 : 0);
+                gameData.SetInt(GameDataDef.SETTING_MUSIC, musicSwitch ? 1 : 0);
                 break;
             case "SettingCloseButton":
                 Dismiss();
@@ -65,8 +65,8 @@ public class SettingDialog : AbstractDialog
         sound = this.transform.Find("body/Options/Sound");
         music = this.transform.Find("body/Options/Music");
         // Missing keys default to 1, so sound and music start enabled.
-        soundSwitch = gameData.GetInt("setting_sound_switch", 1) != 0;
-        musicSwitch = gameData.GetInt("setting_music_switch", 1) != 0;
+        soundSwitch = gameData.GetInt(GameDataDef.SETTING_SOUND, 1) != 0;
+        musicSwitch = gameData.GetInt(GameDataDef.SETTING_MUSIC, 1) != 0;
         changeToggleButtonUi(sound.GetChild(2), soundSwitch);
         changeToggleButtonUi(music.GetChild(2), musicSwitch);
     }
