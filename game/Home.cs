@@ -203,7 +203,7 @@ public class Home : SceneMain
                 // first level with 9 lives and an intro video; otherwise the level map opens.
                 if (mGuideType == GUIDE_TYPE_START) {
                     if (gameData.GetInt(GameDataDef.KEY_HAVE_GUIDED_START, 0) == 0) {
-                        AppUtils.PlayVideo("video_start");
+                        AppUtils.PlayVideo(GameConstants.FILE_GUIDE_VIDEO_START);
                         LevelConfigManager.sPlayingLevelIndex = 0;
                         gameData.SetInt (GameDataDef.KEY_LIFE, 9);
                         GotoScene ("Chicken Run");
