@@ -22,11 +22,11 @@ public class Splash : MonoBehaviour {
         AppUtils.SendHostMessage(GameConstants.MSG_START_LOAD_GOMO_AD, GameConstants.GOMO_AD_MODULE_BANNER, 0);
         AppUtils.SendHostMessage(GameConstants.MSG_START_LOAD_GOMO_AD, GameConstants.GOMO_AD_MODULE_FAIL_DIALOG_CLOSE, 0);
         AppUtils.SendHostMessage(GameConstants.MSG_START_LOAD_GOMO_AD, GameConstants.GOMO_AD_MODULE_PASS_DIALOG_NEXT, 0);
-        GameData instance = GameData.GetInstance();
+        GameData gameData = GameData.GetInstance();
         // Stored only on the very first launch and never overwritten afterwards.
-        if (!instance.HasKey(GameDataDef.KEY_FIRST_RUN_TIME)) {
+        if (!gameData.HasKey(GameDataDef.KEY_FIRST_RUN_TIME)) {
             DateTime now = System.DateTime.Now;
-            instance.SetLong(GameDataDef.KEY_FIRST_RUN_TIME, now.ToBinary());
+            gameData.SetLong(GameDataDef.KEY_FIRST_RUN_TIME, now.ToBinary());
         }
         // Loading runs synchronously inside Start, so the scene change happens in the same frame.
         PreloadResources();
@@ -82,8 +82,8 @@ public class Splash : MonoBehaviour {
     /// </summary>
     void ResolveDuplicateSuits() {
         // verify equipped suits.
-        GameData instance = GameData.GetInstance();
-        SimpleJSON.JSONArray suitArray = instance.GetArray(GameDataDef.KEY_UNLOCK_SUIT).AsArray;
+        GameData gameData = GameData.GetInstance();
+        SimpleJSON.JSONArray suitArray = gameData.GetArray(GameDataDef.KEY_UNLOCK_SUIT).AsArray;
         System.Collections.Generic.List<string> suitList =
             new System.Collections.Generic.List<string>();
         for (int i = 0; i < suitArray.Count; i++) {
@@ -105,7 +105,7 @@ public class Splash : MonoBehaviour {
                 suitArray[i] = suitList[i];
 
             // Saved only when duplicates were actually found.
-            instance.SaveJson(GameDataDef.KEY_UNLOCK_SUIT);
+            gameData.SaveJson(GameDataDef.KEY_UNLOCK_SUIT);
         }
     }
 }
