@@ -40,8 +40,8 @@ public class PackageItem : MonoBehaviour {
     private void SetContentText(string[] texts) {
         // There must be at least as many content slots as texts, or indexing throws.
         for (int i = 0; i < texts.Length; i++) {
-            GameObject t = packageContentTransform[i].FindChild("content").gameObject;
-            SceneUtil.SetTitle(t, texts[i]);
+            GameObject content = packageContentTransform[i].FindChild("content").gameObject;
+            SceneUtil.SetTitle(content, texts[i]);
         }
     }
     private void SetContentIcon(List<string> picNames) {
@@ -51,8 +51,8 @@ public class PackageItem : MonoBehaviour {
             if (packageContentTransform[i] == null) {
                 return;
             }
-            GameObject t = packageContentTransform[i].FindChild("icon").gameObject;
-            SceneUtil.SetImage(t,ResourceManager.LoadSprite(ResourceDef.SHOP_PACK_DIR + picNames[i], false));
+            GameObject icon = packageContentTransform[i].FindChild("icon").gameObject;
+            SceneUtil.SetImage(icon,ResourceManager.LoadSprite(ResourceDef.SHOP_PACK_DIR + picNames[i], false));
         }
     }
 
