@@ -16,11 +16,11 @@ public class FeedbackDialog : AbstractDialog
 				case "PositiveButton":
 						InputField input = transform.Find ("body/content/InputField").GetComponent<InputField> ();
 						// The text goes to the host as typed; an empty field is sent too.
-						string result = input.text;
+						string feedback = input.text;
 						
 						// Host message 4109 carries the feedback text; both numeric arguments stay
 						// zero.
-						AppUtils.SendHostMessage (GameConstants.MSG_SEND_FEEDBACK_VIA_UNITY, 0, 0, result);
+						AppUtils.SendHostMessage (GameConstants.MSG_SEND_FEEDBACK_VIA_UNITY, 0, 0, feedback);
 						GameLogic gameLogicc = GameObject.Find ("/Game Logic")
 								.GetComponent<GameLogic> ();
 						gameLogicc.OnMenuCommand (GameConstants.KMenuLevelMenu);
