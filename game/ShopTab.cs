@@ -19,10 +19,10 @@ public class ShopTab : MonoBehaviour
 
     void Awake()
     {
-        Transform transform = tabsObject.transform;
-        for (int i = 0; i < transform.childCount; i++)
+        Transform tabsRoot = tabsObject.transform;
+        for (int i = 0; i < tabsRoot.childCount; i++)
         {
-            Transform tab = transform.GetChild (i);
+            Transform tab = tabsRoot.GetChild (i);
             Tabs.Add (tab.gameObject);
             // Only children named exactly "Focus" or "UnFocus" are collected, so each tab must
             // have one of each for the lists to line up by index with Tabs.
