@@ -10,7 +10,7 @@ public class SceneMain: MonoBehaviour
 	public virtual void Awake()
 	{
 		if (GameObject.FindGameObjectWithTag ("BGM") == null) {
-			GameObject go = Object.Instantiate(ResourceManager.LoadPrefab("Music Sfx/BGM", true));
+			Object.Instantiate(ResourceManager.LoadPrefab("Music Sfx/BGM", true));
 		}
 	}
 
@@ -25,8 +25,8 @@ public class SceneMain: MonoBehaviour
 
 		GameData gameData = GameData.GetInstance();
 		// A missing setting means on; only a stored 0 turns music or sound off.
-		Utils.isBgMusicEnabled = (!gameData.HasKey("setting_music_switch") || (gameData.GetInt("setting_music_switch") != 0));
-		Utils.isSfxEnabled = (!gameData.HasKey("setting_sound_switch") || (gameData.GetInt("setting_sound_switch") != 0));
+		Utils.isBgMusicEnabled = (!gameData.HasKey(GameDataDef.SETTING_MUSIC) || (gameData.GetInt(GameDataDef.SETTING_MUSIC) != 0));
+		Utils.isSfxEnabled = (!gameData.HasKey(GameDataDef.SETTING_SOUND) || (gameData.GetInt(GameDataDef.SETTING_SOUND) != 0));
 		BackgroundMusic.sInstance.ApplyMusicSetting();
 
 		BackgroundMusic.sInstance.PlayMusic("Music Sfx/menu bg");
@@ -40,22 +40,22 @@ public class SceneMain: MonoBehaviour
 	public virtual void HandleMessage(string msgStr)
 	{
 		Message msg = Message.Obtain(msgStr);
-		if (msg.what == 4497)
+		if (msg.what == GameConstants.MSG_RESULT_GET_SERVER_TIME)
 		{
 			// long.Parse throws if extra is not a number.
 			long serviceTimestamp = long.Parse(msg.extra);
 			TimeUtil.serviceTimestamp = serviceTimestamp;
 
 			LifeCountDownTask.TryUpdateTime();
-		} else if (msg.what == 4398)
+		} else if (msg.what == GameConstants.MSG_VIDEO_READY)
 		{
 			RewardVideo.GetInstance().isAndroidVideoReady = msg.arg1 == 1;
 		}
-		else if (msg.what == 4399)
+		else if (msg.what == GameConstants.MSG_VIDEO_RESULT)
 		{
 			RewardVideo.GetInstance().OnAndroidVideoResult(msg.arg1);
 		}
-		else if (msg.what == 12) {
+		else if (msg.what == GameConstants.MSG_ON_PAUSE) {
 			ChestManager.UpdateRewardStateToHost ();
 		}
 	}

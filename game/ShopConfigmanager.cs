@@ -14,16 +14,16 @@ public class PackBean : ProductBean
 
     public string[] GetRewardName(string[] rewardName)
     {
-        string[] _result = new string[rewardName.Length];
+        string[] names = new string[rewardName.Length];
         for (int i = 0; i < rewardName.Length; i++)
         {
-            _result[i] = rewardName[i].Replace('_', ' ');
+            names[i] = rewardName[i].Replace('_', ' ');
             if (rewardName[i].Contains("Gems") || rewardName[i].Contains("Life") || rewardName[i].Contains("Coin"))
             {
-                _result[i] = rewardName[i].Split('_')[1];
+                names[i] = rewardName[i].Split('_')[1];
             }
         }
-        return _result;
+        return names;
     }
 }
 public class VipBean : ProductBean
@@ -85,21 +85,21 @@ public class ShopConfigmanager
 
     private static void LoadInappBillingConfigs()
     {
-        JSONArray item = ResourceManager.LoadSheet("shop_inapp_billing_Sheet1");
-        for (int i = 0; i < item.Count; i++)
+        JSONArray rows = ResourceManager.LoadSheet("shop_inapp_billing_Sheet1");
+        for (int i = 0; i < rows.Count; i++)
         {
-            string name = (string)item[i][KEY_NAME];
-            string cost = (string)item[i][KEY_COST];
-            string reward = (string)item[i][KEY_REWARD];
-            string pic_name = (string)item[i][KEY_PIC_NAME];
-            string productId = (string)item[i][KEY_PRODUCT_ID];
+            string name = rows[i][KEY_NAME];
+            string cost = rows[i][KEY_COST];
+            string reward = rows[i][KEY_REWARD];
+            string pic_name = rows[i][KEY_PIC_NAME];
+            string productId = rows[i][KEY_PRODUCT_ID];
 
             if (name.Contains("Pack"))
             {
                 PackBean packBean = new PackBean();
                 packBean.name = name;
-                packBean.cost = (string)item[i][KEY_COST];
-                packBean.productId = (string)item[i][KEY_PRODUCT_ID];
+                packBean.cost = rows[i][KEY_COST];
+                packBean.productId = rows[i][KEY_PRODUCT_ID];
                 packBean = ParsePackRewardString(reward, packBean);
 
                 packBean.picNames = ParseString(pic_name);
@@ -122,13 +122,13 @@ public class ShopConfigmanager
 
     private static void LoadShopPurchaseByGems()
     {
-        JSONArray item = ResourceManager.LoadSheet("shop_purchase_by_gems_Sheet1");
-        for (int i = 0; i < item.Count; i++)
+        JSONArray rows = ResourceManager.LoadSheet("shop_purchase_by_gems_Sheet1");
+        for (int i = 0; i < rows.Count; i++)
         {
-            string name = (string)item[i][KEY_NAME];
-            string cost = (string)item[i][KEY_COST];
-            string reward = (string)item[i][KEY_REWARD];
-            string pic_name = (string)item[i][KEY_PIC_NAME];
+            string name = rows[i][KEY_NAME];
+            string cost = rows[i][KEY_COST];
+            string reward = rows[i][KEY_REWARD];
+            string pic_name = rows[i][KEY_PIC_NAME];
 
             if (name.Contains("Coins"))
             {
@@ -156,29 +156,29 @@ public class ShopConfigmanager
 
     private static string[] ParseString(string value)
     {
-        string[] tmpStr = ParseUtil.ParseStringArray(value);
-        string[] _result = new string[tmpStr.Length];
-        for (int i = 0; i < tmpStr.Length; i++)
+        string[] values = ParseUtil.ParseStringArray(value);
+        string[] copy = new string[values.Length];
+        for (int i = 0; i < values.Length; i++)
         {
-            _result[i] = tmpStr[i];
+            copy[i] = values[i];
         }
-        return _result;
+        return copy;
     }
 
     private static PackBean ParsePackRewardString(string value, PackBean bean)
     {
-        string[] tmpStr = ParseUtil.ParseStringArray(value);
+        string[] rewards = ParseUtil.ParseStringArray(value);
         
-        bean.rewardName = new string[tmpStr.Length];
-        bean.rewardType = new string[tmpStr.Length];
-        for (int i = 0; i < tmpStr.Length; i++)
+        bean.rewardName = new string[rewards.Length];
+        bean.rewardType = new string[rewards.Length];
+        for (int i = 0; i < rewards.Length; i++)
         {
-            string[] tmp = tmpStr[i].Split(SPLITOR);
+            string[] typeAndName = rewards[i].Split(SPLITOR);
             
-            if (tmp.Length >= 2)
+            if (typeAndName.Length >= 2)
             {
-                bean.rewardName[i] = tmp[1];
-                bean.rewardType[i] = tmp[0];
+                bean.rewardName[i] = typeAndName[1];
+                bean.rewardType[i] = typeAndName[0];
             }
         }
         return bean;

@@ -18,15 +18,15 @@ public class Splash : MonoBehaviour {
     public void Start() {
         // Runs before any loading, and the messages are sent in this order.
         AppUtils.VerifyHostSignature();
-        AppUtils.SendHostMessage(4300, 3562, 0);
-        AppUtils.SendHostMessage(4300, 4540, 0);
-        AppUtils.SendHostMessage(4300, 4726, 0);
-        AppUtils.SendHostMessage(4300, 4724, 0);
-        GameData instance = GameData.GetInstance();
+        AppUtils.SendHostMessage(GameConstants.MSG_START_LOAD_GOMO_AD, GameConstants.GOMO_AD_MODULE_DEFAULT, 0);
+        AppUtils.SendHostMessage(GameConstants.MSG_START_LOAD_GOMO_AD, GameConstants.GOMO_AD_MODULE_BANNER, 0);
+        AppUtils.SendHostMessage(GameConstants.MSG_START_LOAD_GOMO_AD, GameConstants.GOMO_AD_MODULE_FAIL_DIALOG_CLOSE, 0);
+        AppUtils.SendHostMessage(GameConstants.MSG_START_LOAD_GOMO_AD, GameConstants.GOMO_AD_MODULE_PASS_DIALOG_NEXT, 0);
+        GameData gameData = GameData.GetInstance();
         // Stored only on the very first launch and never overwritten afterwards.
-        if (!instance.HasKey("first_run_time")) {
+        if (!gameData.HasKey(GameDataDef.KEY_FIRST_RUN_TIME)) {
             DateTime now = System.DateTime.Now;
-            instance.SetLong("first_run_time", now.ToBinary());
+            gameData.SetLong(GameDataDef.KEY_FIRST_RUN_TIME, now.ToBinary());
         }
         // Loading runs synchronously inside Start, so the scene change happens in the same frame.
         PreloadResources();
@@ -82,8 +82,8 @@ public class Splash : MonoBehaviour {
     /// </summary>
     void ResolveDuplicateSuits() {
         // verify equipped suits.
-        GameData instance = GameData.GetInstance();
-        SimpleJSON.JSONArray suitArray = instance.GetArray("suit_unlock").AsArray;
+        GameData gameData = GameData.GetInstance();
+        SimpleJSON.JSONArray suitArray = gameData.GetArray(GameDataDef.KEY_UNLOCK_SUIT).AsArray;
         System.Collections.Generic.List<string> suitList =
             new System.Collections.Generic.List<string>();
         for (int i = 0; i < suitArray.Count; i++) {
@@ -105,7 +105,7 @@ public class Splash : MonoBehaviour {
                 suitArray[i] = suitList[i];
 
             // Saved only when duplicates were actually found.
-            instance.SaveJson("suit_unlock");
+            gameData.SaveJson(GameDataDef.KEY_UNLOCK_SUIT);
         }
     }
 }
