@@ -130,7 +130,7 @@ public class CompleteDialog : AbstractDialog
                     AppUtils.SendHostMessage(23, 0, 0);
                     gameObject.SetActive(false);
                     ChickenRun chickenRun = GameObject.Find("/Main").GetComponent<ChickenRun>();
-                    RateTipDialog dialog = chickenRun.ShowDialog(5).GetComponent<RateTipDialog>();
+                    RateTipDialog dialog = chickenRun.ShowDialog(ChickenRun.RATE_TIP_DIALOG_INDEX).GetComponent<RateTipDialog>();
                     dialog.SetDays(rateTimes);
                     AppUtils.Upload101WithTab("chicken2_rate_show", null, 0);
                     // These two values feed the limits in shouldShowRateTip: at most two showings,

@@ -162,7 +162,7 @@ public class GameLogic : MonoBehaviour {
         if (lifeLeft<= 0) {
             bool isVideoReady = RewardVideo.GetInstance().isAndroidVideoReady;
             if (saveLeft > 0 && isVideoReady) {
-                GameObject dialog = chickenRun.ShowDialog(1);
+                GameObject dialog = chickenRun.ShowDialog(ChickenRun.GAME_OVER_DIALOG_INDEX);
                 m_gameOverDialogNew = dialog.GetComponent<GameOverDialog>();
                 gameOverCountingDownTime = GAME_OVER_COUNTING_DOWN_TIME;
                 // Legacy touch input stays off while the save-me dialog is open, and is turned
@@ -195,7 +195,7 @@ public class GameLogic : MonoBehaviour {
             SetStatus(Status.Renew, 0);
         }
         else {
-            chickenRun.ShowDialog(4);
+            chickenRun.ShowDialog(ChickenRun.FAIL_DIALOG_INDEX);
         }
     }
 
@@ -295,7 +295,7 @@ public class GameLogic : MonoBehaviour {
             return ret;
         }
         else if(id == GameConstants.KMenuCompleteNot3Star) {
-            chickenRun.ShowDialog(3);
+            chickenRun.ShowDialog(ChickenRun.COMPLETE_NOT_3_STAR_DIALOG_INDEX);
             ret = true;
         }
         if (showAd) {
