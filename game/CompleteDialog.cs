@@ -57,7 +57,7 @@ public class CompleteDialog : AbstractDialog
 
     private void Start()
     {
-        AppUtils.SendHostMessage(4301, 4540, 4540);
+        AppUtils.SendHostMessage(GameConstants.MSG_START_SHOW_GOMO_AD, GameConstants.GOMO_AD_MODULE_BANNER, GameConstants.GOMO_AD_MODULE_BANNER);
     }
 
     private void Update()
@@ -127,7 +127,7 @@ public class CompleteDialog : AbstractDialog
                 // the dialog just hides.
                 if (showRateTip)
                 {
-                    AppUtils.SendHostMessage(23, 0, 0);
+                    AppUtils.SendHostMessage(GameConstants.MSG_DISMISS_NATIVE_BANNER, 0, 0);
                     gameObject.SetActive(false);
                     ChickenRun chickenRun = GameObject.Find("/Main").GetComponent<ChickenRun>();
                     RateTipDialog dialog = chickenRun.ShowDialog(ChickenRun.RATE_TIP_DIALOG_INDEX).GetComponent<RateTipDialog>();
@@ -141,7 +141,7 @@ public class CompleteDialog : AbstractDialog
                 }
                 else
                 {
-                    AppUtils.SendHostMessage(4301, 4724, 4724);
+                    AppUtils.SendHostMessage(GameConstants.MSG_START_SHOW_GOMO_AD, GameConstants.GOMO_AD_MODULE_PASS_DIALOG_NEXT, GameConstants.GOMO_AD_MODULE_PASS_DIALOG_NEXT);
                     menu = GameConstants.KMenuLevelMenu;
                     int level = gameLogic.gameLevelManager.GetCurGameLevel().level;
                     // Levels after the first that finish under three stars may get the
@@ -189,7 +189,7 @@ public class CompleteDialog : AbstractDialog
         // The rate-tip path sends its own host message and returns before this point.
         if(menu > 0)
         {
-            AppUtils.SendHostMessage(23, 0, 0);
+            AppUtils.SendHostMessage(GameConstants.MSG_DISMISS_NATIVE_BANNER, 0, 0);
         }
 
         // menu stays 0 for the video icon and other buttons, and is still passed on.

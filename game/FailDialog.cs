@@ -33,7 +33,7 @@ public class FailDialog : AbstractDialog
 						Dismiss ();
 						break;
 				case "PositiveButton":
-						ShowFullscreenAd (3562, 3562);
+						ShowFullscreenAd (GameConstants.GOMO_AD_MODULE_DEFAULT, GameConstants.GOMO_AD_MODULE_DEFAULT);
 						AppUtils.Upload101WithTab ("chicken2_tips_click", null, 3);
 						// Set before switching to the role menu so it opens on the suggested
 						// chicken.
@@ -41,7 +41,7 @@ public class FailDialog : AbstractDialog
 						mGameLogic.OnMenuCommand (GameConstants.KMenuRole);
 						break;
 				case "close":
-						ShowFullscreenAd (4726, 4726);
+						ShowFullscreenAd (GameConstants.GOMO_AD_MODULE_FAIL_DIALOG_CLOSE, GameConstants.GOMO_AD_MODULE_FAIL_DIALOG_CLOSE);
 						// Close marks this level so the level map shows the upgrade tip there.
 						LevelMap.PrepareToShowUpgradeTip (mLevelIndex);
 						mGameLogic.OnMenuCommand (GameConstants.KMenuLevelMenu);
@@ -52,6 +52,6 @@ public class FailDialog : AbstractDialog
 		{
 				// Host message 4301 with the two placement values asks the host app for a
 				// full-screen ad.
-				AppUtils.SendHostMessage (4301, arg1, arg2);
+				AppUtils.SendHostMessage (GameConstants.MSG_START_SHOW_GOMO_AD, arg1, arg2);
 		}
 }

@@ -299,7 +299,7 @@ public class GameLogic : MonoBehaviour {
             ret = true;
         }
         if (showAd) {
-            AppUtils.SendHostMessage(4301, 3562, 3562);
+            AppUtils.SendHostMessage(GameConstants.MSG_START_SHOW_GOMO_AD, GameConstants.GOMO_AD_MODULE_DEFAULT, GameConstants.GOMO_AD_MODULE_DEFAULT);
         }
         return ret;
     }
@@ -343,7 +343,7 @@ public class GameLogic : MonoBehaviour {
             }
         }
         else if (id == TimerId.KShowFullscreenAd) {
-            AppUtils.SendHostMessage(4301, 3562, 3562);
+            AppUtils.SendHostMessage(GameConstants.MSG_START_SHOW_GOMO_AD, GameConstants.GOMO_AD_MODULE_DEFAULT, GameConstants.GOMO_AD_MODULE_DEFAULT);
         }
     }
 
