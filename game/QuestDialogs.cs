@@ -126,25 +126,25 @@ public class QuestDialogs : AbstractDialog {
         switch (go.name)
         {
             case "DoubleJump":
-                index = 0;
+                index = DOUBLE_JUMP_ID;
                 ChangePropUi(index, false);
                 break;
             case "DoubleJumpVideo":
-                ShowUnityAds(0);
+                ShowUnityAds(DOUBLE_JUMP_ID);
                 break;
             case "Rocket":
-                index = 1;
+                index = ROCKET_ID;
                 ChangePropUi(index, false);
                 break;
             case "RocketVideo":
-                ShowUnityAds(1);
+                ShowUnityAds(ROCKET_ID);
                 break;
             case "Life":
-                index = 2;
+                index = LIFE_ID;
                 ChangePropUi(index, false);
                 break;
             case "LifeVideo":
-                ShowUnityAds(2);
+                ShowUnityAds(LIFE_ID);
                 break;
             case "mask":
             case "tap_to_continue":
@@ -246,21 +246,21 @@ public class QuestDialogs : AbstractDialog {
     {
         switch (index)
         {
-            case 0:                
+            case DOUBLE_JUMP_ID:                
                 gameLogic.SetAbilityDoubleJump(true);
                 if (!isWatchAdvers)
                 {
                     AppUtils.Upload101WithTab("chicken_item_buy", ",", 1);
                 }
                 break;
-            case 1:
+            case ROCKET_ID:
                 gameLogic.AddRocket(1);
                 if (!isWatchAdvers)
                 {
                     AppUtils.Upload101WithTab("chicken_item_buy", ",", 2);
                 }
                 break;
-            case 2:
+            case LIFE_ID:
                 gameLogic.AddLife(1);
                 if (!isWatchAdvers)
                 {
@@ -371,10 +371,10 @@ public class QuestDialogs : AbstractDialog {
         // it.
         if (ChickenMovementConfig.sDoubleJump == 1f)
         {
-            ChangePropUi(0, true);
+            ChangePropUi(DOUBLE_JUMP_ID, true);
         }
         else {
-            ChangePropUi(0, false);
+            ChangePropUi(DOUBLE_JUMP_ID, false);
         }
     }
 
@@ -446,13 +446,13 @@ public class QuestDialogs : AbstractDialog {
         var code = 0;
         switch (index)
         {
-            case 0:
+            case DOUBLE_JUMP_ID:
                 code = 5;
                 break;
-            case 1:
+            case ROCKET_ID:
                 code = 6;
                 break;
-            case 2:
+            case LIFE_ID:
                 code = 7;
                 break;
         }
