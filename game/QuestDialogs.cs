@@ -48,22 +48,22 @@ public class QuestDialogs : AbstractDialog {
     /// Per power-up state: 0 not chosen, 1 chosen and paid with coins, 2 unlocked free by a video.
     /// Indexes follow proNames: 0 double jump, 1 rocket, 2 life.
     /// </summary>
-    int[] proPurchaseSate = new int[3];
+    int[] proPurchaseState = new int[3];
     /// <summary>
     /// Running total of coins for the items in state 1; for example, picking double jump and rocket
     /// gives 200 + 100 = 300.
     /// </summary>
     int costCoins = 0;
 
-    bool isWatchAdvers = false;
+    bool hasWatchedVideo = false;
     bool isLockPro = false;
-    bool isUnityAdsReady = false;
+    bool isVideoReady = false;
     bool isVideo = false;
 
     /// <summary>
     /// Power-up index of the video being shown, or -1 when none is pending.
     /// </summary>
-    int videIndex = -1;
+    int videoIndex = -1;
 
     List<GameObject> videoIcons = new List<GameObject>();
 
@@ -130,21 +130,21 @@ public class QuestDialogs : AbstractDialog {
                 ChangePropUi(index, false);
                 break;
             case "DoubleJumpVideo":
-                ShowUnityAds(DOUBLE_JUMP_ID);
+                ShowRewardVideo(DOUBLE_JUMP_ID);
                 break;
             case "Rocket":
                 index = ROCKET_ID;
                 ChangePropUi(index, false);
                 break;
             case "RocketVideo":
-                ShowUnityAds(ROCKET_ID);
+                ShowRewardVideo(ROCKET_ID);
                 break;
             case "Life":
                 index = LIFE_ID;
                 ChangePropUi(index, false);
                 break;
             case "LifeVideo":
-                ShowUnityAds(LIFE_ID);
+                ShowRewardVideo(LIFE_ID);
                 break;
             case "mask":
             case "tap_to_continue":
@@ -185,12 +185,12 @@ public class QuestDialogs : AbstractDialog {
     /// </summary>
     private void ResetData() {
         costCoins = 0;
-        videIndex = -1;
-        isWatchAdvers = false;
+        videoIndex = -1;
+        hasWatchedVideo = false;
         state = QUEST;
-        for (int i = 0; i < proPurchaseSate.Length; i++)
+        for (int i = 0; i < proPurchaseState.Length; i++)
         {
-            proPurchaseSate[i] = 0;
+            proPurchaseState[i] = 0;
             SetFree(i, false);
         }
     }
@@ -228,9 +228,9 @@ public class QuestDialogs : AbstractDialog {
     /// </summary>
     void PurchaseProSuccess()
     {
-        for (int i = 0; i < proPurchaseSate.Length; i++)
+        for (int i = 0; i < proPurchaseState.Length; i++)
         {
-            if (proPurchaseSate[i] == 1 || proPurchaseSate[i] == 2)
+            if (proPurchaseState[i] == 1 || proPurchaseState[i] == 2)
             {
                 SetGamePlayingData(i);
             }
@@ -248,21 +248,21 @@ public class QuestDialogs : AbstractDialog {
         {
             case DOUBLE_JUMP_ID:                
                 gameLogic.SetAbilityDoubleJump(true);
-                if (!isWatchAdvers)
+                if (!hasWatchedVideo)
                 {
                     AppUtils.Upload101WithTab("chicken_item_buy", ",", 1);
                 }
                 break;
             case ROCKET_ID:
                 gameLogic.AddRocket(1);
-                if (!isWatchAdvers)
+                if (!hasWatchedVideo)
                 {
                     AppUtils.Upload101WithTab("chicken_item_buy", ",", 2);
                 }
                 break;
             case LIFE_ID:
                 gameLogic.AddLife(1);
-                if (!isWatchAdvers)
+                if (!hasWatchedVideo)
                 {
                     AppUtils.Upload101WithTab("chicken_item_buy", ",", 3);
                 }
@@ -277,28 +277,28 @@ public class QuestDialogs : AbstractDialog {
     void ChangePropUi(int index, bool isFree)
     {
 
-        if (index >= checks.Count || proPurchaseSate[index] == 2) return;
+        if (index >= checks.Count || proPurchaseState[index] == 2) return;
         bool active = !checks[index].activeSelf;
 
         if (isFree)
         {
-            proPurchaseSate[index] = 2;
+            proPurchaseState[index] = 2;
             SetFree(index, isFree);
         }
         else if (active)
         {
-            proPurchaseSate[index] = 1;
+            proPurchaseState[index] = 1;
             costCoins += proConsumeCoinsPrices[index];
         }
         else
         {
-            proPurchaseSate[index] = 0;
+            proPurchaseState[index] = 0;
             costCoins -= proConsumeCoinsPrices[index];
         }
 
         // Once a video has been watched, the icons stay hidden, which allows one free item per
         // dialog.
-        if (!isWatchAdvers && isUnityAdsReady) {
+        if (!hasWatchedVideo && isVideoReady) {
             SetVideoIcon(index, !active);
         }
         checks[index].SetActive(active);
@@ -311,13 +311,13 @@ public class QuestDialogs : AbstractDialog {
     public void SetActive(bool active)
     {
         gameObject.SetActive(active);
-        initPros(active);
+        InitPros(active);
     }
 
     /// <summary>
     /// When the guide already exists, reopening first swaps back to the quest body.
     /// </summary>
-    private void initPros(bool active) {
+    private void InitPros(bool active) {
 
         if (active && guide != null) {
             guide.SetActive(!active);
@@ -383,7 +383,7 @@ public class QuestDialogs : AbstractDialog {
 
         // Ad readiness is sampled as each item is set up and later decides whether the video icons
         // toggle.
-        isUnityAdsReady = RewardVideo.GetInstance().isAndroidVideoReady;
+        isVideoReady = RewardVideo.GetInstance().isAndroidVideoReady;
         // 设置名字
         string name = proNames[index].Replace("\n", string.Empty);
         proItem.name = name;
@@ -407,7 +407,7 @@ public class QuestDialogs : AbstractDialog {
         {
             GameObject video = videoIconTransform.gameObject;
             video.name = name + VIDEO_NAME;
-            if (!isUnityAdsReady)
+            if (!isVideoReady)
             {
                 video.SetActive(false);
             }
@@ -440,9 +440,9 @@ public class QuestDialogs : AbstractDialog {
     /// <summary>
     /// Each power-up maps to its own reward video placement code.
     /// </summary>
-    void ShowUnityAds(int index)
+    void ShowRewardVideo(int index)
     {
-        videIndex = index;
+        videoIndex = index;
         var code = 0;
         switch (index)
         {
@@ -478,8 +478,8 @@ public class QuestDialogs : AbstractDialog {
     private void OnAdFinish()
     {
         SetVideoIcon(-1, false);
-        isWatchAdvers = true;
-        ChangePropUi(videIndex, true);
+        hasWatchedVideo = true;
+        ChangePropUi(videoIndex, true);
     }
 
     private void SetFree(int index, bool isFree)
