@@ -169,9 +169,9 @@ public class QuestDialogs : AbstractDialog {
     /// </summary>
     private void CheckIfCanShowGuide() {
         int level = gameLevelManager.GetCurGameLevel().level + 1;
-        int random = gameData.GetIntInArray("guide_level", gameLevelManager.GetCurGameLevel().level);
-        var isShow = random == 1;
-        if ((level != 3 && level != 4) || isShow) {
+        int guideSeenFlag = gameData.GetIntInArray("guide_level", gameLevelManager.GetCurGameLevel().level);
+        var guideSeen = guideSeenFlag == 1;
+        if ((level != 3 && level != 4) || guideSeen) {
             gameLogic.OnMenuCommand(GameConstants.KMenuRun, false);
             ResetData();
             return;
@@ -199,11 +199,11 @@ public class QuestDialogs : AbstractDialog {
         // The guide prefab is built once and later only shown again.
         if (guide == null)
         {
-            var obj = ResourceManager.LoadPrefab("UIRes/ChickenRun/Dialog/QuestDialog/Guide");
-            guide = Instantiate(obj, gameObject.transform);
+            var guidePrefab = ResourceManager.LoadPrefab("UIRes/ChickenRun/Dialog/QuestDialog/Guide");
+            guide = Instantiate(guidePrefab, gameObject.transform);
             guide.name = GUIDE_ID;
-            LevelGuide level = guide.transform.GetComponent<LevelGuide>();
-            level.level = currentLevel;
+            LevelGuide levelGuide = guide.transform.GetComponent<LevelGuide>();
+            levelGuide.level = currentLevel;
             guide.transform.localPosition = new Vector3(0, 0, 0);
             SceneUtil.ResetTransformOnAttachToCanvas(guide);
             SceneUtil.AttachNguiButton(guide, OnClick, true);
@@ -339,8 +339,8 @@ public class QuestDialogs : AbstractDialog {
             url = "UIRes/ChickenRun/Dialog/QuestDialog/prop";
         }
 
-        Transform transform = gameProps.transform;
-        GameObject obj;
+        Transform propsTransform = gameProps.transform;
+        GameObject propItem;
 
         int childCount = gameProps.transform.GetChildCount();
         // The items are made once. On later calls they are refreshed, and SetProItem adds to
@@ -349,19 +349,19 @@ public class QuestDialogs : AbstractDialog {
         {
             for (int i = 0; i < proNames.Length; i++)
             {
-                obj = Instantiate(ResourceManager.LoadPrefab(url), transform);
-                SetProItem(obj, lockPros, i);
-                SceneUtil.ResetTransformOnAttachToCanvas(obj);
-                obj.transform.localPosition = new Vector3(0, 0, 0);
-                proItems.Add(obj);
+                propItem = Instantiate(ResourceManager.LoadPrefab(url), propsTransform);
+                SetProItem(propItem, lockPros, i);
+                SceneUtil.ResetTransformOnAttachToCanvas(propItem);
+                propItem.transform.localPosition = new Vector3(0, 0, 0);
+                proItems.Add(propItem);
             }
-            SceneUtil.AttachNguiButtonsInViewTree(transform, OnClick);
+            SceneUtil.AttachNguiButtonsInViewTree(propsTransform, OnClick);
         }
         else {
             for (int i = 0; i < childCount; i++)
             {
-                obj = gameProps.transform.GetChild(i).gameObject;
-                SetProItem(obj, lockPros, i);
+                propItem = gameProps.transform.GetChild(i).gameObject;
+                SetProItem(propItem, lockPros, i);
             }
         }
         // The checks were just cleared, so the choices and their cost start over with them.
