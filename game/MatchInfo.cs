@@ -159,10 +159,10 @@ public class MatchInfo : MonoBehaviour {
 		// Id 1 marks the warning as showing, so Resume shows it again after a Pause.
 		warningPopup.SetId(1);
 
-		StartCoroutine(FadeWraningPopup());
+		StartCoroutine(FadeWarningPopup());
 	}
 
-	private IEnumerator FadeWraningPopup() {
+	private IEnumerator FadeWarningPopup() {
 
 		yield return new WaitForSeconds(2.0f);
 		// Skip the fade if the popup was cleared meanwhile, so a hidden layer is not reanimated.

@@ -192,13 +192,13 @@ public class MatchInfoNew : MonoBehaviour
             return;
         }
         warning.SetActive(true);
-        StartCoroutine(FadeWraningPopup());
+        StartCoroutine(FadeWarningPopup());
     }
 
     /// <summary>
     /// This wait uses scaled time, so with timeScale 0 the warning stays up until time runs again.
     /// </summary>
-    IEnumerator FadeWraningPopup()
+    IEnumerator FadeWarningPopup()
     {
         yield return new WaitForSeconds(2f);
         if (warning.activeSelf)
