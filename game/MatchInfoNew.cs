@@ -33,8 +33,8 @@ public class MatchInfoNew : MonoBehaviour
     private GameObject matchProgress;
     private GameObject rocketProgress;
     private GameObject warning;
-    private RectTransform chickenIconRetTransform;
-    private RectTransform currentProgressRetTransform;
+    private RectTransform chickenIconRectTransform;
+    private RectTransform currentProgressRectTransform;
     private RectTransform energyTransform;
     private float progressMaxWidth = 0;
     private float rocketProgressWidth = 0;
@@ -62,11 +62,11 @@ public class MatchInfoNew : MonoBehaviour
         energyTransform = rocketProgress.transform.GetChild(0).GetComponent<RectTransform>();
         deathPositionGo.SetActive(false);
         chickenIcon = GameObject.Find("ChickenIcon");
-        chickenIconRetTransform = chickenIcon.transform.GetComponent<RectTransform>();
-        currentProgressRetTransform = currentProgressGo.transform.GetComponent<RectTransform>();
+        chickenIconRectTransform = chickenIcon.transform.GetComponent<RectTransform>();
+        currentProgressRectTransform = currentProgressGo.transform.GetComponent<RectTransform>();
         // The icon start x and bar widths are captured once, and later positions are offsets from
         // them. Layout changes after Awake are not picked up.
-        currentProgressIconX = chickenIconRetTransform.anchoredPosition.x;
+        currentProgressIconX = chickenIconRectTransform.anchoredPosition.x;
         currentProgressWidth = currentProgressGo.transform.GetComponent<RectTransform>().rect.width;
         matchProgress = GameObject.Find("MatchProgress");
         rocketProgressWidth = energyTransform.GetComponent<RectTransform>().rect.width;
@@ -103,16 +103,16 @@ public class MatchInfoNew : MonoBehaviour
             // 1000 gives 150. There is no clamp, so a score past the target extends beyond the
             // bar.
             float curPosOffset = progressMaxWidth * curScore / targetScore;
-            currentProgressRetTransform.sizeDelta = new Vector2(curPosOffset, currentProgressRetTransform.rect.height);
-            float deathProgingOffset = 0;
+            currentProgressRectTransform.sizeDelta = new Vector2(curPosOffset, currentProgressRectTransform.rect.height);
+            float bestScoreOffset = 0;
             // The best-run marker shows only while the current score has not passed the best,
             // outside Complete and status value 0.
             if (gameLogic.GetStatus() != Status.Complete && (int)gameLogic.GetStatus() != 0 && targetScore > 0 && bestScore >= 0 && curScore <= bestScore)
             {
                 deathPositionGo.SetActive(true);
-                deathProgingOffset = progressMaxWidth * bestScore / targetScore;
+                bestScoreOffset = progressMaxWidth * bestScore / targetScore;
                 Transform deathPosition = deathPositionGo.transform;
-                deathPosition.GetComponent<RectTransform>().anchoredPosition = new Vector2(currentProgressIconX + deathProgingOffset, deathPosition.GetComponent<RectTransform>().anchoredPosition.y);
+                deathPosition.GetComponent<RectTransform>().anchoredPosition = new Vector2(currentProgressIconX + bestScoreOffset, deathPosition.GetComponent<RectTransform>().anchoredPosition.y);
 
             }
             else
@@ -124,7 +124,7 @@ public class MatchInfoNew : MonoBehaviour
             // hidden.
             if (gameLogic.GetStatus() != Status.Renew && (int)gameLogic.GetStatus() != 0 && targetScore > 0)
             {
-                chickenIconRetTransform.anchoredPosition = new Vector2(currentProgressIconX + curPosOffset, chickenIconRetTransform.anchoredPosition.y);
+                chickenIconRectTransform.anchoredPosition = new Vector2(currentProgressIconX + curPosOffset, chickenIconRectTransform.anchoredPosition.y);
             }
         }
         else if (targetScore < 0)
