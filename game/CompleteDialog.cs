@@ -199,9 +199,9 @@ public class CompleteDialog : AbstractDialog
     /// <summary>
     /// The dialog hides only when the game logic reports the command as handled.
     /// </summary>
-    private void ExecuteMenu(int index)
+    private void ExecuteMenu(int menuId)
     {
-        if (gameLogic.OnMenuCommand(index, false))
+        if (gameLogic.OnMenuCommand(menuId, false))
         {
             gameObject.SetActive(false);
         }

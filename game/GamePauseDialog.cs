@@ -42,22 +42,22 @@ public class GamePauseDialog : MonoBehaviour
 
 		private void OnClick (GameObject go)
 		{
-				int arg = 0;
+				int menuId = 0;
 
 				switch (go.name) {
 				case "ResumeButton":
-						arg = GameConstants.KMenuResume;
+						menuId = GameConstants.KMenuResume;
 						break;
 				case "RestartButton":
-						arg = GameConstants.KMenuRestart;
+						menuId = GameConstants.KMenuRestart;
 						break;
 				case "ExitButton":
 						// Exit goes home until the start guide has been marked done (flag 1), then
 						// to the level menu.
 						if (GameData.GetInstance ().GetInt ("have_guided_start", 0) != 1) {
-								arg = GameConstants.KMenuHome;
+								menuId = GameConstants.KMenuHome;
 						} else {
-								arg = GameConstants.KMenuLevelMenu;
+								menuId = GameConstants.KMenuLevelMenu;
 						}
 						break;
 				default:
@@ -65,14 +65,14 @@ public class GamePauseDialog : MonoBehaviour
 				}
 
 				// Zero means an unknown button, so nothing runs.
-				if (arg != 0) {
-						ExecuteMenu (arg);
+				if (menuId != 0) {
+						ExecuteMenu (menuId);
 				}
 		}
 
-		private void ExecuteMenu (int index)
+		private void ExecuteMenu (int menuId)
 		{
-				if (gameLogic.OnMenuCommand (index)) {
+				if (gameLogic.OnMenuCommand (menuId)) {
 						// The menu hides only when GameLogic accepts the command; a refused
 						// command leaves it open.
 						gameObject.SetActive (false);
