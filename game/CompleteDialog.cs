@@ -69,10 +69,10 @@ public class CompleteDialog : AbstractDialog
     /// The UI is filled before the enter animation starts, so starCount is already set when the
     /// animation callback first fires.
     /// </summary>
-    public void Show(float myTime)
+    public void Show(float completeTime)
     {
         gameObject.SetActive(true);
-        updateUi(myTime);
+        updateUi(completeTime);
         UIAnimation ua = UIAnimationManager.StartAnimation("ChickenRun/complete_dialog_enter", transform);
         // Reset so the star sounds can fire again on this showing.
         lastFrameTime = 0;
@@ -155,10 +155,10 @@ public class CompleteDialog : AbstractDialog
                         // recorded. The screen is skipped only when that oldest time is today, so
                         // it can show up to three times per calendar day.
                         long timeValue = gameData.GetLongInArray(key, 0);
-                        System.DateTime realTime = System.DateTime.FromBinary(timeValue).Date;
+                        System.DateTime oldestShowDay = System.DateTime.FromBinary(timeValue).Date;
                         System.DateTime now = System.DateTime.Now;
                         System.DateTime today = now.Date;
-                        if (timeValue == 0 || realTime != today)
+                        if (timeValue == 0 || oldestShowDay != today)
                         {
                             menu = GameConstants.KMenuCompleteNot3Star;
                             
@@ -222,31 +222,31 @@ public class CompleteDialog : AbstractDialog
     }
 
     
-    private void updateUi(float mytime)
+    private void updateUi(float completeTime)
     {
-        GameLevelInfo gli = gameLevelManager.GetCurGameLevel();
-        int level = gli.level;
+        GameLevelInfo levelInfo = gameLevelManager.GetCurGameLevel();
+        int level = levelInfo.level;
         dialogTitle.transform.GetChild(0).GetComponent<TypogenicText2D>().Text = "Level " + (level + 1);
 
-        SetScore(gli);
+        SetScore(levelInfo);
 
-        SetReward(gli);
+        SetReward(levelInfo);
 
         // A stored best of 0 counts as no best yet, so this run's time is shown as the best.
-        float scoreTime = gameData.GetFloatInArray("level_best_time", level);
-        if (mytime < scoreTime || scoreTime == 0)
+        float bestTime = gameData.GetFloatInArray("level_best_time", level);
+        if (completeTime < bestTime || bestTime == 0)
         {
-            scoreTime = mytime;
+            bestTime = completeTime;
         }
 
         // 游戏教学关卡发奖的时候，默认给三星
-        starCount = (gli.level == 0 ? 3 : gli.curStar);
+        starCount = (levelInfo.level == 0 ? 3 : levelInfo.curStar);
         // The stars drawn follow curStar, while starCount (which drives the sounds) is 3 on level
         // 0. Each star has its unlit graphic at child 0 and lit graphics after it, and only one
         // set is active. Three star children and three particle children are required.
         for (int i = 0; i < 3; i++)
         {
-            bool lightened = i < gli.curStar;
+            bool lightened = i < levelInfo.curStar;
             Transform star = completeStars.transform.GetChild(i);
             star.GetChild(0).gameObject.SetActive(!lightened);
 
@@ -259,10 +259,10 @@ public class CompleteDialog : AbstractDialog
         }
 
         // Child 0 shows the best time, child 1 this run's time.
-        SetTime(scoreTime, timeDataGo.transform.GetChild(0).GetComponent<TypogenicText2D>());
-        SetTime(mytime, timeDataGo.transform.GetChild(1).GetComponent<TypogenicText2D>());
+        SetTime(bestTime, timeDataGo.transform.GetChild(0).GetComponent<TypogenicText2D>());
+        SetTime(completeTime, timeDataGo.transform.GetChild(1).GetComponent<TypogenicText2D>());
 
-        newBest.SetActive(gli.newBestScoreFlag || gli.newLevelBestTimeFlag);
+        newBest.SetActive(levelInfo.newBestScoreFlag || levelInfo.newLevelBestTimeFlag);
     }
 
     /// <summary>
@@ -383,7 +383,7 @@ public class CompleteDialog : AbstractDialog
             case VideoResult.Failed:
                 break;
             case VideoResult.Success:
-                OnDoubuleCoinsAdFinish();
+                OnDoubleCoinsAdFinish();
                 break;
         }
     }
@@ -391,7 +391,7 @@ public class CompleteDialog : AbstractDialog
     /// <summary>
     /// Hiding the icon prevents a second doubling from the same screen.
     /// </summary>
-    private void OnDoubuleCoinsAdFinish()
+    private void OnDoubleCoinsAdFinish()
     {
         doubleCoinsVideoIcon.SetActive(false);
         StartCoroutine(DoubleCoinsAddAnimation());
