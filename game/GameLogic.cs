@@ -267,14 +267,14 @@ public class GameLogic : MonoBehaviour {
             SetStatus(Status.MainMenu, 0);
             gameLevelManager.SaveGameLevel();
             //complete video
-            int popVideoName = gameData.GetInt("level_complete", -1);
-            if (popVideoName == 1) {
+            int completedLevel = gameData.GetInt("level_complete", -1);
+            if (completedLevel == 1) {
                 if (gameData.GetInt("have_show_video_speed_up", 0) == 0) {
                     AppUtils.PlayVideo("video_speedup");
                     gameData.SetInt("have_show_video_speed_up", 1);
                 }
             }
-            else if (popVideoName == 2) {
+            else if (completedLevel == 2) {
                 if (gameData.GetInt("have_show_video_double_jump", 0) == 0) {
                     AppUtils.PlayVideo("video_doublejump");
                     gameData.SetInt("have_show_video_double_jump", 1);
@@ -668,8 +668,8 @@ public class GameLogic : MonoBehaviour {
         UpdateMatchInfo();
     }
 
-    public void AddRocket(int num) {
-        gameLevelManager.GetCurGameLevel().addRocket = num;
+    public void AddRocket(int count) {
+        gameLevelManager.GetCurGameLevel().addRocket = count;
     }
 
     private void UpdateScore(int newScore, bool reset) {
@@ -781,15 +781,15 @@ public class GameLogic : MonoBehaviour {
 
     private void LoadChickenAndNotifyController() {
         GameObject charModels = GameObject.Find("Character/Models");
-        string name = gameData.GetString("chicken", "normal");
-        ResourceManager.LoadChicken(name, charModels.transform, gameData);
-        ChickenConfigManager.ApplyChickenConfig(name);
+        string chickenName = gameData.GetString("chicken", "normal");
+        ResourceManager.LoadChicken(chickenName, charModels.transform, gameData);
+        ChickenConfigManager.ApplyChickenConfig(chickenName);
         rocket =  (GameObject)Instantiate(Resources.Load("UIRes/ChickenRun/rocket"), charModels.transform) as GameObject;
         rocket.SetActive(false);
         GameObject.Find("Character").SendMessage("PlatformerController_InitAfterChickenHadInit");
     }
-    public void SetAbilityDoubleJump(bool ispAbilityDoubleJump) {
-        purchaseAbilityDoubleJump = ispAbilityDoubleJump;
+    public void SetAbilityDoubleJump(bool purchased) {
+        purchaseAbilityDoubleJump = purchased;
     }
 
     public void ShowVideo() {
