@@ -581,7 +581,7 @@ public class GameLogic : MonoBehaviour {
             GameLevelInfo nextGameLevel = gameLevelManager.GetNextGameLevel();
             // The next level is compared by reference. If it is the same object, there is no next
             // level and the call returns false.
-            if ((object)nextGameLevel != (object)gameLevel) {
+            if (nextGameLevel != gameLevel) {
 				LevelConfigManager.sPlayingLevelIndex = nextGameLevel.level;
                 gameLevelManager.SetCurGameLevel(nextGameLevel);
                 return true;
@@ -784,7 +784,7 @@ public class GameLogic : MonoBehaviour {
         string chickenName = gameData.GetString("chicken", "normal");
         ResourceManager.LoadChicken(chickenName, charModels.transform, gameData);
         ChickenConfigManager.ApplyChickenConfig(chickenName);
-        rocket =  (GameObject)Instantiate(Resources.Load("UIRes/ChickenRun/rocket"), charModels.transform) as GameObject;
+        rocket =  (GameObject)Instantiate(Resources.Load("UIRes/ChickenRun/rocket"), charModels.transform);
         rocket.SetActive(false);
         GameObject.Find("Character").SendMessage("PlatformerController_InitAfterChickenHadInit");
     }
