@@ -32,7 +32,7 @@ public class PopupPause : MonoBehaviour {
 
 		float screenScale = Utils.GetScreenScale();
 
-		dim = new TextureLayer(-1, new Rect(0, 0, (float)Screen.width, (float)Screen.height), texDim);
+		dim = new TextureLayer(-1, new Rect(0, 0, Screen.width, Screen.height), texDim);
 
 		rcPopup = new Rect((Screen.width - bg.width*screenScale)/2, 290*screenScale - bg.height*screenScale/2, bg.width * screenScale, bg.height * screenScale);
 
