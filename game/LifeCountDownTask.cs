@@ -28,7 +28,7 @@ public class LifeCountDownTask : CountDownTimer
     public static void StartTask(StatusBar statusBarController)
     {
         long now = TimeUtil.GetServiceTimestamp();
-        long lastStartTime = Int64.Parse(GameData.GetInstance().GetString("life_last_start_time", "0"));
+        long lastStartTime = Int64.Parse(GameData.GetInstance().GetString(GameDataDef.KEY_LIFE_LAST_START_TIME, "0"));
         // Starts one millisecond past an interval and is overwritten whenever server time is
         // available.
         long restTime = TASK_INTERVAL_TIME + 1;
@@ -41,7 +41,7 @@ public class LifeCountDownTask : CountDownTimer
             if (lastStartTime == 0)
             {
                 lastStartTime = now;
-                GameData.GetInstance().SetString("life_last_start_time", ("" + lastStartTime));
+                GameData.GetInstance().SetString(GameDataDef.KEY_LIFE_LAST_START_TIME, ("" + lastStartTime));
             }
             // Whole intervals missed while away. For example, 11 minutes away gives 2 lives, and
             // the 1 minute left over carries into the next countdown.
@@ -60,8 +60,8 @@ public class LifeCountDownTask : CountDownTimer
                 {
                     lastStartTime += addDeltaValue * TASK_INTERVAL_TIME;
                 }
-                GameData.GetInstance().SetString("life_last_start_time", ("" + lastStartTime));
-                statusBarController.AddResource("life", addDeltaValue);
+                GameData.GetInstance().SetString(GameDataDef.KEY_LIFE_LAST_START_TIME, ("" + lastStartTime));
+                statusBarController.AddResource(ResourceDef.KEY_LIFE, addDeltaValue);
             }
             restTime = TASK_INTERVAL_TIME - (now - lastStartTime);
         }
@@ -89,7 +89,7 @@ public class LifeCountDownTask : CountDownTimer
     override public void OnFinish()
     {
         long currTime = TimeUtil.GetServiceTimestamp();
-        mStatusBarController.AddResource("life", 1);
+        mStatusBarController.AddResource(ResourceDef.KEY_LIFE, AUTO_GENERATE_VALUE);
         mStatusBarController.UpdateCountDownText("");
         if (mStatusBarController.life < AUTO_GENERATE_LIMIT)
         {
@@ -103,7 +103,7 @@ public class LifeCountDownTask : CountDownTimer
             // At the cap 0 is saved, which means no countdown is running.
             currTime = 0;
         }
-        GameData.GetInstance().SetString("life_last_start_time", ("" + currTime));
+        GameData.GetInstance().SetString(GameDataDef.KEY_LIFE_LAST_START_TIME, ("" + currTime));
         if (mInstance != null)
         {
             mInstance.Start();
