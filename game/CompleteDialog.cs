@@ -135,8 +135,8 @@ public class CompleteDialog : AbstractDialog
                     AppUtils.Upload101WithTab("chicken2_rate_show", null, 0);
                     // These two values feed the limits in shouldShowRateTip: at most two showings,
                     // 48 hours apart.
-                    gameData.AddInt("rate_tip_show_count", 1);
-                    gameData.SetLong("rate_tip_last_show_time", System.DateTime.Now.ToBinary());
+                    gameData.AddInt(GameDataDef.KEY_RATE_TIP_SHOW_COUNT, 1);
+                    gameData.SetLong(GameDataDef.KEY_RATE_TIP_LAST_SHOW_TIME, System.DateTime.Now.ToBinary());
                     return;
                 }
                 else
@@ -150,7 +150,7 @@ public class CompleteDialog : AbstractDialog
                     if (level > 0 && starCount < 3)
                     {
                         GameData gameData = GameData.GetInstance();
-                        string key = "complete_not_3_star_tip_time";
+                        string key = GameDataDef.KEY_COMPLETE_NOT_3_STAR_TIP_TIME;
                         // Slot 0 is the oldest of three stored show times, and 0 means no time is
                         // recorded. The screen is skipped only when that oldest time is today, so
                         // it can show up to three times per calendar day.
@@ -233,7 +233,7 @@ public class CompleteDialog : AbstractDialog
         SetReward(levelInfo);
 
         // A stored best of 0 counts as no best yet, so this run's time is shown as the best.
-        float bestTime = gameData.GetFloatInArray("level_best_time", level);
+        float bestTime = gameData.GetFloatInArray(GameDataDef.KEY_LEVEL_BEST_TIME, level);
         if (completeTime < bestTime || bestTime == 0)
         {
             bestTime = completeTime;
@@ -276,7 +276,7 @@ public class CompleteDialog : AbstractDialog
         lifeScore = cur.achieveStar * 5000;
         timeScore = cur.completeScore - baseScore - lifeScore;
         bool shouldUploadHight = false;
-        int gameDataHight = gameData.GetIntInArray("level_best_scores", cur.level);
+        int gameDataHight = gameData.GetIntInArray(GameDataDef.KEY_LEVEL_BEST_SCORES, cur.level);
         gameDataHight = cur.bestScore;
         int totalScore = baseScore + lifeScore + timeScore;
         scoreDataGo.transform.GetChild(0).GetComponent<TypogenicText2D>().Text = cur.bestScore + "";
@@ -303,7 +303,7 @@ public class CompleteDialog : AbstractDialog
     {
         int coins = cur.obtainsCoins + (int)ChickenMovementConfig.sExtraCoin;
         rewardCoins.SetActive(true);
-        gameData.AddInt("coin", coins);
+        gameData.AddInt(GameDataDef.KEY_COIN, coins);
         SetRewardText(rewardCoins, coins + "");
     }
 
@@ -322,7 +322,7 @@ public class CompleteDialog : AbstractDialog
         cur.rewardGem = false;
         rewardGems.SetActive(true);
         int gem = config.excellentGemBonus;
-        gameData.AddInt("gem", gem);
+        gameData.AddInt(GameDataDef.KEY_GEM, gem);
         SetRewardText(rewardGems, gem + "");
     }
 
@@ -354,8 +354,8 @@ public class CompleteDialog : AbstractDialog
     private void SetDiamon(GameLevelInfo cur, LevelDifficulty config)
     {
         string probConfig = config.chestBonus;
-        int gameDataHight = gameData.GetIntInArray("level_best_scores", cur.level);
-        string chestsStr = gameData.GetStringInArray("get_chests", cur.level);
+        int gameDataHight = gameData.GetIntInArray(GameDataDef.KEY_LEVEL_BEST_SCORES, cur.level);
+        string chestsStr = gameData.GetStringInArray(GameDataDef.KEY_GET_CHESTSS, cur.level);
         bool hasFix = chestsStr == null ? false : chestsStr.Contains("Fix");
         if (probConfig == string.Empty || probConfig == null || hasFix)
         {
@@ -365,8 +365,8 @@ public class CompleteDialog : AbstractDialog
         {
             Dictionary<string, int> probElems = SampleSelector.GetSampleConfig(probConfig);
             string chest = SampleSelector.GetRandomSampleByWeight(probElems);
-            gameData.SetString("complete_and_get_chest", chest);
-            gameData.SetStringInArray("get_chests", cur.level, chest);
+            gameData.SetString(GameDataDef.KEY_GAME_COMPLETE_CHEST, chest);
+            gameData.SetStringInArray(GameDataDef.KEY_GET_CHESTSS, cur.level, chest);
             rewardDiamon.SetActive(true);
             SetRewardText(rewardDiamon, "1");
             SetRewardIcon(rewardDiamon, chest);
@@ -405,7 +405,7 @@ public class CompleteDialog : AbstractDialog
     IEnumerator DoubleCoinsAddAnimation()
     {
         int curCoins = int.Parse(rewardCoins.transform.GetChild(1).GetComponent<TypogenicText2D>().Text);
-        gameData.AddInt("coin", curCoins);
+        gameData.AddInt(GameDataDef.KEY_COIN, curCoins);
         int addCoins = 0;
         while (addCoins < curCoins)
         {
@@ -424,20 +424,20 @@ public class CompleteDialog : AbstractDialog
         int level = gameLogic.gameLevelManager.GetCurGameLevel().level;
         if (level < 4) return false;
 
-        System.DateTime firstRunTime = System.DateTime.FromBinary(gameData.GetLong("first_run_time"));
+        System.DateTime firstRunTime = System.DateTime.FromBinary(gameData.GetLong(GameDataDef.KEY_FIRST_RUN_TIME));
         System.DateTime firstRunTimeFrom8 = firstRunTime.AddHours(8);
         System.DateTime timeNow = System.DateTime.Now;
         if (timeNow < firstRunTimeFrom8) return false;
 
-        if (gameData.GetInt("rate_tip_show_count") >= 2) return false;
+        if (gameData.GetInt(GameDataDef.KEY_RATE_TIP_SHOW_COUNT) >= 2) return false;
 
         if (!AppUtils.HasMarket()) return false;
 
         if (!AppUtils.HasNetwork()) return false;
 
-        if (gameData.HasKey("rate_tip_last_show_time"))
+        if (gameData.HasKey(GameDataDef.KEY_RATE_TIP_LAST_SHOW_TIME))
         {
-            System.DateTime lastShowTime = System.DateTime.FromBinary(gameData.GetLong("rate_tip_last_show_time"));
+            System.DateTime lastShowTime = System.DateTime.FromBinary(gameData.GetLong(GameDataDef.KEY_RATE_TIP_LAST_SHOW_TIME));
             if (timeNow < lastShowTime.AddHours(48)) return false;
         }
 

@@ -128,7 +128,7 @@ public class GameLevelManager : MonoBehaviour {
 
     public void CheckCharacterAbilities() {
         GameData gd = GameData.GetInstance();
-        int curCompleteLevel = gd.GetInt("level_complete", -1);
+        int curCompleteLevel = gd.GetInt(GameDataDef.KEY_LEVEL_COMPLETE, -1);
 
         isAbilitySpeedUpEnabled = false;
         isAbilityDoubleJumpEnabled = false;

@@ -110,11 +110,11 @@ public class GameLevelManagerNew {
             levelInfo.chestLevelWaitHours = curDifficulty.chestLevelWaitHours;
 
             // Load game level states
-            levelInfo.bestScore = gd.GetIntInArray("level_best_scores", i);
-            levelInfo.levelBestTime = gd.GetFloatInArray("level_best_time", i);
-            levelInfo.achieveStar = gd.GetIntInArray("level_achieve_stars", i);
-            levelInfo.status = (GameLevelStatus)gd.GetIntInArray("level_status", i);
-            levelInfo.completeAtServerTime = gd.GetLongInArray("level_complete_at_server_time", i);
+            levelInfo.bestScore = gd.GetIntInArray(GameDataDef.KEY_LEVEL_BEST_SCORES, i);
+            levelInfo.levelBestTime = gd.GetFloatInArray(GameDataDef.KEY_LEVEL_BEST_TIME, i);
+            levelInfo.achieveStar = gd.GetIntInArray(GameDataDef.KEY_LEVEL_ACHIEVE_STARS, i);
+            levelInfo.status = (GameLevelStatus)gd.GetIntInArray(GameDataDef.KEY_LEVEL_STATUS, i);
+            levelInfo.completeAtServerTime = gd.GetLongInArray(GameDataDef.KEY_LEVEL_COMPLETE_AT_SERVER_TIME, i);
 
             totalStars += levelInfo.achieveStar;
 
@@ -127,7 +127,7 @@ public class GameLevelManagerNew {
         }
 
         // Save total level stars.
-        gd.SetInt("level_total_stars", totalStars);
+        gd.SetInt(GameDataDef.KEY_LEVEL_TOTAL_STARS, totalStars);
     }
 
     public static void SaveGameLevel(GameLevelInfo info) {
@@ -135,16 +135,16 @@ public class GameLevelManagerNew {
 
         // Save game level states.
         GameData gd = GameData.GetInstance();
-        gd.SetIntInArray("level_best_scores", index, info.bestScore);
-        gd.SetFloatInArray("level_best_time", index, info.levelBestTime);
-        gd.SetIntInArray("level_achieve_stars", index, info.achieveStar);
-        gd.SetIntInArray("level_status", index, (int)info.status);
-        gd.SetLongInArray("level_complete_at_server_time", index, info.completeAtServerTime);
+        gd.SetIntInArray(GameDataDef.KEY_LEVEL_BEST_SCORES, index, info.bestScore);
+        gd.SetFloatInArray(GameDataDef.KEY_LEVEL_BEST_TIME, index, info.levelBestTime);
+        gd.SetIntInArray(GameDataDef.KEY_LEVEL_ACHIEVE_STARS, index, info.achieveStar);
+        gd.SetIntInArray(GameDataDef.KEY_LEVEL_STATUS, index, (int)info.status);
+        gd.SetLongInArray(GameDataDef.KEY_LEVEL_COMPLETE_AT_SERVER_TIME, index, info.completeAtServerTime);
         // "level_current" and "level_complete" only ever grow here, because MaxInt keeps the
         // larger value.
-        gd.MaxInt("level_current", index);
+        gd.MaxInt(GameDataDef.KEY_LEVEL_CURRENT, index);
         if (info.status == GameLevelStatus.Complete)
-            gd.MaxInt("level_complete", index);
+            gd.MaxInt(GameDataDef.KEY_LEVEL_COMPLETE, index);
 
         RankingsManager.RequestUploadRankData();
     }
@@ -202,14 +202,14 @@ public class GameLevelManagerNew {
             totalStars += curInfo.achieveStar;
 
             // Third, update all levels in inMemory information.
-            gd.SetIntInArray("level_best_scores", i, curInfo.bestScore);
-            gd.SetIntInArray("level_achieve_stars", i, curInfo.achieveStar);
-            gd.SetIntInArray("level_status", i, (int)curInfo.status);
+            gd.SetIntInArray(GameDataDef.KEY_LEVEL_BEST_SCORES, i, curInfo.bestScore);
+            gd.SetIntInArray(GameDataDef.KEY_LEVEL_ACHIEVE_STARS, i, curInfo.achieveStar);
+            gd.SetIntInArray(GameDataDef.KEY_LEVEL_STATUS, i, (int)curInfo.status);
         }
 
-        gd.SetInt("level_current", level);
+        gd.SetInt(GameDataDef.KEY_LEVEL_CURRENT, level);
         // Set directly rather than through MaxInt, so this can lower the value, down to -1.
-        gd.SetInt("level_complete", lastFullPlayLevel);
-        gd.SetInt("level_total_stars", totalStars);
+        gd.SetInt(GameDataDef.KEY_LEVEL_COMPLETE, lastFullPlayLevel);
+        gd.SetInt(GameDataDef.KEY_LEVEL_TOTAL_STARS, totalStars);
     }
 }

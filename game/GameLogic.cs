@@ -267,17 +267,17 @@ public class GameLogic : MonoBehaviour {
             SetStatus(Status.MainMenu, 0);
             gameLevelManager.SaveGameLevel();
             //complete video
-            int completedLevel = gameData.GetInt("level_complete", -1);
+            int completedLevel = gameData.GetInt(GameDataDef.KEY_LEVEL_COMPLETE, -1);
             if (completedLevel == 1) {
-                if (gameData.GetInt("have_show_video_speed_up", 0) == 0) {
+                if (gameData.GetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_SPEED_UP, 0) == 0) {
                     AppUtils.PlayVideo("video_speedup");
-                    gameData.SetInt("have_show_video_speed_up", 1);
+                    gameData.SetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_SPEED_UP, 1);
                 }
             }
             else if (completedLevel == 2) {
-                if (gameData.GetInt("have_show_video_double_jump", 0) == 0) {
+                if (gameData.GetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_DOUBLE_JUMP, 0) == 0) {
                     AppUtils.PlayVideo("video_doublejump");
-                    gameData.SetInt("have_show_video_double_jump", 1);
+                    gameData.SetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_DOUBLE_JUMP, 1);
                 }
             }
             string homeScene = (id == GameConstants.KMenuLevelMenu) ? "LevelMap" : "Role";
@@ -541,7 +541,7 @@ public class GameLogic : MonoBehaviour {
         // replaying a level never counts its stars twice.
         if (star > gameLevel.achieveStar) {
             GameData gameData = GameData.GetInstance();
-            gameData.AddInt("level_total_stars", star - gameLevel.achieveStar);
+            gameData.AddInt(GameDataDef.KEY_LEVEL_TOTAL_STARS, star - gameLevel.achieveStar);
             gameLevel.achieveStar = star;
             if (star == 3) {
                 gameLevel.rewardGem = true;
@@ -560,7 +560,7 @@ public class GameLogic : MonoBehaviour {
         gameLevelManager.OnCurrentLevelComplete();
 		//引导完成标记
 		if(gameLevel.level == 0){
-			GameData.GetInstance().SetInt("have_guided_start",1);
+			GameData.GetInstance().SetInt(GameDataDef.KEY_HAVE_GUIDED_START,1);
 		}
         AppUtils.Upload101WithTab(StatCode.QUEST_COMPLETE_TIME, "" + Mathf.Floor(timeElapsed), gameLevel.level + 1);
         AppUtils.Upload101WithTab(StatCode.QUEST_COMPLETE_STAR, "" + Mathf.Min(star, 3), gameLevel.level + 1);
@@ -781,7 +781,7 @@ public class GameLogic : MonoBehaviour {
 
     private void LoadChickenAndNotifyController() {
         GameObject charModels = GameObject.Find("Character/Models");
-        string chickenName = gameData.GetString("chicken", "normal");
+        string chickenName = gameData.GetString(GameDataDef.KEY_CHICKEN, GameDataDef.DEFAULT_CHICKEN);
         ResourceManager.LoadChicken(chickenName, charModels.transform, gameData);
         ChickenConfigManager.ApplyChickenConfig(chickenName);
         rocket =  (GameObject)Instantiate(Resources.Load("UIRes/ChickenRun/rocket"), charModels.transform);

@@ -54,7 +54,7 @@ public class GamePauseDialog : MonoBehaviour
 				case "ExitButton":
 						// Exit goes home until the start guide has been marked done (flag 1), then
 						// to the level menu.
-						if (GameData.GetInstance ().GetInt ("have_guided_start", 0) != 1) {
+						if (GameData.GetInstance ().GetInt (GameDataDef.KEY_HAVE_GUIDED_START, 0) != 1) {
 								menuId = GameConstants.KMenuHome;
 						} else {
 								menuId = GameConstants.KMenuLevelMenu;

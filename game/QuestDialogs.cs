@@ -155,9 +155,9 @@ public class QuestDialogs : AbstractDialog {
             case "know":
                 // Marks the guide as seen for this level so CheckIfCanShowGuide skips it next
                 // time.
-                gameData.SetIntInArray("guide_level", gameLevelManager.GetCurGameLevel().level, 1);
+                gameData.SetIntInArray(GameDataDef.KEY_GUIDE_LEVEL, gameLevelManager.GetCurGameLevel().level, 1);
                 gameLogic.OnMenuCommand(GameConstants.KMenuRun, false);
-                gameData.SaveJson("guide_level");
+                gameData.SaveJson(GameDataDef.KEY_GUIDE_LEVEL);
                 ResetData();
                 break;
         }
@@ -169,7 +169,7 @@ public class QuestDialogs : AbstractDialog {
     /// </summary>
     private void CheckIfCanShowGuide() {
         int level = gameLevelManager.GetCurGameLevel().level + 1;
-        int guideSeenFlag = gameData.GetIntInArray("guide_level", gameLevelManager.GetCurGameLevel().level);
+        int guideSeenFlag = gameData.GetIntInArray(GameDataDef.KEY_GUIDE_LEVEL, gameLevelManager.GetCurGameLevel().level);
         var guideSeen = guideSeenFlag == 1;
         if ((level != 3 && level != 4) || guideSeen) {
             gameLogic.OnMenuCommand(GameConstants.KMenuRun, false);
