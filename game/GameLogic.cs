@@ -270,13 +270,13 @@ public class GameLogic : MonoBehaviour {
             int completedLevel = gameData.GetInt(GameDataDef.KEY_LEVEL_COMPLETE, -1);
             if (completedLevel == 1) {
                 if (gameData.GetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_SPEED_UP, 0) == 0) {
-                    AppUtils.PlayVideo("video_speedup");
+                    AppUtils.PlayVideo(GameConstants.FILE_GUIDE_VIDEO_SPEEDUP);
                     gameData.SetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_SPEED_UP, 1);
                 }
             }
             else if (completedLevel == 2) {
                 if (gameData.GetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_DOUBLE_JUMP, 0) == 0) {
-                    AppUtils.PlayVideo("video_doublejump");
+                    AppUtils.PlayVideo(GameConstants.FILE_GUIDE_VIDEO_DOUBLE_JUMP);
                     gameData.SetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_DOUBLE_JUMP, 1);
                 }
             }
