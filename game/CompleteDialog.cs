@@ -338,9 +338,9 @@ public class CompleteDialog : AbstractDialog
     private void SetRewardIcon(GameObject go, string picName)
     {
         if (!picName.Contains("Fix"))
-            picName = "UIRes/ChickenRun/Dialog/CompleteDialog/" + picName;
+            picName = ResourceDef.CHICKEN_RUN_DIALOG_DIR + picName;
         else
-            picName = "UIRes/ChickenRun/Dialog/CompleteDialog/"+FIX_DIAMON_PIC_NAME;
+            picName = ResourceDef.CHICKEN_RUN_DIALOG_DIR+FIX_DIAMON_PIC_NAME;
 
         Image image = go.transform.GetChild(0).GetComponent<Image>();
         image.sprite = ResourceManager.LoadSprite(picName, false);

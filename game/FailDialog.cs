@@ -18,7 +18,7 @@ public class FailDialog : AbstractDialog
 				// Patterns are loaded here so the difficulty lookup on the next line has data.
 				PlatformPatternManager.Load ();
 				mChicken = PlatformPatternManager.GetLevelDifficulty (mLevelIndex).upgradeTipChicken;
-				Sprite sp = ResourceManager.LoadSprite ("UIRes/Shop/Package/" + mChicken);
+				Sprite sp = ResourceManager.LoadSprite (ResourceDef.SHOP_PACK_DIR + mChicken);
 				SceneUtil.SetImage (transform.Find ("body/content/icon").gameObject, sp);
 		}
 

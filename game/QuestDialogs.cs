@@ -304,7 +304,7 @@ public class QuestDialogs : AbstractDialog {
         checks[index].SetActive(active);
         // The sprite name comes from the lowercase item name plus _focus or _unfocus, so asset
         // names must match.
-        string url = "UIRes/ChickenRun/Dialog/QuestDialog/" + proIcon[index].name.ToLower() + (active ? "_focus" : "_unfocus");
+        string url = ResourceDef.CHICKEN_RUN_QUEST_DIALOG_DIR + proIcon[index].name.ToLower() + (active ? "_focus" : "_unfocus");
         SceneUtil.SetImage(proIcon[index], ResourceManager.LoadSprite(url));
     }
 
@@ -391,7 +391,7 @@ public class QuestDialogs : AbstractDialog {
         // 设置图标
         if (!lockPros)
         {
-            string url = "UIRes/ChickenRun/Dialog/QuestDialog/" + name.ToLower() + "_unfocus";
+            string url = ResourceDef.CHICKEN_RUN_QUEST_DIALOG_DIR + name.ToLower() + "_unfocus";
             SceneUtil.SetImage(proItem, ResourceManager.LoadSprite(url));
             proIcon.Add(proItem);
         }
