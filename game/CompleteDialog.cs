@@ -301,7 +301,7 @@ public class CompleteDialog : AbstractDialog
     /// </summary>
     private void SetCoins(GameLevelInfo cur)
     {
-        int coins = cur.obtainsCoins + (int)ChickenMovementConfig.sExtraCoin;
+        int coins = cur.obtainedCoins + (int)ChickenMovementConfig.sExtraCoin;
         rewardCoins.SetActive(true);
         gameData.AddInt(GameDataDef.KEY_COIN, coins);
         SetRewardText(rewardCoins, coins + "");

@@ -28,7 +28,7 @@ public class GameLevelInfo {
     public int checkPoint = GameConstants.KSurvivalCheckPointLength;
     public bool rewardGem;
     public int addRocket;
-    public int obtainsCoins;
+    public int obtainedCoins;
     public int checkPointComplete;
 
     // For matchby levels.

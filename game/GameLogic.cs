@@ -554,7 +554,7 @@ public class GameLogic : MonoBehaviour {
         int timeScore = Mathf.RoundToInt(Mathf.Pow(Mathf.Max(0, time), 2) * 5);
         gameLevel.completeScore = completeScore + starScore + timeScore;
         gameLevel.levelCompleteTime = Mathf.Floor(timeElapsed);
-        gameLevel.obtainsCoins = coin;
+        gameLevel.obtainedCoins = coin;
         UpdateBestScore(gameLevel.completeScore);
 		UpdateLevelBestTime(gameLevel.levelCompleteTime);
         gameLevelManager.OnCurrentLevelComplete();
