@@ -57,7 +57,7 @@ public class CompleteDialog : AbstractDialog
 
     private void Start()
     {
-        AppUtils.SendHostMessage(4301, 4540, 4540);
+        AppUtils.SendHostMessage(GameConstants.MSG_START_SHOW_GOMO_AD, GameConstants.GOMO_AD_MODULE_BANNER, GameConstants.GOMO_AD_MODULE_BANNER);
     }
 
     private void Update()
@@ -69,10 +69,10 @@ public class CompleteDialog : AbstractDialog
     /// The UI is filled before the enter animation starts, so starCount is already set when the
     /// animation callback first fires.
     /// </summary>
-    public void Show(float myTime)
+    public void Show(float completeTime)
     {
         gameObject.SetActive(true);
-        updateUi(myTime);
+        updateUi(completeTime);
         UIAnimation ua = UIAnimationManager.StartAnimation("ChickenRun/complete_dialog_enter", transform);
         // Reset so the star sounds can fire again on this showing.
         lastFrameTime = 0;
@@ -127,21 +127,21 @@ public class CompleteDialog : AbstractDialog
                 // the dialog just hides.
                 if (showRateTip)
                 {
-                    AppUtils.SendHostMessage(23, 0, 0);
+                    AppUtils.SendHostMessage(GameConstants.MSG_DISMISS_NATIVE_BANNER, 0, 0);
                     gameObject.SetActive(false);
                     ChickenRun chickenRun = GameObject.Find("/Main").GetComponent<ChickenRun>();
-                    RateTipDialog dialog = chickenRun.ShowDialog(5).GetComponent<RateTipDialog>();
+                    RateTipDialog dialog = chickenRun.ShowDialog(ChickenRun.RATE_TIP_DIALOG_INDEX).GetComponent<RateTipDialog>();
                     dialog.SetDays(rateTimes);
                     AppUtils.Upload101WithTab("chicken2_rate_show", null, 0);
                     // These two values feed the limits in shouldShowRateTip: at most two showings,
                     // 48 hours apart.
-                    gameData.AddInt("rate_tip_show_count", 1);
-                    gameData.SetLong("rate_tip_last_show_time", System.DateTime.Now.ToBinary());
+                    gameData.AddInt(GameDataDef.KEY_RATE_TIP_SHOW_COUNT, 1);
+                    gameData.SetLong(GameDataDef.KEY_RATE_TIP_LAST_SHOW_TIME, System.DateTime.Now.ToBinary());
                     return;
                 }
                 else
                 {
-                    AppUtils.SendHostMessage(4301, 4724, 4724);
+                    AppUtils.SendHostMessage(GameConstants.MSG_START_SHOW_GOMO_AD, GameConstants.GOMO_AD_MODULE_PASS_DIALOG_NEXT, GameConstants.GOMO_AD_MODULE_PASS_DIALOG_NEXT);
                     menu = GameConstants.KMenuLevelMenu;
                     int level = gameLogic.gameLevelManager.GetCurGameLevel().level;
                     // Levels after the first that finish under three stars may get the
@@ -150,15 +150,15 @@ public class CompleteDialog : AbstractDialog
                     if (level > 0 && starCount < 3)
                     {
                         GameData gameData = GameData.GetInstance();
-                        string key = "complete_not_3_star_tip_time";
+                        string key = GameDataDef.KEY_COMPLETE_NOT_3_STAR_TIP_TIME;
                         // Slot 0 is the oldest of three stored show times, and 0 means no time is
                         // recorded. The screen is skipped only when that oldest time is today, so
                         // it can show up to three times per calendar day.
                         long timeValue = gameData.GetLongInArray(key, 0);
-                        System.DateTime realTime = System.DateTime.FromBinary(timeValue).Date;
+                        System.DateTime oldestShowDay = System.DateTime.FromBinary(timeValue).Date;
                         System.DateTime now = System.DateTime.Now;
                         System.DateTime today = now.Date;
-                        if (timeValue == 0 || realTime != today)
+                        if (timeValue == 0 || oldestShowDay != today)
                         {
                             menu = GameConstants.KMenuCompleteNot3Star;
                             
@@ -189,7 +189,7 @@ public class CompleteDialog : AbstractDialog
         // The rate-tip path sends its own host message and returns before this point.
         if(menu > 0)
         {
-            AppUtils.SendHostMessage(23, 0, 0);
+            AppUtils.SendHostMessage(GameConstants.MSG_DISMISS_NATIVE_BANNER, 0, 0);
         }
 
         // menu stays 0 for the video icon and other buttons, and is still passed on.
@@ -199,9 +199,9 @@ public class CompleteDialog : AbstractDialog
     /// <summary>
     /// The dialog hides only when the game logic reports the command as handled.
     /// </summary>
-    private void ExecuteMenu(int index)
+    private void ExecuteMenu(int menuId)
     {
-        if (gameLogic.OnMenuCommand(index, false))
+        if (gameLogic.OnMenuCommand(menuId, false))
         {
             gameObject.SetActive(false);
         }
@@ -222,31 +222,31 @@ public class CompleteDialog : AbstractDialog
     }
 
     
-    private void updateUi(float mytime)
+    private void updateUi(float completeTime)
     {
-        GameLevelInfo gli = gameLevelManager.GetCurGameLevel();
-        int level = gli.level;
+        GameLevelInfo levelInfo = gameLevelManager.GetCurGameLevel();
+        int level = levelInfo.level;
         dialogTitle.transform.GetChild(0).GetComponent<TypogenicText2D>().Text = "Level " + (level + 1);
 
-        SetScore(gli);
+        SetScore(levelInfo);
 
-        SetReward(gli);
+        SetReward(levelInfo);
 
         // A stored best of 0 counts as no best yet, so this run's time is shown as the best.
-        float scoreTime = gameData.GetFloatInArray("level_best_time", level);
-        if (mytime < scoreTime || scoreTime == 0)
+        float bestTime = gameData.GetFloatInArray(GameDataDef.KEY_LEVEL_BEST_TIME, level);
+        if (completeTime < bestTime || bestTime == 0)
         {
-            scoreTime = mytime;
+            bestTime = completeTime;
         }
 
         // 游戏教学关卡发奖的时候，默认给三星
-        starCount = (gli.level == 0 ? 3 : gli.curStar);
+        starCount = (levelInfo.level == 0 ? 3 : levelInfo.curStar);
         // The stars drawn follow curStar, while starCount (which drives the sounds) is 3 on level
         // 0. Each star has its unlit graphic at child 0 and lit graphics after it, and only one
         // set is active. Three star children and three particle children are required.
         for (int i = 0; i < 3; i++)
         {
-            bool lightened = i < gli.curStar;
+            bool lightened = i < levelInfo.curStar;
             Transform star = completeStars.transform.GetChild(i);
             star.GetChild(0).gameObject.SetActive(!lightened);
 
@@ -259,10 +259,10 @@ public class CompleteDialog : AbstractDialog
         }
 
         // Child 0 shows the best time, child 1 this run's time.
-        SetTime(scoreTime, timeDataGo.transform.GetChild(0).GetComponent<TypogenicText2D>());
-        SetTime(mytime, timeDataGo.transform.GetChild(1).GetComponent<TypogenicText2D>());
+        SetTime(bestTime, timeDataGo.transform.GetChild(0).GetComponent<TypogenicText2D>());
+        SetTime(completeTime, timeDataGo.transform.GetChild(1).GetComponent<TypogenicText2D>());
 
-        newBest.SetActive(gli.newBestScoreFlag || gli.newLevelBestTimeFlag);
+        newBest.SetActive(levelInfo.newBestScoreFlag || levelInfo.newLevelBestTimeFlag);
     }
 
     /// <summary>
@@ -276,7 +276,7 @@ public class CompleteDialog : AbstractDialog
         lifeScore = cur.achieveStar * 5000;
         timeScore = cur.completeScore - baseScore - lifeScore;
         bool shouldUploadHight = false;
-        int gameDataHight = gameData.GetIntInArray("level_best_scores", cur.level);
+        int gameDataHight = gameData.GetIntInArray(GameDataDef.KEY_LEVEL_BEST_SCORES, cur.level);
         gameDataHight = cur.bestScore;
         int totalScore = baseScore + lifeScore + timeScore;
         scoreDataGo.transform.GetChild(0).GetComponent<TypogenicText2D>().Text = cur.bestScore + "";
@@ -301,9 +301,9 @@ public class CompleteDialog : AbstractDialog
     /// </summary>
     private void SetCoins(GameLevelInfo cur)
     {
-        int coins = cur.obtainsCoins + (int)ChickenMovementConfig.sExtraCoin;
+        int coins = cur.obtainedCoins + (int)ChickenMovementConfig.sExtraCoin;
         rewardCoins.SetActive(true);
-        gameData.AddInt("coin", coins);
+        gameData.AddInt(GameDataDef.KEY_COIN, coins);
         SetRewardText(rewardCoins, coins + "");
     }
 
@@ -322,7 +322,7 @@ public class CompleteDialog : AbstractDialog
         cur.rewardGem = false;
         rewardGems.SetActive(true);
         int gem = config.excellentGemBonus;
-        gameData.AddInt("gem", gem);
+        gameData.AddInt(GameDataDef.KEY_GEM, gem);
         SetRewardText(rewardGems, gem + "");
     }
 
@@ -338,9 +338,9 @@ public class CompleteDialog : AbstractDialog
     private void SetRewardIcon(GameObject go, string picName)
     {
         if (!picName.Contains("Fix"))
-            picName = "UIRes/ChickenRun/Dialog/CompleteDialog/" + picName;
+            picName = ResourceDef.CHICKEN_RUN_DIALOG_DIR + picName;
         else
-            picName = "UIRes/ChickenRun/Dialog/CompleteDialog/"+FIX_DIAMON_PIC_NAME;
+            picName = ResourceDef.CHICKEN_RUN_DIALOG_DIR+FIX_DIAMON_PIC_NAME;
 
         Image image = go.transform.GetChild(0).GetComponent<Image>();
         image.sprite = ResourceManager.LoadSprite(picName, false);
@@ -354,8 +354,8 @@ public class CompleteDialog : AbstractDialog
     private void SetDiamon(GameLevelInfo cur, LevelDifficulty config)
     {
         string probConfig = config.chestBonus;
-        int gameDataHight = gameData.GetIntInArray("level_best_scores", cur.level);
-        string chestsStr = gameData.GetStringInArray("get_chests", cur.level);
+        int gameDataHight = gameData.GetIntInArray(GameDataDef.KEY_LEVEL_BEST_SCORES, cur.level);
+        string chestsStr = gameData.GetStringInArray(GameDataDef.KEY_GET_CHESTSS, cur.level);
         bool hasFix = chestsStr == null ? false : chestsStr.Contains("Fix");
         if (probConfig == string.Empty || probConfig == null || hasFix)
         {
@@ -365,8 +365,8 @@ public class CompleteDialog : AbstractDialog
         {
             Dictionary<string, int> probElems = SampleSelector.GetSampleConfig(probConfig);
             string chest = SampleSelector.GetRandomSampleByWeight(probElems);
-            gameData.SetString("complete_and_get_chest", chest);
-            gameData.SetStringInArray("get_chests", cur.level, chest);
+            gameData.SetString(GameDataDef.KEY_GAME_COMPLETE_CHEST, chest);
+            gameData.SetStringInArray(GameDataDef.KEY_GET_CHESTSS, cur.level, chest);
             rewardDiamon.SetActive(true);
             SetRewardText(rewardDiamon, "1");
             SetRewardIcon(rewardDiamon, chest);
@@ -383,7 +383,7 @@ public class CompleteDialog : AbstractDialog
             case VideoResult.Failed:
                 break;
             case VideoResult.Success:
-                OnDoubuleCoinsAdFinish();
+                OnDoubleCoinsAdFinish();
                 break;
         }
     }
@@ -391,7 +391,7 @@ public class CompleteDialog : AbstractDialog
     /// <summary>
     /// Hiding the icon prevents a second doubling from the same screen.
     /// </summary>
-    private void OnDoubuleCoinsAdFinish()
+    private void OnDoubleCoinsAdFinish()
     {
         doubleCoinsVideoIcon.SetActive(false);
         StartCoroutine(DoubleCoinsAddAnimation());
@@ -405,7 +405,7 @@ public class CompleteDialog : AbstractDialog
     IEnumerator DoubleCoinsAddAnimation()
     {
         int curCoins = int.Parse(rewardCoins.transform.GetChild(1).GetComponent<TypogenicText2D>().Text);
-        gameData.AddInt("coin", curCoins);
+        gameData.AddInt(GameDataDef.KEY_COIN, curCoins);
         int addCoins = 0;
         while (addCoins < curCoins)
         {
@@ -424,20 +424,20 @@ public class CompleteDialog : AbstractDialog
         int level = gameLogic.gameLevelManager.GetCurGameLevel().level;
         if (level < 4) return false;
 
-        System.DateTime firstRunTime = System.DateTime.FromBinary(gameData.GetLong("first_run_time"));
+        System.DateTime firstRunTime = System.DateTime.FromBinary(gameData.GetLong(GameDataDef.KEY_FIRST_RUN_TIME));
         System.DateTime firstRunTimeFrom8 = firstRunTime.AddHours(8);
         System.DateTime timeNow = System.DateTime.Now;
         if (timeNow < firstRunTimeFrom8) return false;
 
-        if (gameData.GetInt("rate_tip_show_count") >= 2) return false;
+        if (gameData.GetInt(GameDataDef.KEY_RATE_TIP_SHOW_COUNT) >= 2) return false;
 
         if (!AppUtils.HasMarket()) return false;
 
         if (!AppUtils.HasNetwork()) return false;
 
-        if (gameData.HasKey("rate_tip_last_show_time"))
+        if (gameData.HasKey(GameDataDef.KEY_RATE_TIP_LAST_SHOW_TIME))
         {
-            System.DateTime lastShowTime = System.DateTime.FromBinary(gameData.GetLong("rate_tip_last_show_time"));
+            System.DateTime lastShowTime = System.DateTime.FromBinary(gameData.GetLong(GameDataDef.KEY_RATE_TIP_LAST_SHOW_TIME));
             if (timeNow < lastShowTime.AddHours(48)) return false;
         }
 

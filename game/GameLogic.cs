@@ -162,7 +162,7 @@ public class GameLogic : MonoBehaviour {
         if (lifeLeft<= 0) {
             bool isVideoReady = RewardVideo.GetInstance().isAndroidVideoReady;
             if (saveLeft > 0 && isVideoReady) {
-                GameObject dialog = chickenRun.ShowDialog(1);
+                GameObject dialog = chickenRun.ShowDialog(ChickenRun.GAME_OVER_DIALOG_INDEX);
                 m_gameOverDialogNew = dialog.GetComponent<GameOverDialog>();
                 gameOverCountingDownTime = GAME_OVER_COUNTING_DOWN_TIME;
                 // Legacy touch input stays off while the save-me dialog is open, and is turned
@@ -195,7 +195,7 @@ public class GameLogic : MonoBehaviour {
             SetStatus(Status.Renew, 0);
         }
         else {
-            chickenRun.ShowDialog(4);
+            chickenRun.ShowDialog(ChickenRun.FAIL_DIALOG_INDEX);
         }
     }
 
@@ -267,17 +267,17 @@ public class GameLogic : MonoBehaviour {
             SetStatus(Status.MainMenu, 0);
             gameLevelManager.SaveGameLevel();
             //complete video
-            int popVideoName = gameData.GetInt("level_complete", -1);
-            if (popVideoName == 1) {
-                if (gameData.GetInt("have_show_video_speed_up", 0) == 0) {
-                    AppUtils.PlayVideo("video_speedup");
-                    gameData.SetInt("have_show_video_speed_up", 1);
+            int completedLevel = gameData.GetInt(GameDataDef.KEY_LEVEL_COMPLETE, -1);
+            if (completedLevel == 1) {
+                if (gameData.GetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_SPEED_UP, 0) == 0) {
+                    AppUtils.PlayVideo(GameConstants.FILE_GUIDE_VIDEO_SPEEDUP);
+                    gameData.SetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_SPEED_UP, 1);
                 }
             }
-            else if (popVideoName == 2) {
-                if (gameData.GetInt("have_show_video_double_jump", 0) == 0) {
-                    AppUtils.PlayVideo("video_doublejump");
-                    gameData.SetInt("have_show_video_double_jump", 1);
+            else if (completedLevel == 2) {
+                if (gameData.GetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_DOUBLE_JUMP, 0) == 0) {
+                    AppUtils.PlayVideo(GameConstants.FILE_GUIDE_VIDEO_DOUBLE_JUMP);
+                    gameData.SetInt(GameDataDef.KEY_HAVE_SHOW_VIDEO_DOUBLE_JUMP, 1);
                 }
             }
             string homeScene = (id == GameConstants.KMenuLevelMenu) ? "LevelMap" : "Role";
@@ -295,11 +295,11 @@ public class GameLogic : MonoBehaviour {
             return ret;
         }
         else if(id == GameConstants.KMenuCompleteNot3Star) {
-            chickenRun.ShowDialog(3);
+            chickenRun.ShowDialog(ChickenRun.COMPLETE_NOT_3_STAR_DIALOG_INDEX);
             ret = true;
         }
         if (showAd) {
-            AppUtils.SendHostMessage(4301, 3562, 3562);
+            AppUtils.SendHostMessage(GameConstants.MSG_START_SHOW_GOMO_AD, GameConstants.GOMO_AD_MODULE_DEFAULT, GameConstants.GOMO_AD_MODULE_DEFAULT);
         }
         return ret;
     }
@@ -343,7 +343,7 @@ public class GameLogic : MonoBehaviour {
             }
         }
         else if (id == TimerId.KShowFullscreenAd) {
-            AppUtils.SendHostMessage(4301, 3562, 3562);
+            AppUtils.SendHostMessage(GameConstants.MSG_START_SHOW_GOMO_AD, GameConstants.GOMO_AD_MODULE_DEFAULT, GameConstants.GOMO_AD_MODULE_DEFAULT);
         }
     }
 
@@ -541,7 +541,7 @@ public class GameLogic : MonoBehaviour {
         // replaying a level never counts its stars twice.
         if (star > gameLevel.achieveStar) {
             GameData gameData = GameData.GetInstance();
-            gameData.AddInt("level_total_stars", star - gameLevel.achieveStar);
+            gameData.AddInt(GameDataDef.KEY_LEVEL_TOTAL_STARS, star - gameLevel.achieveStar);
             gameLevel.achieveStar = star;
             if (star == 3) {
                 gameLevel.rewardGem = true;
@@ -554,13 +554,13 @@ public class GameLogic : MonoBehaviour {
         int timeScore = Mathf.RoundToInt(Mathf.Pow(Mathf.Max(0, time), 2) * 5);
         gameLevel.completeScore = completeScore + starScore + timeScore;
         gameLevel.levelCompleteTime = Mathf.Floor(timeElapsed);
-        gameLevel.obtainsCoins = coin;
+        gameLevel.obtainedCoins = coin;
         UpdateBestScore(gameLevel.completeScore);
 		UpdateLevelBestTime(gameLevel.levelCompleteTime);
         gameLevelManager.OnCurrentLevelComplete();
 		//引导完成标记
 		if(gameLevel.level == 0){
-			GameData.GetInstance().SetInt("have_guided_start",1);
+			GameData.GetInstance().SetInt(GameDataDef.KEY_HAVE_GUIDED_START,1);
 		}
         AppUtils.Upload101WithTab(StatCode.QUEST_COMPLETE_TIME, "" + Mathf.Floor(timeElapsed), gameLevel.level + 1);
         AppUtils.Upload101WithTab(StatCode.QUEST_COMPLETE_STAR, "" + Mathf.Min(star, 3), gameLevel.level + 1);
@@ -581,7 +581,7 @@ public class GameLogic : MonoBehaviour {
             GameLevelInfo nextGameLevel = gameLevelManager.GetNextGameLevel();
             // The next level is compared by reference. If it is the same object, there is no next
             // level and the call returns false.
-            if ((object)nextGameLevel != (object)gameLevel) {
+            if (nextGameLevel != gameLevel) {
 				LevelConfigManager.sPlayingLevelIndex = nextGameLevel.level;
                 gameLevelManager.SetCurGameLevel(nextGameLevel);
                 return true;
@@ -668,8 +668,8 @@ public class GameLogic : MonoBehaviour {
         UpdateMatchInfo();
     }
 
-    public void AddRocket(int num) {
-        gameLevelManager.GetCurGameLevel().addRocket = num;
+    public void AddRocket(int count) {
+        gameLevelManager.GetCurGameLevel().addRocket = count;
     }
 
     private void UpdateScore(int newScore, bool reset) {
@@ -781,15 +781,15 @@ public class GameLogic : MonoBehaviour {
 
     private void LoadChickenAndNotifyController() {
         GameObject charModels = GameObject.Find("Character/Models");
-        string name = gameData.GetString("chicken", "normal");
-        ResourceManager.LoadChicken(name, charModels.transform, gameData);
-        ChickenConfigManager.ApplyChickenConfig(name);
-        rocket =  (GameObject)Instantiate(Resources.Load("UIRes/ChickenRun/rocket"), charModels.transform) as GameObject;
+        string chickenName = gameData.GetString(GameDataDef.KEY_CHICKEN, GameDataDef.DEFAULT_CHICKEN);
+        ResourceManager.LoadChicken(chickenName, charModels.transform, gameData);
+        ChickenConfigManager.ApplyChickenConfig(chickenName);
+        rocket =  (GameObject)Instantiate(Resources.Load("UIRes/ChickenRun/rocket"), charModels.transform);
         rocket.SetActive(false);
         GameObject.Find("Character").SendMessage("PlatformerController_InitAfterChickenHadInit");
     }
-    public void SetAbilityDoubleJump(bool ispAbilityDoubleJump) {
-        purchaseAbilityDoubleJump = ispAbilityDoubleJump;
+    public void SetAbilityDoubleJump(bool purchased) {
+        purchaseAbilityDoubleJump = purchased;
     }
 
     public void ShowVideo() {

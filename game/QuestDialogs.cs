@@ -48,22 +48,22 @@ public class QuestDialogs : AbstractDialog {
     /// Per power-up state: 0 not chosen, 1 chosen and paid with coins, 2 unlocked free by a video.
     /// Indexes follow proNames: 0 double jump, 1 rocket, 2 life.
     /// </summary>
-    int[] proPurchaseSate = new int[3];
+    int[] proPurchaseState = new int[3];
     /// <summary>
     /// Running total of coins for the items in state 1; for example, picking double jump and rocket
     /// gives 200 + 100 = 300.
     /// </summary>
     int costCoins = 0;
 
-    bool isWatchAdvers = false;
+    bool hasWatchedVideo = false;
     bool isLockPro = false;
-    bool isUnityAdsReady = false;
+    bool isVideoReady = false;
     bool isVideo = false;
 
     /// <summary>
     /// Power-up index of the video being shown, or -1 when none is pending.
     /// </summary>
-    int videIndex = -1;
+    int videoIndex = -1;
 
     List<GameObject> videoIcons = new List<GameObject>();
 
@@ -126,25 +126,25 @@ public class QuestDialogs : AbstractDialog {
         switch (go.name)
         {
             case "DoubleJump":
-                index = 0;
+                index = DOUBLE_JUMP_ID;
                 ChangePropUi(index, false);
                 break;
             case "DoubleJumpVideo":
-                ShowUnityAds(0);
+                ShowRewardVideo(DOUBLE_JUMP_ID);
                 break;
             case "Rocket":
-                index = 1;
+                index = ROCKET_ID;
                 ChangePropUi(index, false);
                 break;
             case "RocketVideo":
-                ShowUnityAds(1);
+                ShowRewardVideo(ROCKET_ID);
                 break;
             case "Life":
-                index = 2;
+                index = LIFE_ID;
                 ChangePropUi(index, false);
                 break;
             case "LifeVideo":
-                ShowUnityAds(2);
+                ShowRewardVideo(LIFE_ID);
                 break;
             case "mask":
             case "tap_to_continue":
@@ -155,9 +155,9 @@ public class QuestDialogs : AbstractDialog {
             case "know":
                 // Marks the guide as seen for this level so CheckIfCanShowGuide skips it next
                 // time.
-                gameData.SetIntInArray("guide_level", gameLevelManager.GetCurGameLevel().level, 1);
+                gameData.SetIntInArray(GameDataDef.KEY_GUIDE_LEVEL, gameLevelManager.GetCurGameLevel().level, 1);
                 gameLogic.OnMenuCommand(GameConstants.KMenuRun, false);
-                gameData.SaveJson("guide_level");
+                gameData.SaveJson(GameDataDef.KEY_GUIDE_LEVEL);
                 ResetData();
                 break;
         }
@@ -169,9 +169,9 @@ public class QuestDialogs : AbstractDialog {
     /// </summary>
     private void CheckIfCanShowGuide() {
         int level = gameLevelManager.GetCurGameLevel().level + 1;
-        int random = gameData.GetIntInArray("guide_level", gameLevelManager.GetCurGameLevel().level);
-        var isShow = random == 1;
-        if ((level != 3 && level != 4) || isShow) {
+        int guideSeenFlag = gameData.GetIntInArray(GameDataDef.KEY_GUIDE_LEVEL, gameLevelManager.GetCurGameLevel().level);
+        var guideSeen = guideSeenFlag == 1;
+        if ((level != 3 && level != 4) || guideSeen) {
             gameLogic.OnMenuCommand(GameConstants.KMenuRun, false);
             ResetData();
             return;
@@ -185,12 +185,12 @@ public class QuestDialogs : AbstractDialog {
     /// </summary>
     private void ResetData() {
         costCoins = 0;
-        videIndex = -1;
-        isWatchAdvers = false;
+        videoIndex = -1;
+        hasWatchedVideo = false;
         state = QUEST;
-        for (int i = 0; i < proPurchaseSate.Length; i++)
+        for (int i = 0; i < proPurchaseState.Length; i++)
         {
-            proPurchaseSate[i] = 0;
+            proPurchaseState[i] = 0;
             SetFree(i, false);
         }
     }
@@ -199,11 +199,11 @@ public class QuestDialogs : AbstractDialog {
         // The guide prefab is built once and later only shown again.
         if (guide == null)
         {
-            var obj = ResourceManager.LoadPrefab("UIRes/ChickenRun/Dialog/QuestDialog/Guide");
-            guide = Instantiate(obj, gameObject.transform);
+            var guidePrefab = ResourceManager.LoadPrefab("UIRes/ChickenRun/Dialog/QuestDialog/Guide");
+            guide = Instantiate(guidePrefab, gameObject.transform);
             guide.name = GUIDE_ID;
-            LevelGuide level = guide.transform.GetComponent<LevelGuide>();
-            level.level = currentLevel;
+            LevelGuide levelGuide = guide.transform.GetComponent<LevelGuide>();
+            levelGuide.level = currentLevel;
             guide.transform.localPosition = new Vector3(0, 0, 0);
             SceneUtil.ResetTransformOnAttachToCanvas(guide);
             SceneUtil.AttachNguiButton(guide, OnClick, true);
@@ -228,9 +228,9 @@ public class QuestDialogs : AbstractDialog {
     /// </summary>
     void PurchaseProSuccess()
     {
-        for (int i = 0; i < proPurchaseSate.Length; i++)
+        for (int i = 0; i < proPurchaseState.Length; i++)
         {
-            if (proPurchaseSate[i] == 1 || proPurchaseSate[i] == 2)
+            if (proPurchaseState[i] == 1 || proPurchaseState[i] == 2)
             {
                 SetGamePlayingData(i);
             }
@@ -246,23 +246,23 @@ public class QuestDialogs : AbstractDialog {
     {
         switch (index)
         {
-            case 0:                
+            case DOUBLE_JUMP_ID:                
                 gameLogic.SetAbilityDoubleJump(true);
-                if (!isWatchAdvers)
+                if (!hasWatchedVideo)
                 {
                     AppUtils.Upload101WithTab("chicken_item_buy", ",", 1);
                 }
                 break;
-            case 1:
+            case ROCKET_ID:
                 gameLogic.AddRocket(1);
-                if (!isWatchAdvers)
+                if (!hasWatchedVideo)
                 {
                     AppUtils.Upload101WithTab("chicken_item_buy", ",", 2);
                 }
                 break;
-            case 2:
+            case LIFE_ID:
                 gameLogic.AddLife(1);
-                if (!isWatchAdvers)
+                if (!hasWatchedVideo)
                 {
                     AppUtils.Upload101WithTab("chicken_item_buy", ",", 3);
                 }
@@ -277,47 +277,47 @@ public class QuestDialogs : AbstractDialog {
     void ChangePropUi(int index, bool isFree)
     {
 
-        if (index >= checks.Count || proPurchaseSate[index] == 2) return;
+        if (index >= checks.Count || proPurchaseState[index] == 2) return;
         bool active = !checks[index].activeSelf;
 
         if (isFree)
         {
-            proPurchaseSate[index] = 2;
+            proPurchaseState[index] = 2;
             SetFree(index, isFree);
         }
         else if (active)
         {
-            proPurchaseSate[index] = 1;
+            proPurchaseState[index] = 1;
             costCoins += proConsumeCoinsPrices[index];
         }
         else
         {
-            proPurchaseSate[index] = 0;
+            proPurchaseState[index] = 0;
             costCoins -= proConsumeCoinsPrices[index];
         }
 
         // Once a video has been watched, the icons stay hidden, which allows one free item per
         // dialog.
-        if (!isWatchAdvers && isUnityAdsReady) {
+        if (!hasWatchedVideo && isVideoReady) {
             SetVideoIcon(index, !active);
         }
         checks[index].SetActive(active);
         // The sprite name comes from the lowercase item name plus _focus or _unfocus, so asset
         // names must match.
-        string url = "UIRes/ChickenRun/Dialog/QuestDialog/" + proIcon[index].name.ToLower() + (active ? "_focus" : "_unfocus");
+        string url = ResourceDef.CHICKEN_RUN_QUEST_DIALOG_DIR + proIcon[index].name.ToLower() + (active ? "_focus" : "_unfocus");
         SceneUtil.SetImage(proIcon[index], ResourceManager.LoadSprite(url));
     }
 
     public void SetActive(bool active)
     {
         gameObject.SetActive(active);
-        initPros(active);
+        InitPros(active);
     }
 
     /// <summary>
     /// When the guide already exists, reopening first swaps back to the quest body.
     /// </summary>
-    private void initPros(bool active) {
+    private void InitPros(bool active) {
 
         if (active && guide != null) {
             guide.SetActive(!active);
@@ -339,8 +339,8 @@ public class QuestDialogs : AbstractDialog {
             url = "UIRes/ChickenRun/Dialog/QuestDialog/prop";
         }
 
-        Transform transform = gameProps.transform;
-        GameObject obj;
+        Transform propsTransform = gameProps.transform;
+        GameObject propItem;
 
         int childCount = gameProps.transform.GetChildCount();
         // The items are made once. On later calls they are refreshed, and SetProItem adds to
@@ -349,19 +349,19 @@ public class QuestDialogs : AbstractDialog {
         {
             for (int i = 0; i < proNames.Length; i++)
             {
-                obj = Instantiate(ResourceManager.LoadPrefab(url), transform);
-                SetProItem(obj, lockPros, i);
-                SceneUtil.ResetTransformOnAttachToCanvas(obj);
-                obj.transform.localPosition = new Vector3(0, 0, 0);
-                proItems.Add(obj);
+                propItem = Instantiate(ResourceManager.LoadPrefab(url), propsTransform);
+                SetProItem(propItem, lockPros, i);
+                SceneUtil.ResetTransformOnAttachToCanvas(propItem);
+                propItem.transform.localPosition = new Vector3(0, 0, 0);
+                proItems.Add(propItem);
             }
-            SceneUtil.AttachNguiButtonsInViewTree(transform, OnClick);
+            SceneUtil.AttachNguiButtonsInViewTree(propsTransform, OnClick);
         }
         else {
             for (int i = 0; i < childCount; i++)
             {
-                obj = gameProps.transform.GetChild(i).gameObject;
-                SetProItem(obj, lockPros, i);
+                propItem = gameProps.transform.GetChild(i).gameObject;
+                SetProItem(propItem, lockPros, i);
             }
         }
         // The checks were just cleared, so the choices and their cost start over with them.
@@ -371,10 +371,10 @@ public class QuestDialogs : AbstractDialog {
         // it.
         if (ChickenMovementConfig.sDoubleJump == 1f)
         {
-            ChangePropUi(0, true);
+            ChangePropUi(DOUBLE_JUMP_ID, true);
         }
         else {
-            ChangePropUi(0, false);
+            ChangePropUi(DOUBLE_JUMP_ID, false);
         }
     }
 
@@ -383,7 +383,7 @@ public class QuestDialogs : AbstractDialog {
 
         // Ad readiness is sampled as each item is set up and later decides whether the video icons
         // toggle.
-        isUnityAdsReady = RewardVideo.GetInstance().isAndroidVideoReady;
+        isVideoReady = RewardVideo.GetInstance().isAndroidVideoReady;
         // 设置名字
         string name = proNames[index].Replace("\n", string.Empty);
         proItem.name = name;
@@ -391,7 +391,7 @@ public class QuestDialogs : AbstractDialog {
         // 设置图标
         if (!lockPros)
         {
-            string url = "UIRes/ChickenRun/Dialog/QuestDialog/" + name.ToLower() + "_unfocus";
+            string url = ResourceDef.CHICKEN_RUN_QUEST_DIALOG_DIR + name.ToLower() + "_unfocus";
             SceneUtil.SetImage(proItem, ResourceManager.LoadSprite(url));
             proIcon.Add(proItem);
         }
@@ -407,7 +407,7 @@ public class QuestDialogs : AbstractDialog {
         {
             GameObject video = videoIconTransform.gameObject;
             video.name = name + VIDEO_NAME;
-            if (!isUnityAdsReady)
+            if (!isVideoReady)
             {
                 video.SetActive(false);
             }
@@ -440,19 +440,19 @@ public class QuestDialogs : AbstractDialog {
     /// <summary>
     /// Each power-up maps to its own reward video placement code.
     /// </summary>
-    void ShowUnityAds(int index)
+    void ShowRewardVideo(int index)
     {
-        videIndex = index;
+        videoIndex = index;
         var code = 0;
         switch (index)
         {
-            case 0:
+            case DOUBLE_JUMP_ID:
                 code = 5;
                 break;
-            case 1:
+            case ROCKET_ID:
                 code = 6;
                 break;
-            case 2:
+            case LIFE_ID:
                 code = 7;
                 break;
         }
@@ -478,8 +478,8 @@ public class QuestDialogs : AbstractDialog {
     private void OnAdFinish()
     {
         SetVideoIcon(-1, false);
-        isWatchAdvers = true;
-        ChangePropUi(videIndex, true);
+        hasWatchedVideo = true;
+        ChangePropUi(videoIndex, true);
     }
 
     private void SetFree(int index, bool isFree)
