@@ -355,7 +355,7 @@ public class CompleteDialog : AbstractDialog
     {
         string probConfig = config.chestBonus;
         int gameDataHight = gameData.GetIntInArray(GameDataDef.KEY_LEVEL_BEST_SCORES, cur.level);
-        string chestsStr = gameData.GetStringInArray(GameDataDef.KEY_GET_CHESTSS, cur.level);
+        string chestsStr = gameData.GetStringInArray(GameDataDef.KEY_GET_CHESTS, cur.level);
         bool hasFix = chestsStr == null ? false : chestsStr.Contains("Fix");
         if (probConfig == string.Empty || probConfig == null || hasFix)
         {
@@ -366,7 +366,7 @@ public class CompleteDialog : AbstractDialog
             Dictionary<string, int> probElems = SampleSelector.GetSampleConfig(probConfig);
             string chest = SampleSelector.GetRandomSampleByWeight(probElems);
             gameData.SetString(GameDataDef.KEY_GAME_COMPLETE_CHEST, chest);
-            gameData.SetStringInArray(GameDataDef.KEY_GET_CHESTSS, cur.level, chest);
+            gameData.SetStringInArray(GameDataDef.KEY_GET_CHESTS, cur.level, chest);
             rewardDiamon.SetActive(true);
             SetRewardText(rewardDiamon, "1");
             SetRewardIcon(rewardDiamon, chest);
