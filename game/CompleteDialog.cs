@@ -76,7 +76,7 @@ public class CompleteDialog : AbstractDialog
         UIAnimation ua = UIAnimationManager.StartAnimation("ChickenRun/complete_dialog_enter", transform);
         // Reset so the star sounds can fire again on this showing.
         lastFrameTime = 0;
-        ua.animationListenr = OnEnterAnimation;
+        ua.animationListener = OnEnterAnimation;
     }
 
     /// <summary>

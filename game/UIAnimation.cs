@@ -276,7 +276,7 @@ public class UIAnimation : MonoBehaviour
     /// Called on every frame of the run.
     /// </summary>
     [System.NonSerialized]
-    public System.Action<UIAnimation> animationListenr;
+    public System.Action<UIAnimation> animationListener;
 
     private float mFps;
     private float mEndTime;
@@ -294,7 +294,7 @@ public class UIAnimation : MonoBehaviour
         frameTime = 0;
         nextAnimation = null;
         endListener = null;
-        animationListenr = null;
+        animationListener = null;
         mFps = json["fps"] == null ? DEFAULT_FPS : json["fps"].AsFloat;
         mEndTime = 0;
         mTargets = json["targets"].AsArray;
@@ -371,9 +371,9 @@ public class UIAnimation : MonoBehaviour
         {
             listener.OnAnimation(this);
         }
-        if (animationListenr != null)
+        if (animationListener != null)
         {
-            animationListenr(this);
+            animationListener(this);
         }
         if (frameTime > mEndTime)
         {
