@@ -56,10 +56,10 @@ public class ClothesGridManager : MonoBehaviour {
     private List<GameObject> grids = new List<GameObject>();
 
     /// <summary>
-    /// Parallel to grids: list[i] holds the item names of grids[i], in the order initClothesData
+    /// Parallel to grids: gridItemNames[i] holds the item names of grids[i], in the order initClothesData
     /// adds them (hat, glasses, tshirt, suit).
     /// </summary>
-    private List<List<string>> list = new List<List<string>>();
+    private List<List<string>> gridItemNames = new List<List<string>>();
 
     #endregion
 
@@ -331,7 +331,7 @@ public class ClothesGridManager : MonoBehaviour {
                     }
                 } else {
                     go = grids[i];
-                    index = list[i].IndexOf(itemName);
+                    index = gridItemNames[i].IndexOf(itemName);
                     index = index == -1 ? 0 : index;
                 }
 
@@ -418,15 +418,15 @@ public class ClothesGridManager : MonoBehaviour {
 			}
         }
 
-        // Order must match list so grids[i] and list[i] refer to the same category.
+        // Order must match gridItemNames so grids[i] and gridItemNames[i] refer to the same category.
         grids.Add(hatGrid);
-        list.Add(hatNames);
+        gridItemNames.Add(hatNames);
         grids.Add(glassesGrid);
-        list.Add(glassesNames);
+        gridItemNames.Add(glassesNames);
 		grids.Add (tshirtGrid);
-		list.Add (tshirtNames);
+		gridItemNames.Add (tshirtNames);
         grids.Add(suitGrids);
-        list.Add(suitNames);
+        gridItemNames.Add(suitNames);
     }
 
     private void SetRedPoint(Transform parentTransform) {
