@@ -213,14 +213,14 @@ public class ClothesGridManager : MonoBehaviour {
 	/// <param name="tabName">TAB name</param>
 	/// <param name="pictureNames">config中对应每个GridItem的名字(与png一致)</param>
 	/// <param name="picturePath">图片resources路径</param>
-	private void initGrid(List<GameObject> items, string tabName,List<string> pictureNames, string picturePath, GameObject grids, Object gridItem) {
+	private void initGrid(List<GameObject> items, string tabName,List<string> pictureNames, string picturePath, GameObject gridParent, Object suitGridPrefab) {
         int count = pictureNames.Count;
         for (int i = 0; i < count; i++) {
-            // When gridItem is set (suit tab) each name gets a container holding one item per
+            // When suitGridPrefab is set (suit tab) each name gets a container holding one item per
             // matching suit; otherwise each name becomes a single item.
             Object resource = Resources.Load(GRID_ITEM_PATH);
-            GameObject grid = grids;
-            if (gridItem != null) {
+            GameObject grid = gridParent;
+            if (suitGridPrefab != null) {
                 List<string> tmp = new List<string>();
 
                 // Matching is by substring, so a suit name is added whenever it contains
@@ -248,7 +248,7 @@ public class ClothesGridManager : MonoBehaviour {
                         tmp.Add(nonNormalFirstName);
                     }
                 }
-                GameObject bg = Object.Instantiate(gridItem, grids.transform) as GameObject;
+                GameObject bg = Object.Instantiate(suitGridPrefab, gridParent.transform) as GameObject;
                 bg.name = pictureNames [i];
                 grid = bg;
                 for (int j = 0; j < tmp.Count; j++) {
