@@ -192,8 +192,8 @@ public class ClothesGridManager : MonoBehaviour {
 
     private void initSuitItem() {
         if (suitItems.Count == 0) {
-            Object resource = ResourceManager.LoadResource("UIRes/Clothes/Suit/SuitGrid", false, 0);
-            initGrid(suitItems, TAB_SUIT_NAME, suitNames, CLOTHES_SUIT_DIR, suitGrids, resource);
+            Object suitGridPrefab = ResourceManager.LoadResource("UIRes/Clothes/Suit/SuitGrid", false, 0);
+            initGrid(suitItems, TAB_SUIT_NAME, suitNames, CLOTHES_SUIT_DIR, suitGrids, suitGridPrefab);
         }
     }
     
@@ -218,22 +218,21 @@ public class ClothesGridManager : MonoBehaviour {
         for (int i = 0; i < count; i++) {
             // When suitGridPrefab is set (suit tab) each name gets a container holding one item per
             // matching suit; otherwise each name becomes a single item.
-            Object resource = Resources.Load(GRID_ITEM_PATH);
+            Object itemPrefab = Resources.Load(GRID_ITEM_PATH);
             GameObject grid = gridParent;
             if (suitGridPrefab != null) {
-                List<string> tmp = new List<string>();
+                List<string> iconPaths = new List<string>();
 
                 // Matching is by substring, so a suit name is added whenever it contains
                 // pictureNames[i]; names holding the normal key are skipped.
                 for (int j = 0; j < suitNames.Count; j++) {
-                    string normalFirstName = picturePath + suitNames[j];
+                    string iconPath = picturePath + suitNames[j];
                     if (suitNames[j].Contains(pictureNames[i]) && !suitNames[j].Contains(Constant.NORMAL_KEY)) {
-                        tmp.Add(normalFirstName);
+                        iconPaths.Add(iconPath);
                     }
                 }
 
                 JSONArray jsonArr= gameData.GetArray(Constant.SUIT_UNLOCK_KEY);
-                string[] strArr = new string[jsonArr.Count];
                 List<string> suitUnlockNames = new List<string>();
                 for (int j = 0; j < jsonArr.Count; j++) {
                     string name = jsonArr[j];
@@ -243,38 +242,38 @@ public class ClothesGridManager : MonoBehaviour {
                 // Unlocked suits from save data are appended after the configured ones, unless
                 // already listed.
                 for (int j = 0; j < suitUnlockNames.Count; j++) {
-                    string nonNormalFirstName = picturePath + suitUnlockNames[j];
-                    if (suitUnlockNames[j].Contains(pictureNames[i]) && !suitUnlockNames[j].Contains(Constant.NORMAL_KEY) && !tmp.Contains(nonNormalFirstName)) {
-                        tmp.Add(nonNormalFirstName);
+                    string iconPath = picturePath + suitUnlockNames[j];
+                    if (suitUnlockNames[j].Contains(pictureNames[i]) && !suitUnlockNames[j].Contains(Constant.NORMAL_KEY) && !iconPaths.Contains(iconPath)) {
+                        iconPaths.Add(iconPath);
                     }
                 }
-                GameObject bg = Object.Instantiate(suitGridPrefab, gridParent.transform) as GameObject;
-                bg.name = pictureNames [i];
-                grid = bg;
-                for (int j = 0; j < tmp.Count; j++) {
-                    if (!tmp[j].Contains(Constant.NORMAL_KEY)) {
-                        GameObject gridSuitItem= Object.Instantiate(resource, grid.transform) as GameObject;
+                GameObject suitGrid = Object.Instantiate(suitGridPrefab, gridParent.transform) as GameObject;
+                suitGrid.name = pictureNames [i];
+                grid = suitGrid;
+                for (int j = 0; j < iconPaths.Count; j++) {
+                    if (!iconPaths[j].Contains(Constant.NORMAL_KEY)) {
+                        GameObject gridSuitItem= Object.Instantiate(itemPrefab, grid.transform) as GameObject;
                         // Keeps only the text after the last slash, e.g.
                         // "UIRes/Clothes/Suit/suit_a" becomes "suit_a", so the object name matches
                         // the item name used for selection.
-                        gridSuitItem.name = tmp[j].Remove(0, tmp[j].LastIndexOf(Constant.SLASH) + 1);
+                        gridSuitItem.name = iconPaths[j].Remove(0, iconPaths[j].LastIndexOf(Constant.SLASH) + 1);
                         ClothesGridItem item = gridSuitItem.transform.GetComponent<ClothesGridItem>();
-                        item.SendMessage("SetIcon", tmp[j]);
+                        item.SendMessage("SetIcon", iconPaths[j]);
                         SetRedPoint(item.transform);
                     }
                 }
 
-                items.Add(bg);
+                items.Add(suitGrid);
             } else {
-                GameObject tmp = Object.Instantiate(resource, grid.transform) as GameObject;
-                tmp.name = pictureNames [i];
-                ClothesGridItem item = tmp.transform.GetComponent<ClothesGridItem>();
+                GameObject itemObject = Object.Instantiate(itemPrefab, grid.transform) as GameObject;
+                itemObject.name = pictureNames [i];
+                ClothesGridItem item = itemObject.transform.GetComponent<ClothesGridItem>();
                 // Normal items keep the prefab's default look: no icon and no red point.
                 if (!pictureNames [i].Contains("normal")) {
                     item.SendMessage("SetIcon", picturePath + pictureNames [i]);
                     SetRedPoint(item.transform);
                 }
-                items.Add(tmp);
+                items.Add(itemObject);
             }
         }
 
