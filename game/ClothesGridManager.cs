@@ -176,10 +176,8 @@ public class ClothesGridManager : MonoBehaviour {
         case "Tshirt":
             if (tshirtItems.Count == 0) {
                 initGrid(tshirtItems, tabName, tshirtNames, CLOTHES_TSHIRT_DIR, tshirtGrid, null);
-                // Despite the variable name this is the saved tshirt, falling back to "tshirt_"
-                // plus the normal key.
-                string defaultGlassesName = GetDefaultClothesName("tshirt");
-                SelectItem(defaultGlassesName);
+                string defaultTshirtName = GetDefaultClothesName("tshirt");
+                SelectItem(defaultTshirtName);
             }
             break;
         case "Suit":
@@ -382,9 +380,9 @@ public class ClothesGridManager : MonoBehaviour {
 			
         string[] names = ChickenConfigManager.chickenNames;
 		JSONArray jsonArr= gameData.GetArray(Constant.SUIT_UNLOCK_KEY);
-		string[] strArr = new string[jsonArr.Count];
+		string[] unlockedNames = new string[jsonArr.Count];
 		for(int m=0; m<jsonArr.Count; m++){
-			strArr[m]=jsonArr[m];
+			unlockedNames[m]=jsonArr[m];
 		}
         // Entry 0 of chickenNames is left out, so suitsName has one fewer slot; names containing
         // the normal key leave a null slot at i-1, which suitNames leaves out.
@@ -407,13 +405,13 @@ public class ClothesGridManager : MonoBehaviour {
 
         // Unlocked names are sorted by substring; one containing none of "hat", "glasses" or
         // "tshirt" is ignored here.
-        for (int i = 0; i < strArr.Length; i++) {
-            if (strArr[i].Contains("hat")) {
-                hatNames.Add(strArr[i]);
-            } else if (strArr[i].Contains("glasses")) {
-                glassesNames.Add(strArr[i]);
-			}else if(strArr[i].Contains("tshirt")){
-				tshirtNames.Add(strArr[i]);
+        for (int i = 0; i < unlockedNames.Length; i++) {
+            if (unlockedNames[i].Contains("hat")) {
+                hatNames.Add(unlockedNames[i]);
+            } else if (unlockedNames[i].Contains("glasses")) {
+                glassesNames.Add(unlockedNames[i]);
+			}else if(unlockedNames[i].Contains("tshirt")){
+				tshirtNames.Add(unlockedNames[i]);
 			}
         }
 
