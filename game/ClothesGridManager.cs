@@ -79,7 +79,7 @@ public class ClothesGridManager : MonoBehaviour {
 		
 	// Use this for initialization
 	void Start () {
-        string[] uselessNames = ClothesConfigManager.GetNotUnlockClothesNames();
+        ClothesConfigManager.GetNotUnlockClothesNames();
 	}
 
     // Update is called once per frame
@@ -440,8 +440,7 @@ public class ClothesGridManager : MonoBehaviour {
     private void HideItemRedPoint(Transform parentTransform) {
         Transform redPointTransform = parentTransform.Find("RedPoint");
 
-        bool isShow = redPointTransform != null;
-        if (isShow) {
+        if (redPointTransform != null) {
             Destroy(redPointTransform.gameObject);
 
             JSONArray redDotArr = gameData.GetArray(Constant.SUIT_SET_RED_DOT_KEY);
