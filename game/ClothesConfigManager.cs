@@ -145,26 +145,19 @@ public class ClothesConfigManager
     {
         // Works on a copy so the static lists are not changed. An item is dropped when any
         // unlocked name contains it, for example "red_suit_hat" removes "red_suit".
-        List<string> tmpList = new List<string>(clothesNames);
-        List<string> notSuitNames=new List<string>();
-        bool needRemove=false;
+        List<string> remainingNames = new List<string>(clothesNames);
         // The loop runs backwards so RemoveAt does not skip the next element.
         for (int i = 0;i<alreadyGetSuitNames.Length; i++)
         {
-            for (int j = tmpList.Count - 1; j >= 0; j--)
+            for (int j = remainingNames.Count - 1; j >= 0; j--)
             {
-                if (alreadyGetSuitNames[i].Contains(tmpList[j]))
+                if (alreadyGetSuitNames[i].Contains(remainingNames[j]))
                 {
-                    tmpList.RemoveAt(j);
+                    remainingNames.RemoveAt(j);
                 }
             }
         }
-        notSuitNames = tmpList; 
-        if (alreadyGetSuitNames.Length==0)
-        {
-            notSuitNames = tmpList;
-        }
-        return notSuitNames;
+        return remainingNames;
     }
 
     /// <summary>
