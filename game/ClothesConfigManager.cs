@@ -55,7 +55,7 @@ public class ClothesConfigManager
         m_chickenNames = new string[list.Count];
         for (int i = 0; i < list.Count; i++)
         {
-            string pic_name = (string)list[i][KEY_PIC_NAME];
+            string picName = (string)list[i][KEY_PIC_NAME];
             //带道预设的名字
             string name = (string)list[i][KEY_NAME];
             string normalClothesName=(string)list[i][KEY_NORMAL_CLOTHES_NAME];
@@ -65,7 +65,7 @@ public class ClothesConfigManager
             {
                 SuitBean suitBean=new SuitBean();
                 suitBean.name=name;
-                suitBean.picName=ParseSuitString(pic_name,suitNames);
+                suitBean.picName=ParseSuitString(picName,suitNames);
                 suitBeans.Add(suitBean);
 
             }
@@ -88,7 +88,7 @@ public class ClothesConfigManager
     /// </summary>
     /// <returns>The suit string.</returns>
     /// <param name="value">Value.</param>
-    private static string[] ParseSuitString(string value,List<string> suitNames)
+    private static string[] ParseSuitString(string value,List<string> collectedNames)
     {
         // Names are appended to the caller's list as a side effect. Null entries are left as null
         // in the returned array and are not added.
@@ -103,7 +103,7 @@ public class ClothesConfigManager
             if (names[j] != null)
             {
                 suitNameArray[j] = names[j];
-                suitNames.Add(suitNameArray[j]);
+                collectedNames.Add(suitNameArray[j]);
             }
 
         }
@@ -118,11 +118,11 @@ public class ClothesConfigManager
     {
         // Requires Load to have run so sGameData and m_chickenNames are set. A suit is unlocked
         // when its name contains the name of a purchased chicken.
-        JSONClass chickens_purchased = sGameData.GetJson("chickens_purchased");
+        JSONClass purchasedChickens = sGameData.GetJson("chickens_purchased");
         List<string> unLockSuitNames=new List<string>();
         foreach (string name in m_chickenNames)
         {
-            bool hasChicken = chickens_purchased[name].AsBool;
+            bool hasChicken = purchasedChickens[name].AsBool;
             for (int i = 0; i < suitNames.Count; i++)
             {
                 if (hasChicken && suitNames[i].Contains(name))
@@ -175,10 +175,10 @@ public class ClothesConfigManager
             alreadyGetSuitNames[i] = suitUnlockNames[i];
         }
         List<string> chickenSuitNames = GetNotUnlockClothesNames(GetUnlockChickenSuitNames(), alreadyGetSuitNames);
-        List<string> _normalClothesNames = GetNotUnlockClothesNames(normalClothesNames,alreadyGetSuitNames);
+        List<string> lockedNormalNames = GetNotUnlockClothesNames(normalClothesNames,alreadyGetSuitNames);
         // allNames is the list returned for normal clothes, and chicken suits are appended after
         // them.
-        List<string> allNames = _normalClothesNames;
+        List<string> allNames = lockedNormalNames;
         allNames.AddRange(chickenSuitNames);
         string[] clothesNames = new string[allNames.Count];
         for (int i = 0; i < allNames.Count; i++)
