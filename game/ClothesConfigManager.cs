@@ -184,7 +184,6 @@ public class ClothesConfigManager
         for (int i = 0; i < allNames.Count; i++)
         {
             clothesNames [i] = allNames[i];
-            string path = GetClothesIconPath(allNames[i]);
         }
         return clothesNames;
     }
