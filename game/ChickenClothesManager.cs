@@ -123,12 +123,12 @@ public class ChickenClothesManager : MonoBehaviour
         string glassResName = string.Empty;
         string texturePath = string.Empty;
         //凡是有glasses的名字都是这样实例化
-        bool condition = glasses == null || !glasses.name.Contains(sunGlassName);
-        bool goggles = glasses == null || !glasses.name.Contains(gogglesName);
-        bool jokes = glasses == null || !glasses.name.Contains(jokesName);
+        bool notWearingSunglass = glasses == null || !glasses.name.Contains(sunGlassName);
+        bool notWearingGoggles = glasses == null || !glasses.name.Contains(gogglesName);
+        bool notWearingJoker = glasses == null || !glasses.name.Contains(jokesName);
         if (glassName.Contains(sunGlassName))
         {
-            if (condition)
+            if (notWearingSunglass)
             {
                 if (glasses != null)
                 {
@@ -142,7 +142,7 @@ public class ChickenClothesManager : MonoBehaviour
         }
         else if (glassName.Contains(gogglesName))
         {
-            if (goggles)
+            if (notWearingGoggles)
             {
                 if (glasses != null)
                 {
@@ -156,7 +156,7 @@ public class ChickenClothesManager : MonoBehaviour
         }
         else if (glassName.Contains(jokesName))
         {
-            if (jokes)
+            if (notWearingJoker)
             {
                 if (glasses != null)
                 {
