@@ -288,12 +288,12 @@ public class ChickenClothesManager : MonoBehaviour
             }
 
             //获取帽子Mesh
-            SkinnedMeshRenderer hatMeh = hat.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer hatMesh = hat.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
             //获取帽子材质图片
             Texture hatTexture = Resources.Load("NormalClothes/" + texturePath + goName) as Texture;
             if (hatTexture != null)
             {
-                hatMeh.material.mainTexture = hatTexture;
+                hatMesh.material.mainTexture = hatTexture;
             }
 
             if (chickenMo == null)
@@ -380,12 +380,12 @@ public class ChickenClothesManager : MonoBehaviour
             tshirt.name = goName;
 
             //获取T恤Mesh
-            SkinnedMeshRenderer tshirtMeh = tshirt.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer tshirtMesh = tshirt.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
             //获取T恤材质图片
             Texture tshirtTexture = Resources.Load("NormalClothes/" + texturePath + goName + "_sleeve_texture") as Texture;
             if (tshirtTexture != null)
             {
-                tshirtMeh.material.mainTexture = tshirtTexture;
+                tshirtMesh.material.mainTexture = tshirtTexture;
             }
 
             if (chickenMo == null)
@@ -393,7 +393,7 @@ public class ChickenClothesManager : MonoBehaviour
                 chickenMo = parent.FindChild("normal(Clone)").FindChild("chicken_mo");
             }
             Animation chickenAnimation = chickenMo.GetComponent<Animation>();
-            Animation tishirtAni = tshirt.transform.GetChild(0).GetComponent<Animation>();
+            Animation tshirtAni = tshirt.transform.GetChild(0).GetComponent<Animation>();
 
             if (refreshUi)
             {
@@ -442,11 +442,11 @@ public class ChickenClothesManager : MonoBehaviour
         string hatName = goName.EndsWith("uv2") ? "hat_uv2" : "hat";
         GameObject hatGo = Instantiate(Resources.Load("NormalClothes/" + hatName), parent) as GameObject;
         hatGo.name = goName;
-        SkinnedMeshRenderer hatMeh = hatGo.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer hatMesh = hatGo.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
         Texture hatTexture = Resources.Load("NormalClothes/HatsMaterials/" + goName) as Texture;
         if (hatTexture != null)
         {
-            hatMeh.material.mainTexture = hatTexture;
+            hatMesh.material.mainTexture = hatTexture;
         }
         for (int i = 0; i < parent.childCount; i++)
         {
@@ -483,11 +483,11 @@ public class ChickenClothesManager : MonoBehaviour
         {
             chickenBody.material.mainTexture = texture;
         }
-        SkinnedMeshRenderer tshirtMeh = tshirtGo.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer tshirtMesh = tshirtGo.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
         Texture tshirtTexture = Resources.Load("NormalClothes/TshirtMaterials/" + goName + "_sleeve_texture") as Texture;
         if (tshirtTexture != null)
         {
-            tshirtMeh.material.mainTexture = tshirtTexture;
+            tshirtMesh.material.mainTexture = tshirtTexture;
         }
         return tshirtGo;
     }
