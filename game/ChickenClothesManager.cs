@@ -246,7 +246,6 @@ public class ChickenClothesManager : MonoBehaviour
             chickenHair.gameObject.SetActive(false);
         }
         string texturePath = "HatsMaterials/";
-        GameObject juqenObj = null;
         //有帽子
         if (!goName.EndsWith("normal"))
         {
