@@ -548,12 +548,12 @@ public class ChickenClothesManager : MonoBehaviour
     /// </summary>
     /// <param name="goName">Go name.</param>
     /// <param name="parent">Parent.</param>
-    public static void SetSuit(string goName, Transform parent,string name)
+    public static void SetSuit(string goName, Transform parent,string chickenName)
     {
         Transform chickenBody = null;
         Transform chickenHair = null;
         Debug.Log("SetSuit goName = "+goName);
-        Debug.Log("SetSuit name = "+name);
+        Debug.Log("SetSuit name = "+chickenName);
         Debug.Log("SetSuit parent = "+parent.name);
         // "normal" suits leave the chicken's current skin untouched.
         if (goName.Contains("normal"))
@@ -564,7 +564,7 @@ public class ChickenClothesManager : MonoBehaviour
         for (int i = 0; i < parent.childCount; i++)
         {
             Transform childTransform = parent.GetChild(i);
-            if (childTransform.name.Contains(name))
+            if (childTransform.name.Contains(chickenName))
             {
                 // Suit skins live on hair at child(1)/0/0 and body at child(0)/0/0 of the matching
                 // chicken child. If no child matches, these stay null and the GetComponent calls
@@ -573,7 +573,7 @@ public class ChickenClothesManager : MonoBehaviour
                 chickenBody = childTransform.GetChild(0).GetChild(0).GetChild(0);
             }
         }
-        if (goName!=null&&goName.Contains(name))
+        if (goName!=null&&goName.Contains(chickenName))
         {
             SkinnedMeshRenderer hairSkinnedMesh = chickenHair.GetComponent<SkinnedMeshRenderer>();
             SkinnedMeshRenderer bodySkinnedMesh = chickenBody.GetComponent<SkinnedMeshRenderer>();
