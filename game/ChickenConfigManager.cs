@@ -194,8 +194,7 @@ public class ChickenConfigManager
     {
         Load();
         GameData data = GameData.GetInstance();
-        int level;
-		level = GetAttributeLevel(chickenName, attribute);
+        int level = GetAttributeLevel(chickenName, attribute);
         JSONArray values = GetAttributeArray(chickenName, attribute);
         return values[level].AsFloat;
     }
