@@ -96,8 +96,8 @@ public class ChickenConfigManager
             {
                 // Each key has two arrays: the values per level and, under key + "_cost", the
                 // price of each upgrade step.
-                ParseArray((string)sheet[i][key].Value, chicken, name, key);
-                ParseArray((string)sheet[i][key + KEY_COST].Value, chicken, name, key + KEY_COST);
+                ParseArray(sheet[i][key].Value, chicken, name, key);
+                ParseArray(sheet[i][key + KEY_COST].Value, chicken, name, key + KEY_COST);
             }
         }
     }
