@@ -35,7 +35,6 @@ public class ChickenClothesConfigManager
         chickenNames = new string[jsonArr.Count];
         chickenSuitSkins = new string[jsonArr.Count];
         for (int i = 0; i < jsonArr.Count; i++) {
-            string name = (string)jsonArr[i][ChickenClothesConfigManager.KEY_NAME];
             chickenNames[i] = (string)jsonArr[i][ChickenClothesConfigManager.KEY_NAME];
             chickenSuitSkins[i] = (string)jsonArr[i][ChickenClothesConfigManager.KEY_SUIT_SKINS];
         }
