@@ -75,15 +75,15 @@ public class PanelTabManager : MonoBehaviour {
     {
         int seperatorIndex = Seperator.transform.GetSiblingIndex();
         int tabIndex = tab.transform.GetSiblingIndex();
-		// A tab after the separator is unfocused; nothing changes when it is already on the
+		// A tab after the separator is focused; nothing changes when it is already on the
 		// requested side.
-		bool TabBetweenSeperator = tabIndex > seperatorIndex;
-		if (TabBetweenSeperator == toFocus) {
+		bool tabAfterSeperator = tabIndex > seperatorIndex;
+		if (tabAfterSeperator == toFocus) {
 			return;
 		}
 
-        // Moving to the separator's index puts the tab just before it; moving to seperatorIndex -
-        // 1 after removal puts it just after.
+        // A tab before the separator moved to the separator's index lands just after it; a tab
+        // after it moved to seperatorIndex - 1 lands before it.
         int newIndex = toFocus ? seperatorIndex : seperatorIndex - 1;
 		tab.transform.SetSiblingIndex (newIndex);
 		GameObject normalbg = tab.transform.GetChild (0).gameObject;
