@@ -55,12 +55,12 @@ public class PanelTabManager : MonoBehaviour {
             }
         }
 
-        string chickenNamePart = gameData.GetString("chicken", "normal");
-        if (!IsNormalChicken(chickenNamePart)) {
+        string chickenName = gameData.GetString("chicken", "normal");
+        if (!IsNormalChicken(chickenName)) {
             // A saved non-normal chicken starts on the Suit tab and locks the other tabs.
             DefaultFocusIndex = Tabs.IndexOf(tabItemSuit);
             canClickOtherTab = false;
-            OnChickenFocused_From_ChickenGallery(chickenNamePart);
+            OnChickenFocused_From_ChickenGallery(chickenName);
         }
 
         SetTabFocus (DefaultFocusIndex);
@@ -183,15 +183,15 @@ public class PanelTabManager : MonoBehaviour {
 	private void HideTabRedDot(string tabName, Transform parentTr, int index) {
 		string item = tabName.Substring (Constant.TAB_NAME.Length).ToLower ();
 		JSONArray redDotArr = gameData.GetArray (Constant.SUIT_SET_RED_DOT_KEY);
-		bool isHasItem = false;
+		bool hasItem = false;
 		for (int i = 0; i < redDotArr.Count; i++) {
 			string name = redDotArr[i];
 			if (name.Contains(item)) {
-				isHasItem = true;
+				hasItem = true;
 			}
 		}
 		// A tab's dot is only hidden once no saved red-dot name still contains the tab's category.
-		if (!isHasItem && redDots[index] != null) {
+		if (!hasItem && redDots[index] != null) {
             redDots[index].SetActive(false);
         }
 	}
