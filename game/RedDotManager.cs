@@ -13,17 +13,17 @@ public class RedDotManager : MonoBehaviour {
     public static GameObject SetLittleRedDot(Transform parentTransform, int localPositionX, int localPositionY,
         float anchorMinX, float anchorMaxX,
         float anchorMinY, float anchorMaxY,
-        float px, float py)
+        float pivotX, float pivotY)
     {
-        GameObject parGo = GameObject.Instantiate(ResourceManager.LoadPrefab(LITTLE_RED_DOTPATH, false), parentTransform) as GameObject;
-        RectTransform parRect = parGo.GetComponent<RectTransform>();
-        parRect.anchorMin = new Vector2(anchorMinX, anchorMinY);
-        parRect.anchorMax = new Vector2(anchorMaxX, anchorMaxY);
-        parRect.pivot = new Vector2(px, py);
-        parGo.transform.localPosition = new Vector3(localPositionX, localPositionY, 0);
+        GameObject dot = GameObject.Instantiate(ResourceManager.LoadPrefab(LITTLE_RED_DOTPATH, false), parentTransform) as GameObject;
+        RectTransform dotRect = dot.GetComponent<RectTransform>();
+        dotRect.anchorMin = new Vector2(anchorMinX, anchorMinY);
+        dotRect.anchorMax = new Vector2(anchorMaxX, anchorMaxY);
+        dotRect.pivot = new Vector2(pivotX, pivotY);
+        dot.transform.localPosition = new Vector3(localPositionX, localPositionY, 0);
         // Scale is reset to one so the dot is not resized by the parent's scale.
-        parGo.transform.localScale = Vector3.one;
-        return parGo;
+        dot.transform.localScale = Vector3.one;
+        return dot;
     }
     /// <summary>
     /// Same as SetLittleRedDot, but uses the RedPoint prefab and names the object RED_POINT so it
@@ -32,16 +32,16 @@ public class RedDotManager : MonoBehaviour {
     public static GameObject SetLittleRedPoint(Transform parentTransform, int localPositionX, int localPositionY,
         float anchorMinX, float anchorMaxX,
         float anchorMinY, float anchorMaxY,
-        float px, float py)
+        float pivotX, float pivotY)
     {
-        GameObject parGo = GameObject.Instantiate(ResourceManager.LoadPrefab(RED_POINT_PATH, false), parentTransform) as GameObject;
-        RectTransform parRect = parGo.GetComponent<RectTransform>();
-        parRect.anchorMin = new Vector2(anchorMinX, anchorMinY);
-        parRect.anchorMax = new Vector2(anchorMaxX, anchorMaxY);
-        parRect.pivot = new Vector2(px, py);
-        parGo.transform.localPosition = new Vector3(localPositionX, localPositionY, 0);
-        parGo.transform.localScale = Vector3.one;
-        parGo.name = RED_POINT;
-        return parGo;
+        GameObject dot = GameObject.Instantiate(ResourceManager.LoadPrefab(RED_POINT_PATH, false), parentTransform) as GameObject;
+        RectTransform dotRect = dot.GetComponent<RectTransform>();
+        dotRect.anchorMin = new Vector2(anchorMinX, anchorMinY);
+        dotRect.anchorMax = new Vector2(anchorMaxX, anchorMaxY);
+        dotRect.pivot = new Vector2(pivotX, pivotY);
+        dot.transform.localPosition = new Vector3(localPositionX, localPositionY, 0);
+        dot.transform.localScale = Vector3.one;
+        dot.name = RED_POINT;
+        return dot;
     }
 }
