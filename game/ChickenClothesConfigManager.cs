@@ -31,12 +31,12 @@ public class ChickenClothesConfigManager
 		}
 		// The flag is set before reading, so a failed load is not retried.
 		ChickenClothesConfigManager.sLoad = true;
-        JSONArray jsonArr = ResourceManager.LoadSheet("clothes_Sheet1");
-        chickenNames = new string[jsonArr.Count];
-        chickenSuitSkins = new string[jsonArr.Count];
-        for (int i = 0; i < jsonArr.Count; i++) {
-            chickenNames[i] = (string)jsonArr[i][ChickenClothesConfigManager.KEY_NAME];
-            chickenSuitSkins[i] = (string)jsonArr[i][ChickenClothesConfigManager.KEY_SUIT_SKINS];
+        JSONArray sheet = ResourceManager.LoadSheet("clothes_Sheet1");
+        chickenNames = new string[sheet.Count];
+        chickenSuitSkins = new string[sheet.Count];
+        for (int i = 0; i < sheet.Count; i++) {
+            chickenNames[i] = (string)sheet[i][ChickenClothesConfigManager.KEY_NAME];
+            chickenSuitSkins[i] = (string)sheet[i][ChickenClothesConfigManager.KEY_SUIT_SKINS];
         }
     }
 

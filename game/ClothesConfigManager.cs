@@ -50,15 +50,15 @@ public class ClothesConfigManager
     static void LoadClothesConfigs()
     {
         sGameData = GameData.GetInstance();
-        JSONArray list = ResourceManager.LoadSheet("chicken_suits_Sheet1");
+        JSONArray sheet = ResourceManager.LoadSheet("chicken_suits_Sheet1");
         // One entry per config row, including "normal" rows, in sheet order.
-        m_chickenNames = new string[list.Count];
-        for (int i = 0; i < list.Count; i++)
+        m_chickenNames = new string[sheet.Count];
+        for (int i = 0; i < sheet.Count; i++)
         {
-            string picName = (string)list[i][KEY_PIC_NAME];
+            string picName = (string)sheet[i][KEY_PIC_NAME];
             //带道预设的名字
-            string name = (string)list[i][KEY_NAME];
-            string normalClothesName=(string)list[i][KEY_NORMAL_CLOTHES_NAME];
+            string name = (string)sheet[i][KEY_NAME];
+            string normalClothesName=(string)sheet[i][KEY_NORMAL_CLOTHES_NAME];
             m_chickenNames[i] = name;
             //load suits
             if (!name.Contains("normal"))
