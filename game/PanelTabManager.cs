@@ -37,12 +37,12 @@ public class PanelTabManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         ClothesConfigManager.Load();
-        Transform tran = decoratePanel.transform;
-        int childs = tran.childCount;
+        Transform panelTransform = decoratePanel.transform;
+        int childCount = panelTransform.childCount;
         // Indexed by tab id, as HideTabRedDot reads them.
-        redDots = new GameObject[childs];
-        for (int i = 0; i < childs; i++) {
-            GameObject child = tran.GetChild(i).gameObject;
+        redDots = new GameObject[childCount];
+        for (int i = 0; i < childCount; i++) {
+            GameObject child = panelTransform.GetChild(i).gameObject;
             if(child.name.StartsWith (Constant.TAB_NAME)) {
                 SceneUtil.AttachNguiButton (child, Onclick, true);
                 Tabs.Add(child);
