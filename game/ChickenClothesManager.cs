@@ -123,12 +123,12 @@ public class ChickenClothesManager : MonoBehaviour
         string glassResName = string.Empty;
         string texturePath = string.Empty;
         //凡是有glasses的名字都是这样实例化
-        bool condition = glasses == null || !glasses.name.Contains(sunGlassName);
-        bool goggles = glasses == null || !glasses.name.Contains(gogglesName);
-        bool jokes = glasses == null || !glasses.name.Contains(jokesName);
+        bool notWearingSunglass = glasses == null || !glasses.name.Contains(sunGlassName);
+        bool notWearingGoggles = glasses == null || !glasses.name.Contains(gogglesName);
+        bool notWearingJoker = glasses == null || !glasses.name.Contains(jokesName);
         if (glassName.Contains(sunGlassName))
         {
-            if (condition)
+            if (notWearingSunglass)
             {
                 if (glasses != null)
                 {
@@ -142,7 +142,7 @@ public class ChickenClothesManager : MonoBehaviour
         }
         else if (glassName.Contains(gogglesName))
         {
-            if (goggles)
+            if (notWearingGoggles)
             {
                 if (glasses != null)
                 {
@@ -156,7 +156,7 @@ public class ChickenClothesManager : MonoBehaviour
         }
         else if (glassName.Contains(jokesName))
         {
-            if (jokes)
+            if (notWearingJoker)
             {
                 if (glasses != null)
                 {
@@ -246,7 +246,6 @@ public class ChickenClothesManager : MonoBehaviour
             chickenHair.gameObject.SetActive(false);
         }
         string texturePath = "HatsMaterials/";
-        GameObject juqenObj = null;
         //有帽子
         if (!goName.EndsWith("normal"))
         {
@@ -288,12 +287,12 @@ public class ChickenClothesManager : MonoBehaviour
             }
 
             //获取帽子Mesh
-            SkinnedMeshRenderer hatMeh = hat.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer hatMesh = hat.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
             //获取帽子材质图片
             Texture hatTexture = Resources.Load("NormalClothes/" + texturePath + goName) as Texture;
             if (hatTexture != null)
             {
-                hatMeh.material.mainTexture = hatTexture;
+                hatMesh.material.mainTexture = hatTexture;
             }
 
             if (chickenMo == null)
@@ -380,12 +379,12 @@ public class ChickenClothesManager : MonoBehaviour
             tshirt.name = goName;
 
             //获取T恤Mesh
-            SkinnedMeshRenderer tshirtMeh = tshirt.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer tshirtMesh = tshirt.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
             //获取T恤材质图片
             Texture tshirtTexture = Resources.Load("NormalClothes/" + texturePath + goName + "_sleeve_texture") as Texture;
             if (tshirtTexture != null)
             {
-                tshirtMeh.material.mainTexture = tshirtTexture;
+                tshirtMesh.material.mainTexture = tshirtTexture;
             }
 
             if (chickenMo == null)
@@ -393,7 +392,7 @@ public class ChickenClothesManager : MonoBehaviour
                 chickenMo = parent.FindChild("normal(Clone)").FindChild("chicken_mo");
             }
             Animation chickenAnimation = chickenMo.GetComponent<Animation>();
-            Animation tishirtAni = tshirt.transform.GetChild(0).GetComponent<Animation>();
+            Animation tshirtAni = tshirt.transform.GetChild(0).GetComponent<Animation>();
 
             if (refreshUi)
             {
@@ -442,11 +441,11 @@ public class ChickenClothesManager : MonoBehaviour
         string hatName = goName.EndsWith("uv2") ? "hat_uv2" : "hat";
         GameObject hatGo = Instantiate(Resources.Load("NormalClothes/" + hatName), parent) as GameObject;
         hatGo.name = goName;
-        SkinnedMeshRenderer hatMeh = hatGo.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer hatMesh = hatGo.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
         Texture hatTexture = Resources.Load("NormalClothes/HatsMaterials/" + goName) as Texture;
         if (hatTexture != null)
         {
-            hatMeh.material.mainTexture = hatTexture;
+            hatMesh.material.mainTexture = hatTexture;
         }
         for (int i = 0; i < parent.childCount; i++)
         {
@@ -483,11 +482,11 @@ public class ChickenClothesManager : MonoBehaviour
         {
             chickenBody.material.mainTexture = texture;
         }
-        SkinnedMeshRenderer tshirtMeh = tshirtGo.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer tshirtMesh = tshirtGo.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SkinnedMeshRenderer>();
         Texture tshirtTexture = Resources.Load("NormalClothes/TshirtMaterials/" + goName + "_sleeve_texture") as Texture;
         if (tshirtTexture != null)
         {
-            tshirtMeh.material.mainTexture = tshirtTexture;
+            tshirtMesh.material.mainTexture = tshirtTexture;
         }
         return tshirtGo;
     }
@@ -549,12 +548,12 @@ public class ChickenClothesManager : MonoBehaviour
     /// </summary>
     /// <param name="goName">Go name.</param>
     /// <param name="parent">Parent.</param>
-    public static void SetSuit(string goName, Transform parent,string name)
+    public static void SetSuit(string goName, Transform parent,string chickenName)
     {
         Transform chickenBody = null;
         Transform chickenHair = null;
         Debug.Log("SetSuit goName = "+goName);
-        Debug.Log("SetSuit name = "+name);
+        Debug.Log("SetSuit name = "+chickenName);
         Debug.Log("SetSuit parent = "+parent.name);
         // "normal" suits leave the chicken's current skin untouched.
         if (goName.Contains("normal"))
@@ -565,7 +564,7 @@ public class ChickenClothesManager : MonoBehaviour
         for (int i = 0; i < parent.childCount; i++)
         {
             Transform childTransform = parent.GetChild(i);
-            if (childTransform.name.Contains(name))
+            if (childTransform.name.Contains(chickenName))
             {
                 // Suit skins live on hair at child(1)/0/0 and body at child(0)/0/0 of the matching
                 // chicken child. If no child matches, these stay null and the GetComponent calls
@@ -574,7 +573,7 @@ public class ChickenClothesManager : MonoBehaviour
                 chickenBody = childTransform.GetChild(0).GetChild(0).GetChild(0);
             }
         }
-        if (goName!=null&&goName.Contains(name))
+        if (goName!=null&&goName.Contains(chickenName))
         {
             SkinnedMeshRenderer hairSkinnedMesh = chickenHair.GetComponent<SkinnedMeshRenderer>();
             SkinnedMeshRenderer bodySkinnedMesh = chickenBody.GetComponent<SkinnedMeshRenderer>();

@@ -56,10 +56,10 @@ public class ClothesGridManager : MonoBehaviour {
     private List<GameObject> grids = new List<GameObject>();
 
     /// <summary>
-    /// Parallel to grids: list[i] holds the item names of grids[i], in the order initClothesData
+    /// Parallel to grids: gridItemNames[i] holds the item names of grids[i], in the order initClothesData
     /// adds them (hat, glasses, tshirt, suit).
     /// </summary>
-    private List<List<string>> list = new List<List<string>>();
+    private List<List<string>> gridItemNames = new List<List<string>>();
 
     #endregion
 
@@ -79,7 +79,7 @@ public class ClothesGridManager : MonoBehaviour {
 		
 	// Use this for initialization
 	void Start () {
-        string[] uselessNames = ClothesConfigManager.GetNotUnlockClothesNames();
+        ClothesConfigManager.GetNotUnlockClothesNames();
 	}
 
     // Update is called once per frame
@@ -176,10 +176,8 @@ public class ClothesGridManager : MonoBehaviour {
         case "Tshirt":
             if (tshirtItems.Count == 0) {
                 initGrid(tshirtItems, tabName, tshirtNames, CLOTHES_TSHIRT_DIR, tshirtGrid, null);
-                // Despite the variable name this is the saved tshirt, falling back to "tshirt_"
-                // plus the normal key.
-                string defaultGlassesName = GetDefaultClothesName("tshirt");
-                SelectItem(defaultGlassesName);
+                string defaultTshirtName = GetDefaultClothesName("tshirt");
+                SelectItem(defaultTshirtName);
             }
             break;
         case "Suit":
@@ -192,8 +190,8 @@ public class ClothesGridManager : MonoBehaviour {
 
     private void initSuitItem() {
         if (suitItems.Count == 0) {
-            Object resource = ResourceManager.LoadResource("UIRes/Clothes/Suit/SuitGrid", false, 0);
-            initGrid(suitItems, TAB_SUIT_NAME, suitNames, CLOTHES_SUIT_DIR, suitGrids, resource);
+            Object suitGridPrefab = ResourceManager.LoadResource("UIRes/Clothes/Suit/SuitGrid", false, 0);
+            initGrid(suitItems, TAB_SUIT_NAME, suitNames, CLOTHES_SUIT_DIR, suitGrids, suitGridPrefab);
         }
     }
     
@@ -213,27 +211,26 @@ public class ClothesGridManager : MonoBehaviour {
 	/// <param name="tabName">TAB name</param>
 	/// <param name="pictureNames">config中对应每个GridItem的名字(与png一致)</param>
 	/// <param name="picturePath">图片resources路径</param>
-	private void initGrid(List<GameObject> items, string tabName,List<string> pictureNames, string picturePath, GameObject grids, Object gridItem) {
+	private void initGrid(List<GameObject> items, string tabName,List<string> pictureNames, string picturePath, GameObject gridParent, Object suitGridPrefab) {
         int count = pictureNames.Count;
         for (int i = 0; i < count; i++) {
-            // When gridItem is set (suit tab) each name gets a container holding one item per
+            // When suitGridPrefab is set (suit tab) each name gets a container holding one item per
             // matching suit; otherwise each name becomes a single item.
-            Object resource = Resources.Load(GRID_ITEM_PATH);
-            GameObject grid = grids;
-            if (gridItem != null) {
-                List<string> tmp = new List<string>();
+            Object itemPrefab = Resources.Load(GRID_ITEM_PATH);
+            GameObject grid = gridParent;
+            if (suitGridPrefab != null) {
+                List<string> iconPaths = new List<string>();
 
                 // Matching is by substring, so a suit name is added whenever it contains
                 // pictureNames[i]; names holding the normal key are skipped.
                 for (int j = 0; j < suitNames.Count; j++) {
-                    string normalFirstName = picturePath + suitNames[j];
+                    string iconPath = picturePath + suitNames[j];
                     if (suitNames[j].Contains(pictureNames[i]) && !suitNames[j].Contains(Constant.NORMAL_KEY)) {
-                        tmp.Add(normalFirstName);
+                        iconPaths.Add(iconPath);
                     }
                 }
 
                 JSONArray jsonArr= gameData.GetArray(Constant.SUIT_UNLOCK_KEY);
-                string[] strArr = new string[jsonArr.Count];
                 List<string> suitUnlockNames = new List<string>();
                 for (int j = 0; j < jsonArr.Count; j++) {
                     string name = jsonArr[j];
@@ -243,38 +240,38 @@ public class ClothesGridManager : MonoBehaviour {
                 // Unlocked suits from save data are appended after the configured ones, unless
                 // already listed.
                 for (int j = 0; j < suitUnlockNames.Count; j++) {
-                    string nonNormalFirstName = picturePath + suitUnlockNames[j];
-                    if (suitUnlockNames[j].Contains(pictureNames[i]) && !suitUnlockNames[j].Contains(Constant.NORMAL_KEY) && !tmp.Contains(nonNormalFirstName)) {
-                        tmp.Add(nonNormalFirstName);
+                    string iconPath = picturePath + suitUnlockNames[j];
+                    if (suitUnlockNames[j].Contains(pictureNames[i]) && !suitUnlockNames[j].Contains(Constant.NORMAL_KEY) && !iconPaths.Contains(iconPath)) {
+                        iconPaths.Add(iconPath);
                     }
                 }
-                GameObject bg = Object.Instantiate(gridItem, grids.transform) as GameObject;
-                bg.name = pictureNames [i];
-                grid = bg;
-                for (int j = 0; j < tmp.Count; j++) {
-                    if (!tmp[j].Contains(Constant.NORMAL_KEY)) {
-                        GameObject gridSuitItem= Object.Instantiate(resource, grid.transform) as GameObject;
+                GameObject suitGrid = Object.Instantiate(suitGridPrefab, gridParent.transform) as GameObject;
+                suitGrid.name = pictureNames [i];
+                grid = suitGrid;
+                for (int j = 0; j < iconPaths.Count; j++) {
+                    if (!iconPaths[j].Contains(Constant.NORMAL_KEY)) {
+                        GameObject gridSuitItem= Object.Instantiate(itemPrefab, grid.transform) as GameObject;
                         // Keeps only the text after the last slash, e.g.
                         // "UIRes/Clothes/Suit/suit_a" becomes "suit_a", so the object name matches
                         // the item name used for selection.
-                        gridSuitItem.name = tmp[j].Remove(0, tmp[j].LastIndexOf(Constant.SLASH) + 1);
+                        gridSuitItem.name = iconPaths[j].Remove(0, iconPaths[j].LastIndexOf(Constant.SLASH) + 1);
                         ClothesGridItem item = gridSuitItem.transform.GetComponent<ClothesGridItem>();
-                        item.SendMessage("SetIcon", tmp[j]);
+                        item.SendMessage("SetIcon", iconPaths[j]);
                         SetRedPoint(item.transform);
                     }
                 }
 
-                items.Add(bg);
+                items.Add(suitGrid);
             } else {
-                GameObject tmp = Object.Instantiate(resource, grid.transform) as GameObject;
-                tmp.name = pictureNames [i];
-                ClothesGridItem item = tmp.transform.GetComponent<ClothesGridItem>();
+                GameObject itemObject = Object.Instantiate(itemPrefab, grid.transform) as GameObject;
+                itemObject.name = pictureNames [i];
+                ClothesGridItem item = itemObject.transform.GetComponent<ClothesGridItem>();
                 // Normal items keep the prefab's default look: no icon and no red point.
                 if (!pictureNames [i].Contains("normal")) {
                     item.SendMessage("SetIcon", picturePath + pictureNames [i]);
                     SetRedPoint(item.transform);
                 }
-                items.Add(tmp);
+                items.Add(itemObject);
             }
         }
 
@@ -331,7 +328,7 @@ public class ClothesGridManager : MonoBehaviour {
                     }
                 } else {
                     go = grids[i];
-                    index = list[i].IndexOf(itemName);
+                    index = gridItemNames[i].IndexOf(itemName);
                     index = index == -1 ? 0 : index;
                 }
 
@@ -383,9 +380,9 @@ public class ClothesGridManager : MonoBehaviour {
 			
         string[] names = ChickenConfigManager.chickenNames;
 		JSONArray jsonArr= gameData.GetArray(Constant.SUIT_UNLOCK_KEY);
-		string[] strArr = new string[jsonArr.Count];
+		string[] unlockedNames = new string[jsonArr.Count];
 		for(int m=0; m<jsonArr.Count; m++){
-			strArr[m]=jsonArr[m];
+			unlockedNames[m]=jsonArr[m];
 		}
         // Entry 0 of chickenNames is left out, so suitsName has one fewer slot; names containing
         // the normal key leave a null slot at i-1, which suitNames leaves out.
@@ -408,25 +405,25 @@ public class ClothesGridManager : MonoBehaviour {
 
         // Unlocked names are sorted by substring; one containing none of "hat", "glasses" or
         // "tshirt" is ignored here.
-        for (int i = 0; i < strArr.Length; i++) {
-            if (strArr[i].Contains("hat")) {
-                hatNames.Add(strArr[i]);
-            } else if (strArr[i].Contains("glasses")) {
-                glassesNames.Add(strArr[i]);
-			}else if(strArr[i].Contains("tshirt")){
-				tshirtNames.Add(strArr[i]);
+        for (int i = 0; i < unlockedNames.Length; i++) {
+            if (unlockedNames[i].Contains("hat")) {
+                hatNames.Add(unlockedNames[i]);
+            } else if (unlockedNames[i].Contains("glasses")) {
+                glassesNames.Add(unlockedNames[i]);
+			}else if(unlockedNames[i].Contains("tshirt")){
+				tshirtNames.Add(unlockedNames[i]);
 			}
         }
 
-        // Order must match list so grids[i] and list[i] refer to the same category.
+        // Order must match gridItemNames so grids[i] and gridItemNames[i] refer to the same category.
         grids.Add(hatGrid);
-        list.Add(hatNames);
+        gridItemNames.Add(hatNames);
         grids.Add(glassesGrid);
-        list.Add(glassesNames);
+        gridItemNames.Add(glassesNames);
 		grids.Add (tshirtGrid);
-		list.Add (tshirtNames);
+		gridItemNames.Add (tshirtNames);
         grids.Add(suitGrids);
-        list.Add(suitNames);
+        gridItemNames.Add(suitNames);
     }
 
     private void SetRedPoint(Transform parentTransform) {
@@ -443,8 +440,7 @@ public class ClothesGridManager : MonoBehaviour {
     private void HideItemRedPoint(Transform parentTransform) {
         Transform redPointTransform = parentTransform.Find("RedPoint");
 
-        bool isShow = redPointTransform != null;
-        if (isShow) {
+        if (redPointTransform != null) {
             Destroy(redPointTransform.gameObject);
 
             JSONArray redDotArr = gameData.GetArray(Constant.SUIT_SET_RED_DOT_KEY);

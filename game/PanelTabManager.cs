@@ -37,12 +37,12 @@ public class PanelTabManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         ClothesConfigManager.Load();
-        Transform tran = decoratePanel.transform;
-        int childs = tran.childCount;
+        Transform panelTransform = decoratePanel.transform;
+        int childCount = panelTransform.childCount;
         // Indexed by tab id, as HideTabRedDot reads them.
-        redDots = new GameObject[childs];
-        for (int i = 0; i < childs; i++) {
-            GameObject child = tran.GetChild(i).gameObject;
+        redDots = new GameObject[childCount];
+        for (int i = 0; i < childCount; i++) {
+            GameObject child = panelTransform.GetChild(i).gameObject;
             if(child.name.StartsWith (Constant.TAB_NAME)) {
                 SceneUtil.AttachNguiButton (child, Onclick, true);
                 Tabs.Add(child);
@@ -55,12 +55,12 @@ public class PanelTabManager : MonoBehaviour {
             }
         }
 
-        string chickenNamePart = gameData.GetString("chicken", "normal");
-        if (!IsNormalChicken(chickenNamePart)) {
+        string chickenName = gameData.GetString("chicken", "normal");
+        if (!IsNormalChicken(chickenName)) {
             // A saved non-normal chicken starts on the Suit tab and locks the other tabs.
             DefaultFocusIndex = Tabs.IndexOf(tabItemSuit);
             canClickOtherTab = false;
-            OnChickenFocused_From_ChickenGallery(chickenNamePart);
+            OnChickenFocused_From_ChickenGallery(chickenName);
         }
 
         SetTabFocus (DefaultFocusIndex);
@@ -75,15 +75,15 @@ public class PanelTabManager : MonoBehaviour {
     {
         int seperatorIndex = Seperator.transform.GetSiblingIndex();
         int tabIndex = tab.transform.GetSiblingIndex();
-		// A tab after the separator is unfocused; nothing changes when it is already on the
+		// A tab after the separator is focused; nothing changes when it is already on the
 		// requested side.
-		bool TabBetweenSeperator = tabIndex > seperatorIndex;
-		if (TabBetweenSeperator == toFocus) {
+		bool tabAfterSeperator = tabIndex > seperatorIndex;
+		if (tabAfterSeperator == toFocus) {
 			return;
 		}
 
-        // Moving to the separator's index puts the tab just before it; moving to seperatorIndex -
-        // 1 after removal puts it just after.
+        // A tab before the separator moved to the separator's index lands just after it; a tab
+        // after it moved to seperatorIndex - 1 lands before it.
         int newIndex = toFocus ? seperatorIndex : seperatorIndex - 1;
 		tab.transform.SetSiblingIndex (newIndex);
 		GameObject normalbg = tab.transform.GetChild (0).gameObject;
@@ -183,15 +183,15 @@ public class PanelTabManager : MonoBehaviour {
 	private void HideTabRedDot(string tabName, Transform parentTr, int index) {
 		string item = tabName.Substring (Constant.TAB_NAME.Length).ToLower ();
 		JSONArray redDotArr = gameData.GetArray (Constant.SUIT_SET_RED_DOT_KEY);
-		bool isHasItem = false;
+		bool hasItem = false;
 		for (int i = 0; i < redDotArr.Count; i++) {
 			string name = redDotArr[i];
 			if (name.Contains(item)) {
-				isHasItem = true;
+				hasItem = true;
 			}
 		}
 		// A tab's dot is only hidden once no saved red-dot name still contains the tab's category.
-		if (!isHasItem && redDots[index] != null) {
+		if (!hasItem && redDots[index] != null) {
             redDots[index].SetActive(false);
         }
 	}
