@@ -292,8 +292,8 @@ public class ClothesGridManager : MonoBehaviour {
 
             // Strips everything up to the last underscore, e.g. "suit_red" leaves "red", to match
             // against chicken object names.
-            if (itemName.Contains(Constant.UNLINE)) {
-                itemName = itemName.Remove(0, itemName.LastIndexOf(Constant.UNLINE) + 1);
+            if (itemName.Contains(Constant.UNDERSCORE)) {
+                itemName = itemName.Remove(0, itemName.LastIndexOf(Constant.UNDERSCORE) + 1);
             }
 			// Focus follows the suit worn by the matching chicken; with no match, or the normal
 			// chicken, the first item (index 0) is focused.

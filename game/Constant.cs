@@ -9,7 +9,7 @@ public class Constant
     public const string TSHIRT_NORMAL = "tshirt_normal";
 
     public const string SLASH = "/";
-    public const string UNLINE = "_";
+    public const string UNDERSCORE = "_";
 
     public const string SUIT_UNLOCK_KEY = GameDataDef.KEY_UNLOCK_SUIT;
     public const string SUIT_SET_RED_DOT_KEY = GameDataDef.KEY_SUIT_SET_RED_DOT;
@@ -22,5 +22,5 @@ public class Constant
     public const string TAB_SUIT_NAME = "TabSuit";
 
     // A tag, not a name: the separator between the tabs carries it.
-    public const string TABSEPERATOR_NAME = "TabSeperator";
+    public const string TAB_SEPARATOR_NAME = "TabSeperator";
 }

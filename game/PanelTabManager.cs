@@ -49,7 +49,7 @@ public class PanelTabManager : MonoBehaviour {
 
                 SetTabRedDot(child.name, child.transform.GetChild(0), GetTabId(child.name));
 			}
-			else if(child.tag == Constant.TABSEPERATOR_NAME)
+			else if(child.tag == Constant.TAB_SEPARATOR_NAME)
             {
                 Seperator = child;
             }

@@ -109,7 +109,7 @@ public abstract class MenuSceneTest : GameTest
             Make(tabs, tab + "/Normal/Dot");
             Make(tabs, tab + "/Focus");
         }
-        Child(tabs, "Separator").tag = Constant.TABSEPERATOR_NAME;
+        Child(tabs, "Separator").tag = Constant.TAB_SEPARATOR_NAME;
         foreach (string grid in new[] { "HatGrid", "GlassesGrid", "TshirtGrid", "SuitGrids" })
             new GameObject(grid);
         new GameObject("ScrollRect").AddComponent<ScrollRect>();
